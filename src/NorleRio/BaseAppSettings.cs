@@ -33,9 +33,9 @@ namespace NorleRio
 
         private void ReadConfig(string filePath)
         {
-            // The default path is the assembly's CodeBase with ".config" appended, e.g. App.exe
+            // The default path is the assembly's file with ".config" appended, e.g. App.exe
             // becomes App.exe.config.
-            string path = Assembly.GetExecutingAssembly().GetName().CodeBase + ".config";
+            string path = Assembly.GetExecutingAssembly().Location + ".config";
             if (filePath == null)
                 filePath = path;
 

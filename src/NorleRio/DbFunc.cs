@@ -7,7 +7,6 @@ using System.Data.SqlServerCe;
 using System.Text;
 using System.IO.Ports;
 using System.Windows.Forms;
-using Microsoft.WindowsCE.Forms;
 using System.Globalization;
 
 namespace NorleRio

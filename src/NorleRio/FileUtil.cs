@@ -99,15 +99,15 @@ namespace NorleRio
 		{
 			string result;
 			
-			result = System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase.ToLower();
-			int i = result.LastIndexOf("\\");
+			result = System.Reflection.Assembly.GetExecutingAssembly().Location;
+			int i = result.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 			if(i == -1)
 			{
 				result = string.Empty;
 			}
 			else
 			{
-				// Keeps the trailing backslash. For "\\app\\x.exe" the result is "\\app\\".
+				// Keeps the trailing separator. For "/app/x.exe" the result is "/app/".
 				result = result.Remove(i+1,result.Length - i - 1);
 			}
 			

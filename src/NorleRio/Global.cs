@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Microsoft.WindowsCE.Forms;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
@@ -76,7 +75,7 @@ namespace NorleRio
         public static double OSBuild()
         {
             double retVal = 0;
-            RegistryKey regKey = Registry.LocalMachine.OpenSubKey(@"\SOFTWARE\Intermec\Platform");
+            RegistryKey regKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Intermec\Platform");
             if (regKey == null)
             {
                 retVal = 4;
@@ -329,7 +328,7 @@ namespace NorleRio
 
         public static string SendFileName(string fn)
         {
-            string codeBase = Assembly.GetExecutingAssembly().GetName().CodeBase.ToLower();
+            string codeBase = Assembly.GetExecutingAssembly().Location;
             return Path.GetDirectoryName(codeBase) + "\\" + fn;
         }
 
@@ -370,7 +369,7 @@ namespace NorleRio
         public static extern bool DisableGestures(IntPtr p_ipHwnd, ulong p_uiTGFflags, uint p_uiScope);
         #endregion
 
-        public const string REG_KEY = @"\SOFTWARE\NorleRio\SolneLor";
+        public const string REG_KEY = @"SOFTWARE\NorleRio\SolneLor";
         #endregion
 
         #region Numeric to string conversion

@@ -21,7 +21,7 @@ namespace NorleRio
 		{
 			flogName = logName;
 			string fqn = GetType().Module.FullyQualifiedName;
-			int n = fqn.LastIndexOf('\\');
+			int n = fqn.LastIndexOf(Path.DirectorySeparatorChar);
 			logPath = fqn.Substring(0, n + 1);
 			logPath += "logs\\";
 			System.IO.Directory.CreateDirectory(@logPath);
@@ -42,7 +42,7 @@ namespace NorleRio
 				logName = logPath + flogName + fdw + ".log";
 				// The registry remembers the last day written, so a restart on the same day
 				// appends instead of deleting.
-				RegistryKey rk = Registry.LocalMachine.CreateSubKey(@"\SOFTWARE\NorleRio\SolneLor");
+				RegistryKey rk = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\NorleRio\SolneLor");
 				int dateVal = (int) rk.GetValue(logKey, -1);
 				if ( dateVal != dw )
 				{

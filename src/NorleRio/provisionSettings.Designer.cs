@@ -691,6 +691,6 @@ namespace NorleRio
         }
 
         private static ProvisionSettings defaultInstance =
-            new ProvisionSettings(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\provision.config");
+            new ProvisionSettings(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"\provision.config");
     }
 }

@@ -4,7 +4,6 @@ using System.Net.Sockets;
 using NorleRio;
 using System.Windows.Forms;
 
-using Microsoft.WindowsCE.Forms;
 using Microsoft.WindowsMobile.Status;
 using Franson.BlueTools;
 

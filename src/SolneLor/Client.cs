@@ -6,10 +6,8 @@ using System.Windows.Forms;
 using System.Timers;
 using System.Data;
 using System.Data.SqlServerCe;
-using Microsoft.WindowsCE.Forms;
 using NorleRio;
 using OpenNETCF.Windows.Forms;
-using OpenNETCF.Net.NetworkInformation;
 using OpenNETCF.Net;
 using Franson.BlueTools;
 

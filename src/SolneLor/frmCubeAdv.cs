@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Data.SqlServerCe;
 using System.ComponentModel;
-using Microsoft.WindowsCE.Forms;
 using NorleRio;
 
 namespace SolneLor

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Threading;
 using Microsoft.Win32;
-using Microsoft.WindowsCE.Forms;
 using NorleRio;
 using TAPI;
 using OpenNETCF.Windows.Forms;

@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 using NorleRio;
-using Microsoft.WindowsCE.Forms;
 
 namespace SolneLor
 {

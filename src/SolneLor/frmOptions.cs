@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Microsoft.WindowsMobile.Status;
-using Microsoft.WindowsMobile;
 using Microsoft.WindowsMobile.Forms;
 
 namespace SolneLor
