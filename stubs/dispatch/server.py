@@ -19,6 +19,11 @@ Data (read at every use, so edits apply at once), JSON in --data:
 Geofence on the wire (stop field 23): "lat,lon;lat,lon;..." polygon corners, decimal degrees. The
 tree does not define the format (GeoInfo is missing); GeoInfo must parse this one.
 
+A route sent again leaves out stops completed ('S'/'Z') or cancelled and adds accepted ad hoc
+pickups; that progress starts over at a login after a log-off ('l') or on another route.
+'K' with fields LA<lat> and LO<lon> (or with no criteria: the last G/T position) lists customers
+nearest first, "dist" in km; other searches match the frmSearchList codes and sort by name.
+
 State (--state): state.json (handheld ids keyed by the serial of 'P', login, route progress, offers,
 ids given to handheld-made pickups, tracker assignments from 'X'); log/<handheld>.log, one entry per
 device frame: a decoded line and the raw record in hex.
