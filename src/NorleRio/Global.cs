@@ -13,6 +13,7 @@ using System.Data.SqlServerCe;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using SolneLor;
+using MessageBox = SolneLor.MessageBox;
 
 namespace NorleRio
 {
@@ -52,6 +53,7 @@ namespace NorleRio
 
         [DllImport ("coredll.dll")]
         public static extern int PlaySound(string szSound, IntPtr hModule, int flags);
+        public const int SND_ASYNC = (int)PlaySoundFlags.SND_ASYNC, SND_FILENAME = (int)PlaySoundFlags.SND_FILENAME;
 
         public enum PlaySoundFlags : int
         {
@@ -1210,5 +1212,10 @@ namespace NorleRio
         [DllImport("ibt.dll")]
         public static extern uint IBT_Off();
         #endregion
+    }
+
+    public static class SoundFlags
+    {
+        public const int SND_ASYNC = Global.SND_ASYNC, SND_FILENAME = Global.SND_FILENAME;
     }
 }

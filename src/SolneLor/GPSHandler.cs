@@ -537,7 +537,7 @@ namespace SolneLor {
 
 			if (position != null) {
 				if (position.LatitudeValid && position.LongitudeValid && position.TimeValid && position.SpeedValid) {
-					if (SolneLor.UserAppSettings.Default.LoggedIn)
+					if (NorleRio.UserAppSettings.Default.LoggedIn)
 						GPSDataHandler();
 					// update client status 
 					if (!_client.GPSFix) 

@@ -29,8 +29,10 @@ namespace SolneLor
     public enum TrailerType
     {
         None = 0,
+        NoTrl = None,
         Drop = 1,
         Pickup = 2,
+        YesTrl = 3,
     }
 
 }

@@ -69,7 +69,7 @@ namespace SolneLor
 			lblPieces.Visible = NorleRio.ProvisionSettings.Default.ShowOSDPieces; 
 			txtPieces.Visible = NorleRio.ProvisionSettings.Default.ShowOSDPieces; 
 
-			NorleRio.Global.formClass.Populate(this); 
+			FormClass.Populate(NorleRio.Global.formClass, this); 
 		} 
 
 		private void ImagerOn(Boolean on) 
