@@ -1164,6 +1164,7 @@ namespace NorleRio
 
         const int NLED_SETTINGS_INFO_ID = 2;
 
+        [StructLayout(LayoutKind.Sequential)]
         private class NLED_SETTINGS_INFO
         {
             public uint LedNum;
