@@ -1505,7 +1505,7 @@ namespace SolneLor
       }
       else
       {
-        using (frmPickup frmpickup = new frmPickup())
+        using (frmPickupAdv frmpickup = new frmPickupAdv())
         {
           if (StopId == -2)
           {
