@@ -15,10 +15,13 @@ mkdir -p "$app" "/My Documents" "/my documents/my pictures"
     cp -r "$f" "$app/"
 done)
 
+export FONTCONFIG_FILE="$here/stubs/fonts/fonts.conf"
+export SOLNELOR_GPS_TRACK="${SOLNELOR_GPS_TRACK:-$here/stubs/tracker/sample-track.txt}"
+export SOLNELOR_BT_DEVICES="${SOLNELOR_BT_DEVICES:-$here/stubs/tracker/bt-devices.txt}"
 pids=()
 trap 'kill "${pids[@]}" 2>/dev/null || true' EXIT
 python3 "$here/stubs/dispatch/server.py" --port 5555 & pids+=($!)
-python3 "$here/stubs/tracker/tracker.py" & pids+=($!)
+python3 "$here/stubs/tracker/tracker.py" "$here/stubs/tracker/sample-track.txt" --port 7401 & pids+=($!)
 if ! xdpyinfo -display "$disp" >/dev/null 2>&1; then
     Xvfb "$disp" -screen 0 800x600x24 -nolisten tcp & pids+=($!)
     sleep 1

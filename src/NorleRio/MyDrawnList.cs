@@ -301,8 +301,8 @@ namespace NorleRio
                 offScreen.Dispose();
 
             // Double width for scrolling.
-            offScreen = new Bitmap(ClientSize.Width * 2,
-                ClientSize.Height - hscrollHeight);
+            offScreen = new Bitmap(Math.Max(1, ClientSize.Width * 2),
+                Math.Max(1, ClientSize.Height - hscrollHeight));
 
             UpdateScrollBars();
         }
