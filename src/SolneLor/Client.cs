@@ -506,6 +506,7 @@ namespace SolneLor
             DisconnectConnMgr();
             connected = false;
             sending = false;
+            _pFlag = false;
             tick_it = 50;	// retry sooner
         }
         public bool PriorityMessage(char cmd, byte[] buf)
@@ -786,6 +787,7 @@ namespace SolneLor
                 if (_routeHandler != null)
                     _parent.BeginInvoke(_routeHandler);
             }
+            sending = false;
             return msg;
         }
 
