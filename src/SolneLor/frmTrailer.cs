@@ -264,10 +264,10 @@ namespace SolneLor
                 }
                 txtTrailer.Text = trailer;
                 var Trailer2 = stmt.fetch("trailer2");
-                if (UserAppSettings.Default.AutoTrailer2 != string.Empty && Trailer2 == string.Empty)
+                if (UserAppSettings.Default.TrailerNumber2 != string.Empty && Trailer2 == string.Empty)
                 {
                     // - Populate the "Trailer 2" TextBox with Setting from Settings Screen                                
-                    Trailer2 = UserAppSettings.Default.AutoTrailer2;
+                    Trailer2 = UserAppSettings.Default.TrailerNumber2;
                 }                
                 txtTrailer2.Text = Trailer2;
 
