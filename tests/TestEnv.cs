@@ -38,6 +38,7 @@ namespace SolneLor.Tests
             if (started)
                 return;
             Directory.CreateDirectory("/My Documents");
+            Directory.CreateDirectory("/my documents/my pictures");
             Directory.CreateDirectory(Inbox);
             using (frmSplash splash = new frmSplash())
                 splash.ShowDialog();
