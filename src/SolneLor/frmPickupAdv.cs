@@ -2137,6 +2137,7 @@ namespace SolneLor
                     if (orders.Count == 0)
                     {
                         pOrder = new OrderInfo();
+                        pOrder.StopId = StopId;
                         pOrder.Items = new System.Collections.ArrayList();
                         pOrder.Cubes = new System.Collections.ArrayList();
                         pOrder.Bills = new System.Collections.ArrayList();
@@ -2228,7 +2229,7 @@ namespace SolneLor
             {
                 if (ch != null && ch.Width == 0)
                 {
-                    ch.Width = viewColumns[columnId].Width;
+                    ch.Width = lvColumn.Width;
                 }
             }
         }
@@ -2953,6 +2954,14 @@ namespace SolneLor
                     o.Postal = hStmt.fetch("st_postal");
                     o.Phone = hStmt.fetch("st_phone");
                     o.CommentX = hStmt.fetch("commentx");
+                    o.Damage = hStmt.fetch("damage");
+                    o.OSDComment = hStmt.fetch("osdcomment");
+                    o.OSDPieces = hStmt.fetchInt("osdpieces");
+                    o.OSDProdCode = hStmt.fetch("osdprodcode");
+                    o.Commodity = hStmt.fetch("commodity");
+                    o.Mode = hStmt.fetch("mode");
+                    o.CommType = hStmt.fetch("commtype");
+                    o.CubeOnBill = hStmt.fetchBool("cube_on_bill");
                     // A NULL danger or pallet-sealed value loads as Invalid, meaning not answered
                     // yet, which is different from No. The requirement checks in
                     // btnDetailNext_Click depend on this.
@@ -3051,8 +3060,8 @@ namespace SolneLor
                 DisplayOrder();
             }
             // The flag is set before SelectedIndex is forced to 0. The resulting change clears it
-            // without running any tab validation.
-            ignoreTabChange = true;
+            // without running any tab validation; already at 0 there is no change to clear it.
+            ignoreTabChange = tabControl.SelectedIndex != 0;
             tabControl.SelectedIndex = 0;
             // A CloseTag other than -1 picks a pickup from getp and fills the shipper from it. The
             // consignee province is copied from the same pickup.
