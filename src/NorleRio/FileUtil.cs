@@ -519,7 +519,7 @@ namespace NorleRio
 		{
 			// Shifts the tail right by the string length. pos must not exceed the used length.
 			ReSize( s.Length);
-			Array.Copy( barray, pos, barray, pos + s.Length, barrayPos - pos);
+			Array.Copy( barray, pos, barray, pos + s.Length, barrayPos - s.Length - pos);
 			FileUtil.StringToBytes( barray, pos, s.Length, s);
 		}
 

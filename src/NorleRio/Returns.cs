@@ -24,6 +24,7 @@ namespace NorleRio
 				if ( rec.OrderNo == CurrOrderNo )
 				{
 				    ListViewItem li = new ListViewItem();
+				    li.Tag = rec;
 					li.Text = rec.ReturnType;
 					li.SubItems.Add(rec.ReturnSubType);
 					li.SubItems.Add(Global.IntToString(rec.Qty, "###0"));

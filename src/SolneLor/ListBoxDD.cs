@@ -268,7 +268,7 @@ namespace SolneLor
             {
                 case Keys.Down:
                     // Select the next index if its available
-                    if (SelectedIndex < vs.Maximum)
+                    if (SelectedIndex < vs.Maximum - 1)
                     {
                         EnsureVisible(SelectedIndex = SelectedIndex + 1);
                         Refresh();
@@ -284,6 +284,12 @@ namespace SolneLor
                     break;
             }
             base.OnKeyDown(e);
+        }
+
+        // Up and Down come to OnKeyDown, as on the handheld, instead of moving the focus.
+        protected override bool IsInputKey(Keys keyData)
+        {
+            return keyData == Keys.Up || keyData == Keys.Down || base.IsInputKey(keyData);
         }
 
         /// <summary>

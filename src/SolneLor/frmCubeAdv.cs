@@ -426,6 +426,7 @@ namespace SolneLor
 		
 		private void allow_Number(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
+			Global.NumOnly(e);
 		}
 
 		/// <summary>
@@ -574,7 +575,7 @@ namespace SolneLor
 			foreach( int ln in lstCube.SelectedIndices )
 			{
 				ListViewItem item = lstCube.Items[ln];
-				if( item.SubItems[1].Text != "Total" )
+				if( item.SubItems[2].Text != "Total" )
 				{
 					// Setting the entry to null instead of removing it keeps the remaining
 					// selected indices pointing at the same rows until the array is packed. List

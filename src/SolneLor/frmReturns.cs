@@ -45,7 +45,7 @@ namespace SolneLor
             // points at the same row while the loop runs.
             foreach (int ndx in lstReturns.SelectedIndices)
             {
-                returns[ndx] = null;
+                returns[returns.IndexOf(lstReturns.Items[ndx].Tag)] = null;
             }
             Global.PackArray(returns);
             returns.Refresh(lstReturns);
