@@ -83,7 +83,7 @@ namespace NorleRio
               this._lines = signatureData.Lines;
               foreach (Point[] points in _lines)
               {
-                  _graphics.DrawLines(_pen, points);
+                  if (points.Length > 1) _graphics.DrawLines(_pen, points);
               }
             }
             protected override void OnPaint(PaintEventArgs e)

@@ -158,7 +158,7 @@ namespace SolneLor
 					Path.GetFileName(p).Substring(4);
 
 				                // Rename thumb
-                string v = newPath.Substring(0, i1);
+                string v = newPath.Substring(0, newPath.IndexOf('_') + 1);
                 string newpath2 = String.Format("{0}{1}{2}", v, newNdx, rest);
                 Global.log.Add("Moving {0} to {1}", newPath, newpath2);
 
@@ -203,7 +203,7 @@ namespace SolneLor
 		/// </summary>
 		public static string ResizeJPG(string fileName, int newY)
 		{
-			Bitmap bmpIn = new Bitmap(fileName);
+			Bitmap bmpIn = new Bitmap(Path.GetFullPath(fileName));
 			Rectangle sr = new Rectangle(0, 0, bmpIn.Width, bmpIn.Height);
 			double scale = (double)(newY)/(double)(bmpIn.Height);
 			int newX = (int)(bmpIn.Width * scale);
@@ -215,7 +215,7 @@ namespace SolneLor
 			// Build thumb nail image file name path.
 			string newPath = Path.GetDirectoryName(fileName) + "\\Thum" + 
 				Path.GetFileName(fileName).Substring(4);
-			bmpOut.Save(newPath, System.Drawing.Imaging.ImageFormat.Jpeg);
+			bmpOut.Save(Path.GetFullPath(newPath), System.Drawing.Imaging.ImageFormat.Jpeg);
 			
 			bmpIn.Dispose();
 			bmpOut.Dispose();
