@@ -1,0 +1,293 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using NorleRio;
+using Xunit;
+
+namespace SolneLor.Tests
+{
+    /// <summary>
+    /// Pickups on the advanced pickup screen (J7): completion through frmPickupAdv's own Complete,
+    /// the checks on its tabs and at Complete, the cube arithmetic of frmCubeAdv and the 'Z' record.
+    /// </summary>
+    public class PickupTests : IDisposable
+    {
+        readonly Form owner = new Form();
+        readonly Client client;
+
+        public PickupTests()
+        {
+            TestEnv.Start();
+            if (new SqlStmt().ExecuteScalar("SELECT COUNT(*) FROM rescodes") == 0)
+            {
+                // The status codes shipped with the program, imported by its own splash.
+                File.Copy(Path.Combine(TestEnv.RepoRoot, "src/inbox/rescodes.txt"), TestEnv.Inbox + "rescodes.txt");
+                using (frmSplash splash = new frmSplash())
+                    splash.ShowDialog();
+            }
+            foreach (string table in new[] { "stops", "orders", "cube", "billitems", "details", "returns" })
+                DbFunc.DoSQL("DELETE FROM " + table);
+            File.Delete(Global.SendFileName("data.txt"));
+            UserAppSettings.Default.RouteNumber = "R1";
+            if (Global.formClass == null)
+                Global.formClass = FormClass.Load();     // as FrmMain does at start
+            client = new Client(null, new GetPickups(), new AdHoc(new Panel(), new TabControl()), new GPSHandler(), owner);
+        }
+
+        public void Dispose()
+        {
+            owner.Dispose();
+        }
+
+        [Fact]
+        public void PickupCompletesItsOrdersWithCubeAndBillsAndQueuesZ()
+        {
+            int id = Stop(1002, "PU6001");
+            using (frmPickupAdv frm = new frmPickupAdv())
+            {
+                frm.client = client;
+                frm.StopId = id;
+                frm.Show();
+                frm.txtOrderNo.Text = "pu7002";
+                Invoke(frm, "btnAdd_Click");
+                // as frmCubeAdv and frmBillableItems leave them
+                frm.pOrder.Cubes.Add(new CubeInfo { Length = 48, Width = 40, Height = 36, Qty = 2, Cube = 80 });
+                frm.pOrder.Volume = 80;
+                frm.pOrder.Bills.Add(new BillInfo { Descr = "TAILGATE" });
+                Sign(frm, "PICKED UP");
+                Assert.Null(Complete(frm));
+            }
+
+            SqlStmt s = new SqlStmt();
+            s.Execute("SELECT * FROM stops WHERE id = {0}", id);
+            s.Read();
+            Assert.True(s.fetchBool("complete"));
+            Assert.Equal("PICKED UP", s.fetch("rescode"));
+            Assert.Equal("SAM", s.fetch("clarify"));
+            s.Close();
+            Assert.Equal(1, new SqlStmt().ExecuteScalar("SELECT COUNT(*) FROM cube, orders WHERE cube.order_id = orders.ndx AND order_num = 'PU7002' AND cube = 80"));
+            Assert.Equal(1, new SqlStmt().ExecuteScalar("SELECT COUNT(*) FROM billitems, orders WHERE billitems.order_id = orders.ndx AND order_num = 'PU7002'"));
+            Assert.Equal(new[] { "Z P 1002 orders 2" }, Queued());
+        }
+
+        [Fact]
+        public void TabsAndCompleteStopOnWhatIsMissingAndAnOrderEnteredWithNextIsKept()
+        {
+            using (frmPickupAdv frm = new frmPickupAdv())
+            {
+                frm.client = client;
+                frm.StopId = -1;
+                frm.Show();
+                TabControl tabs = Field<TabControl>(frm, "tabControl");
+                tabs.SelectedIndex = 1;
+                Assert.Equal("Invalid Order No.", Shown(() => tabs.SelectedIndex = 2));
+                Assert.Equal(1, tabs.SelectedIndex);
+                frm.txtOrderNo.Text = "N100";
+                tabs.SelectedIndex = 2;
+                Assert.Equal("Invalid ShipTo", Shown(() => tabs.SelectedIndex = 3));
+                Assert.Equal(2, tabs.SelectedIndex);
+                frm.txtSTCity.Text = "MILTON";
+                tabs.SelectedIndex = 3;
+                frm.pOrder.Details.Add(new DetailInfo { Pieces = 2 });
+                Assert.Equal("Invalid Weight", Shown(() => tabs.SelectedIndex = 4));
+                Assert.Equal(3, tabs.SelectedIndex);
+                ((DetailInfo)frm.pOrder.Details[0]).Weight = 250;
+                tabs.SelectedIndex = 4;
+                Assert.Equal("Invalid Status", Complete(frm));
+                ComboBox status = Field<ComboBox>(frm, "cboStatus");
+                status.SelectedIndex = status.FindStringExact("PICKED UP");
+                Assert.Equal("Please complete", Complete(frm));       // PICKED UP asks for a signature
+                Sign(frm, "PICKED UP");
+                Assert.Null(Complete(frm));
+            }
+            int id = new SqlStmt().ExecuteScalar("SELECT id FROM stops WHERE stop_id = -1");
+            Assert.Equal(1, new SqlStmt().ExecuteScalar(string.Format("SELECT COUNT(*) FROM orders WHERE stop_id = {0} AND order_num = 'N100' AND st_city = 'MILTON' AND weight = 250", id)));
+            Assert.Equal(new[] { "Z P " + -id + " orders 1" }, Queued());
+        }
+
+        [Fact]
+        public void CubeLinesAddUpByTheInchOrByTheTypedCubeAndTheTotalRowStays()
+        {
+            OrderInfo o = new OrderInfo();
+            o.Cubes = new ArrayList();
+            using (frmCubeAdv f = new frmCubeAdv())
+            {
+                f.pOrder = o;
+                f.Show();
+                KeyPressEventArgs letter = new KeyPressEventArgs('x');
+                Invoke(f, "txtQty_KeyPress", f.txtQty, letter);
+                Assert.True(letter.Handled);
+                f.txtLength.Text = "48";
+                f.txtWidth.Text = "40";
+                f.txtHeight.Text = "36";
+                f.txtQty.Text = "2";
+                Invoke(f, "btnAddCube_Click");
+                f.txtCube.Text = "10";
+                f.txtQty.Text = "3";
+                Invoke(f, "btnAddCube_Click");
+                Assert.Equal(80.0, ((CubeInfo)o.Cubes[0]).Cube, 3);
+                Assert.Equal(30.0, ((CubeInfo)o.Cubes[1]).Cube, 3);
+                Assert.Equal(110.0, o.Volume, 3);
+                ListView lst = Field<ListView>(f, "lstCube");
+                lst.Items[2].Selected = true;       // the Total row
+                Invoke(f, "menuDelete_Click");
+                Assert.Equal(2, o.Cubes.Count);
+            }
+        }
+
+        [Fact]
+        public void PickupRecordLaysOutStopOrdersWithTheirListsReturnsAndSignature()
+        {
+            int id = Stop(1002, "PU6001", "PU7002");
+            DbFunc.DoSQL(string.Format("UPDATE stops SET cust_code = 'BOLT02', clarify = 'SAM', rescode = 'PICKED UP', complete = 1, spaceleft = '12', stop_num = 2 WHERE id = {0}", id));
+            DbFunc.DoSQL("UPDATE orders SET weight = 650, volume = 80, pieces = 3, damage = 'DAMAGED', osdcomment = 'BOX', host_id = 77003 WHERE order_num = 'PU6001'");
+            int ndx = new SqlStmt().ExecuteScalar("SELECT ndx FROM orders WHERE order_num = 'PU6001'");
+            DbFunc.DoSQL(string.Format("INSERT INTO billitems (order_id, descr) VALUES ({0}, 'TAILGATE')", ndx));
+            DbFunc.DoSQL(string.Format("INSERT INTO cube (order_id, length, width, height, qty, cube) VALUES ({0}, 48, 40, 36, 2, 80)", ndx));
+            DbFunc.DoSQL(string.Format("INSERT INTO details (order_id, pallet, pieces, weight, weight_type, commodity) VALUES ({0}, 3, 3, 650, 'LB', 'STEEL')", ndx));
+            Returns returns = new Returns();
+            returns.Add(new ReturnsInfo { StopId = id, OrderNo = "PU6001", ReturnType = "EMPTIES", ReturnSubType = "PALLETS", Qty = 4 });
+            SignatureControl sig = new SignatureControl();
+            sig.Size = new Size(224, 120);
+            sig.Lines.Add(new[] { new Point(10, 10), new Point(40, 30) });
+            UserAppSettings.Default.RouteId = 101;
+
+            Global.SendPickupToServer(id, 'Z', sig, returns);
+
+            byte[] r = Records()[0];
+            Assert.Equal((byte)Commands.HHPICKUP, r[3]);
+            Assert.Equal(101, BitConverter.ToInt32(r, 11));
+            byte[] bits = sig.SignatureBits;
+            Assert.Equal(bits, Tail(r, bits.Length));
+            Assert.Equal("R1\t2\tBOLT02\t\tSTOP 1002\t\t\t\t\t\t\tSAM\t\tPICKED UP\tY\t12\t\t\t2\t" +
+                "PU6001\t650.0\t80.0\t0.0\t3\t\t\t\t\t\t\t\t\t\t\t\t0.00\t\tN\tN\t0\t\t\t\tN\tN\t77003\tDAMAGED\tBOX\t0\t\t" +
+                "1\tTAILGATE\t0\b1\t48.0\t40.0\t36.0\t2\t1\t0\t3\t0.00\t3\t\t650.00\tLB\t0.0\t\t0.00\t\tSTEEL\t0\t" +
+                "PU7002\t0.0\t0.0\t0.0\t0\t\t\t\t\t\t\t\t\t\t\t\t0.00\t\tN\tN\t0\t\t\t\tN\tN\t0\t\t\t0\t\t" +
+                "0\t0\b0\t0\t0\t" +
+                "1\tPU6001\tEMPTIES\tPALLETS\t4\t",
+                Encoding.ASCII.GetString(r, 36, r.Length - 36 - bits.Length));
+        }
+
+        [Fact]
+        public void InsertNearTheEndOfTheBufferShiftsTheTail()
+        {
+            string path = Path.GetTempFileName();
+            using (FileUtil fu = new FileUtil(path, FileMode.Create))
+            {
+                fu.Add(new byte[9990]);
+                int slot = fu.AddDelim(string.Empty);
+                fu.Add("ABCDEFG");                  // 9998 of the 10000 bytes used
+                fu.Insert("12", slot);
+                Assert.Equal("12\tABCDEFG", Encoding.ASCII.GetString(fu.byteArray, 9990, 10));
+            }
+            File.Delete(path);
+        }
+
+        /// <summary>A pickup stop of route R1 as Client saves it, with its orders; returns the row id.</summary>
+        static int Stop(int stopId, params string[] orders)
+        {
+            SqlHelper sh = new SqlHelper();
+            sh.Add("route_num", "R1");
+            sh.Add("stop_id", stopId);
+            sh.Add("stop_type", "P");
+            sh.Add("name", "STOP " + stopId);
+            sh.Add("complete", false);
+            sh.Add("reqsignature", false);
+            SqlStmt s = new SqlStmt();
+            s.ExecuteNonQuery(sh.BuildInsert("INSERT INTO stops"));
+            int id = s.ExecuteScalar("SELECT id FROM stops WHERE stop_id = {0}", stopId);
+            foreach (string order in orders)
+            {
+                sh.Clear();
+                sh.Add("stop_id", id);
+                sh.Add("order_num", order);
+                s.ExecuteNonQuery(sh.BuildInsert("INSERT INTO orders"));
+            }
+            s.Close();
+            return id;
+        }
+
+        static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        static void Invoke(object o, string handler, object sender = null, EventArgs e = null)
+        {
+            o.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, new object[] { sender, e ?? EventArgs.Empty });
+        }
+
+        /// <summary>Picks the status by name, gives the signer SAM and one stroke.</summary>
+        static void Sign(Form frm, string status)
+        {
+            ComboBox cbo = Field<ComboBox>(frm, "cboStatus");
+            cbo.SelectedIndex = cbo.FindStringExact(status);
+            Field<ComboBox>(frm, "cboClarify").Text = "SAM";
+            Field<SignatureControl>(frm, "_signature").Lines.Add(new[] { new Point(10, 10), new Point(40, 30) });
+        }
+
+        /// <summary>
+        /// Runs the action; returns the caption of the message box it shows (closed at once), or
+        /// null when none shows.
+        /// </summary>
+        static string Shown(Action action)
+        {
+            string caption = null;
+            Timer t = new Timer();
+            t.Interval = 100;
+            t.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms)
+                {
+                    if (f.GetType().Name.Contains("MessageBox"))
+                    {
+                        caption = f.Text;
+                        f.Close();
+                        break;
+                    }
+                }
+            };
+            t.Start();
+            action();
+            t.Dispose();
+            return caption;
+        }
+
+        static string Complete(Form frm)
+        {
+            return Shown(() => Invoke(frm, "btnComplete_Click"));
+        }
+
+        /// <summary>Queued records with their wire length prefix, oldest first.</summary>
+        static List<byte[]> Records()
+        {
+            List<byte[]> l = new List<byte[]>();
+            FileUtil fu = FileUtil.NewFileUtil();
+            byte[] b;
+            int offset;
+            while (fu.NextRecordTrunc(out b, out offset, false))
+                l.Add(b);
+            fu.Close();
+            return l;
+        }
+
+        /// <summary>Each queued record as "command stop-type stop-id orders count".</summary>
+        static string[] Queued()
+        {
+            return Records().ConvertAll(r => string.Format("{0} {1} {2} orders {3}", (char)r[2], (char)r[15], BitConverter.ToInt32(r, 5),
+                Encoding.ASCII.GetString(r, 36, r.Length - 36).Split('\t')[18])).ToArray();
+        }
+
+        static byte[] Tail(byte[] b, int n)
+        {
+            byte[] t = new byte[n];
+            Array.Copy(b, b.Length - n, t, 0, n);
+            return t;
+        }
+    }
+}
