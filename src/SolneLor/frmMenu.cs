@@ -93,12 +93,12 @@ namespace SolneLor
                             _frmMain.gpsHandler.DiscoveryComplete +=new DiscoveryEventHandler(f1.handler_DiscoveryComplete);
                             _frmMain.gpsHandler.DiscoveryError +=new DiscoveryErrorHandler(f1.handler_DiscoveryError);
                             f1.ShowDialog();
-                            // Afterwards the handler is reset to the Service status and its parent
-                            // is cleared, undoing the Idle state set before the dialog opened.
+                            // Afterwards the handler connects again (to the device chosen, if any) and
+                            // its parent is cleared, undoing the Idle state set before the dialog opened.
                             _frmMain.gpsHandler.ParentForm = null;
                             _frmMain.gpsHandler.DiscoveryComplete -= new DiscoveryEventHandler(f1.handler_DiscoveryComplete);
                             _frmMain.gpsHandler.DiscoveryError -=new DiscoveryErrorHandler(f1.handler_DiscoveryError);
-                            _frmMain.gpsHandler.GPSStatus = GPSHandler.StatusFlags.Service;
+                            _frmMain.gpsHandler.GPSStatus = GPSHandler.StatusFlags.Connect;
                         }
                     }
                 }
