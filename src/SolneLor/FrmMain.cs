@@ -513,10 +513,11 @@ namespace SolneLor
 			bool startOK;
 			try
 			{
-				// The lock file is opened with FileShare.None and stays open until the form
-				// closes. A second copy of the app fails to open it and exits through the else
-				// branch.
+				// The lock file is opened with FileShare.None and locked (Mono enforces only the
+				// lock between processes), and stays so until the form closes. A second copy of
+				// the app fails to lock it and exits through the else branch.
 				onceFs = new FileStream(@"\program files\solnelor\lock.txt", FileMode.Create, FileAccess.Write, FileShare.None);
+				onceFs.Lock(0, 0);
 				startOK = true; 
 			}
 			catch 
