@@ -134,10 +134,8 @@ namespace NorleRio
             get { return Column2Left; }
             set
             {
-                // Listeners are raised before Column2Left changes, so a handler reading LeftColumn
-                // still sees the old width.
-                OnColumnWidthChanged(EventArgs.Empty);              // change noted prior to modifcation
                 Column2Left = value;
+                OnColumnWidthChanged(EventArgs.Empty);              // changes reported after change
                 this.Invalidate();                                  // refresh display per local settings
             }
         }
