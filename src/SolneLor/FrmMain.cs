@@ -859,7 +859,7 @@ namespace SolneLor
         distM = 10;
       if (distM != 0)
       {
-        for (int ix = 0; ix < latlongs.Count - 1; ix++)
+        for (int ix = 0; ix < latlongs.Count; ix++)
         {
           LatLongFlag latlong = latlongs[ix];
           double dist = NorleRio.globe.distance(Global.LastLatitude, Global.LastLongitude, latlong.lat, latlong.lon) / 1000.0;
