@@ -2031,12 +2031,9 @@ namespace SolneLor
     private void contextMenu_Popup(object sender, EventArgs e)
     {
       ListViewSP lsv = (ListViewSP)((ContextMenu)sender).SourceControl;
-      int multiplier = 1;
-      if (Screen.PrimaryScreen.Bounds.Height == 640)
-        multiplier = 2;
-      // Sends the tap position to SelectItem, shifted up 50 pixels, or 100 on the 640-pixel-high
-      // screen, so the item under the tap becomes selected before the menu acts on it.
-      lsv.SelectItem(Control.MousePosition.Y - 50 * multiplier);
+      // Sends the tap position, in the list's own coordinates, to SelectItem, so the item under
+      // the tap becomes selected before the menu acts on it.
+      lsv.SelectItem(lsv.PointToClient(Control.MousePosition).Y);
     }
 
     private void pnlAdHoc_GotFocus(object sender, System.EventArgs e)
@@ -2190,7 +2187,7 @@ namespace SolneLor
     {
       // A drag starts after 5 pixels of vertical movement from the point where the mouse went
       // down. The index is captured at that moment.
-      if (!draggingFrom && Math.Abs(e.Y - custY) > 5)
+      if (!draggingFrom && e.Button != MouseButtons.None && Math.Abs(e.Y - custY) > 5)
       {
         this.lstStopsAll.Refresh();
         dragIndexFrom = this.lstStopsAll.SelectedIndex;
@@ -2213,7 +2210,7 @@ namespace SolneLor
 
     private void lstStopsCons_MouseMove(object sender, MouseEventArgs e)
     {
-      if (!draggingTo && Math.Abs(custY - e.Y) > 5)
+      if (!draggingTo && e.Button != MouseButtons.None && Math.Abs(custY - e.Y) > 5)
       {
         this.lstStopsCons.Refresh();
         dragIndexTo = this.lstStopsCons.SelectedIndex;
@@ -2337,12 +2334,8 @@ namespace SolneLor
     private void mnuConsolidate_Popup(object sender, EventArgs e)
     {
       NorleRio.ListViewCust lsv = (NorleRio.ListViewCust)((ContextMenu)sender).SourceControl;
-      int multiplier = 1;
-      if (Screen.PrimaryScreen.Bounds.Height == 640)
-        multiplier = 2;
-      // Same as contextMenu_Popup, but with a 170-pixel offset, doubled on the 640-pixel-high
-      // screen.
-      lsv.SelectItem(Control.MousePosition.Y - 170 * multiplier);
+      // Same as contextMenu_Popup.
+      lsv.SelectItem(lsv.PointToClient(Control.MousePosition).Y);
     }
 
         private void lblRoute_KeyPress(object sender, KeyPressEventArgs e)
