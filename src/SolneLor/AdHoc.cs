@@ -93,7 +93,7 @@ namespace SolneLor
                         double vol = 0, wt = 0;
                         int pieces = 0;
                         SqlStmt stmt2 = new SqlStmt();
-                        stmt2.Execute("SELECT * FROM orders WHERE stop_id = " + stopId.ToString());
+                        stmt2.Execute("SELECT * FROM orders WHERE stop_id = " + stmt.fetchInt("id").ToString());
                         while(stmt2.Read()) {
                             vol += stmt2.fetchDouble("volume");
                             wt += stmt2.fetchDouble("weight");
@@ -120,7 +120,7 @@ namespace SolneLor
 
                 case 1:  // waiting for response
                     stmt = new SqlStmt();
-                    stmt.Execute("SELECT * FROM stops WHERE id = " + stopId.ToString());
+                    stmt.Execute("SELECT * FROM stops WHERE stop_id = " + stopId.ToString());
                     // Once the stop row is gone the panel goes back to looking for new pickups;
                     // until then the ring repeats each cycle.
                     if(!stmt.Read()) {
