@@ -715,6 +715,7 @@ namespace SolneLor
         }
         if (dlgRet == DialogResult.Cancel)
         {
+					tmrMain.Enabled = true;
 					return;
         }
       }
@@ -740,7 +741,7 @@ namespace SolneLor
             dlgRet = TI.ShowDialog();
           }
           if (dlgRet == DialogResult.Cancel)
-						return;
+						{ tmrMain.Enabled = true; return; }
         }
 
         // The log-off message is queued before PostLogout.cmd runs, so the script runs after the

@@ -142,6 +142,7 @@ namespace SolneLor
         {
             using (frmUnplanned f = new frmUnplanned())
             {
+                f.frmMain = _frmMain;
                 f.lblStopTimed.Text = DateTime.Now.ToString("HH:mm:ss");
                 f.ShowDialog();
                 if (f.DialogResult == DialogResult.OK)
