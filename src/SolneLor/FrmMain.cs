@@ -716,6 +716,7 @@ namespace SolneLor
         }
         if (dlgRet == DialogResult.Cancel)
         {
+					tmrMain.Enabled = true;
 					return;
         }
       }
@@ -741,7 +742,7 @@ namespace SolneLor
             dlgRet = TI.ShowDialog();
           }
           if (dlgRet == DialogResult.Cancel)
-						return;
+						{ tmrMain.Enabled = true; return; }
         }
 
         // The log-off message is queued before PostLogout.cmd runs, so the script runs after the
