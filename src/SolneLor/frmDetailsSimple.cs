@@ -673,6 +673,7 @@ namespace SolneLor
 			this.txtQty.TabIndex = 68;
 			this.txtQty.Text = "1";
 			this.txtQty.TextChanged += new System.EventHandler(this.txtLength_TextChanged);
+			this.txtQty.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtQty_KeyPress);
 			// 
 			// lblFootage
 			// 
@@ -769,6 +770,7 @@ namespace SolneLor
 			this.txtHeight.Size = new System.Drawing.Size(31, 21);
 			this.txtHeight.TabIndex = 67;
 			this.txtHeight.TextChanged += new System.EventHandler(this.txtLength_TextChanged);
+			this.txtHeight.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtLength_KeyPress);
 			// 
 			// txtWidth
 			// 
@@ -777,6 +779,7 @@ namespace SolneLor
 			this.txtWidth.Size = new System.Drawing.Size(31, 21);
 			this.txtWidth.TabIndex = 66;
 			this.txtWidth.TextChanged += new System.EventHandler(this.txtLength_TextChanged);
+			this.txtWidth.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtLength_KeyPress);
 			// 
 			// lblLWH
 			// 
@@ -793,6 +796,7 @@ namespace SolneLor
 			this.txtLength.Size = new System.Drawing.Size(31, 21);
 			this.txtLength.TabIndex = 65;
 			this.txtLength.TextChanged += new System.EventHandler(this.txtLength_TextChanged);
+			this.txtLength.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtLength_KeyPress);
 			// 
 			// chkDangerNo
 			// 
