@@ -1462,8 +1462,8 @@ namespace SolneLor
 
     /// <summary>
     /// A StopId of -2 opens the screen for the whole consolidated group, and -1 opens it with no
-    /// stop. The simple layout takes priority over the advanced one, and the default screen is used
-    /// when neither is set.
+    /// stop. The simple layout takes priority over the advanced one; with neither set, the pickup
+    /// screen (frmPickup, the same screen as frmPickupAdv) opens.
     /// </summary>
     private void ShowPickupScreen(int StopId, bool trailerPick)
     {
