@@ -21,8 +21,8 @@ tree does not define the format (GeoInfo is missing); GeoInfo must parse this on
 
 A route sent again leaves out stops completed ('S'/'Z') or cancelled and adds accepted ad hoc
 pickups; that progress starts over at a login after a log-off ('l') or on another route.
-'K' with fields LA<lat> and LO<lon> (or with no criteria: the last G/T position) lists customers
-nearest first, "dist" in km; other searches match the frmSearchList codes and sort by name.
+'K' with fields LA<lat> and LO<lon> (frmPickList: the handheld's last fix) lists customers nearest
+first, "dist" in km; other searches match the frmSearchList codes and sort by name.
 
 State (--state): state.json (handheld ids keyed by the serial of 'P', login, route progress, offers,
 ids given to handheld-made pickups, tracker assignments from 'X'); log/<handheld>.log, one entry per
@@ -453,7 +453,7 @@ def utc_now():
 def fresh_handheld(serial, tz):
     return {'serial': serial, 'tz': tz, 'driver': '', 'route': '', 'truck': '', 'trailer': '', 'trailer2': '',
             'logged_in': False, 'logged_out': True, 'route_pending': False, 'pending': [], 'completed': [],
-            'cancelled': [], 'accepted': {}, 'offers': {}, 'pickups': {}, 'sent_stops': [], 'pos': None,
+            'cancelled': [], 'accepted': {}, 'offers': {}, 'pickups': {}, 'sent_stops': [],
             'seen': [], 'last_M': 0}
 
 
@@ -576,12 +576,6 @@ def queued_effects(hid, hh, cmd, ver, p):
         sid = struct.unpack('<i', p[1:5])[0]
         if sid > 0 and sid not in hh['completed']:
             hh['completed'].append(sid)
-    elif cmd == 'G' and len(p) >= 30:
-        last = 17 if len(p) < 44 else len(p) - 13      # lon, lat of the last fix (first: P+17; k-th: +1)
-        lon, lat = struct.unpack('<ff', p[last:last + 8])
-        hh['pos'] = [lat, lon]
-    elif cmd == 'T' and len(p) >= 15:
-        hh['pos'] = list(struct.unpack('<ff', p[7:15]))
     elif cmd == 'l':
         hh.update(logged_in=False, logged_out=True, route_pending=False)
     elif cmd == 't':
@@ -595,9 +589,8 @@ def km(a, b):
 
 
 def search(hh, q):
-    """'K': "<page>\t<CC><value>..." (codes from frmSearchList: AC CO NA A1 A2 CI PR PO PH; LA/LO = a
-    position). With a position, or with no criteria at all (pick list near the truck), nearest
-    first from LA/LO or the handheld's last reported position; else by name. CR between rows."""
+    """'K': "<page>\t<CC><value>..." (codes from frmSearchList: AC CO NA A1 A2 CI PR PO PH; LA/LO = the
+    position frmPickList sends). With a position nearest first, else by name. CR between rows."""
     f = q.split('\t')
     page = int(f[0]) if f[0].strip().isdigit() else 1
     crit = {x[:2].upper(): x[2:].strip() for x in f[1:] if len(x) > 2}
@@ -608,8 +601,6 @@ def search(hh, q):
         pos = (float(crit.pop('LA')), float(crit.pop('LO')))
     except (KeyError, ValueError):
         crit.pop('LA', None), crit.pop('LO', None)
-    if pos is None and not crit and hh.get('pos'):
-        pos = tuple(hh['pos'])
     rows = [c for c in data('customers.json')
             if all(v.upper() in str(c.get(cols.get(k, ''), '')).upper() for k, v in crit.items() if k in cols)]
     if pos:
