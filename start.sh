@@ -8,7 +8,8 @@ app="/program files/solnelor"
 disp=":${SOLNELOR_DISPLAY:-99}"
 
 dotnet build "$here/src/SolneLor.csproj" -nologo -v q
-mkdir -p "$app" "/My Documents" "/my documents/my pictures"
+mkdir -p "$app" "/My Documents" "/my documents/my pictures" /Windows/Startup
+cp "$here/stubs/scripts/commloader.sh" /Windows/Startup/CommLoader.exe
 # Provisioning: the program and its reference lists; settings the driver changed are kept.
 (cd "$here/src/bin/Debug/net48" && for f in *; do
     case "$f" in provision.config|SolneLor.exe.config) [ -e "$app/$f" ] && continue ;; esac
