@@ -14,33 +14,24 @@ namespace SolneLor.Tests
     /// Completing stops through the forms' own Complete buttons: deliveries (J6), start and end of
     /// day (J10), trailer pick and drop (J11); the 'S' record they queue and what Complete refuses.
     /// </summary>
-    public class DeliveryTests : IDisposable
+    public class DeliveryTests : TestBase
     {
         readonly Form owner = new Form();
         readonly Client client;
 
         public DeliveryTests()
         {
-            TestEnv.Start();
-            if (new SqlStmt().ExecuteScalar("SELECT COUNT(*) FROM rescodes") == 0)
-            {
-                // The status codes shipped with the program, imported by its own splash.
-                File.Copy(Path.Combine(TestEnv.RepoRoot, "src/inbox/rescodes.txt"), TestEnv.Inbox + "rescodes.txt");
-                using (frmSplash splash = new frmSplash())
-                    splash.ShowDialog();
-            }
-            DbFunc.DoSQL("DELETE FROM stops");
-            DbFunc.DoSQL("DELETE FROM orders");
-            File.Delete(Global.SendFileName("data.txt"));
+            TestEnv.Shipped("rescodes");       // the status codes
             UserAppSettings.Default.RouteNumber = "R1";
             UserAppSettings.Default.TrailerNumber = "TR5";
             UserAppSettings.Default.TrailerNumber2 = "TR8";
             client = new Client(null, new GetPickups(), new AdHoc(new Panel(), new TabControl()), new GPSHandler(), owner);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             owner.Dispose();
+            base.Dispose();
         }
 
         [Fact]
@@ -53,7 +44,7 @@ namespace SolneLor.Tests
                 frm.client = client;
                 frm.StopId = id;
                 frm.Show();
-                OrderInfo o = (OrderInfo)Field<System.Collections.ArrayList>(frm, "orders")[0];
+                OrderInfo o = (OrderInfo)Ui.Field<System.Collections.ArrayList>(frm, "orders")[0];
                 o.Damage = "DAMAGED";           // as frmOSD leaves it
                 Sign(frm, "cboClarify", "DELIVERED");
                 Assert.Null(Complete(frm));
@@ -85,7 +76,7 @@ namespace SolneLor.Tests
                     new ListViewItemCust(a, 1, "A", ViewStopType.Delivery, false, false, new[] { "ORD5001" }),
                     new ListViewItemCust(b, 5, "B", ViewStopType.Delivery, false, false, new[] { "ORD5003" }) };
                 frm.Show();
-                Assert.Equal(2, Field<ListView>(frm, "lstOrders").Items.Count);
+                Assert.Equal(2, Ui.Field<ListView>(frm, "lstOrders").Items.Count);
                 Sign(frm, "cboClarify", "DELIVERED");
                 Assert.Null(Complete(frm));
             }
@@ -105,7 +96,7 @@ namespace SolneLor.Tests
                     frm.StopId = id;
                     frm.StopType = type;
                     frm.Show();
-                    Field<ComboBox>(frm, "cboStatus").SelectedIndex = 0;
+                    Ui.Field<ComboBox>(frm, "cboStatus").SelectedIndex = 0;
                     Assert.Null(Complete(frm));
                 }
             }
@@ -124,7 +115,7 @@ namespace SolneLor.Tests
                     frm.StopId = id;
                     frm.StopType = type;
                     frm.Show();
-                    Field<ComboBox>(frm, "cboStatus").SelectedIndex = 0;
+                    Ui.Field<ComboBox>(frm, "cboStatus").SelectedIndex = 0;
                     Assert.Null(Complete(frm));
                 }
             }
@@ -149,8 +140,8 @@ namespace SolneLor.Tests
                 frm.StopId = id;
                 frm.Show();
                 Assert.Equal("Select Status", Complete(frm));
-                Field<ComboBox>(frm, "cboStatus").SelectedIndex = 0;       // DELIVERED asks for a signature
-                Field<ComboBox>(frm, "cboClarify").Text = "MARY";
+                Ui.Field<ComboBox>(frm, "cboStatus").SelectedIndex = 0;       // DELIVERED asks for a signature
+                Ui.Field<ComboBox>(frm, "cboClarify").Text = "MARY";
                 Assert.Equal("Please complete", Complete(frm));
             }
             using (frmDelivery frm = new frmDelivery())
@@ -158,7 +149,7 @@ namespace SolneLor.Tests
                 frm.client = client;
                 frm.StopId = signed;
                 frm.Show();
-                Field<ComboBox>(frm, "cboStatus").SelectedIndex = 1;       // REFUSED does not, the stop does
+                Ui.Field<ComboBox>(frm, "cboStatus").SelectedIndex = 1;       // REFUSED does not, the stop does
                 Assert.Equal("Please complete", Complete(frm));
             }
             Assert.Equal(0, new SqlStmt().ExecuteScalar("SELECT COUNT(*) FROM stops WHERE complete = 1"));
@@ -180,7 +171,7 @@ namespace SolneLor.Tests
 
             Global.SendDeliveryToServer(id, 'S', sig, returns);
 
-            byte[] r = Records()[0];
+            byte[] r = Ui.Records()[0];
             Assert.Equal((byte)'S', r[2]);
             Assert.Equal((byte)Commands.HHDELIVERY, r[3]);
             Assert.Equal(1001, BitConverter.ToInt32(r, 5));
@@ -221,18 +212,13 @@ namespace SolneLor.Tests
             return id;
         }
 
-        static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
         /// <summary>Picks the status by name, gives the signer MARY and one stroke.</summary>
         static void Sign(Form frm, string clarify, string status)
         {
-            ComboBox cbo = Field<ComboBox>(frm, "cboStatus");
+            ComboBox cbo = Ui.Field<ComboBox>(frm, "cboStatus");
             cbo.SelectedIndex = cbo.FindStringExact(status);
-            Field<ComboBox>(frm, clarify).Text = "MARY";
-            Field<SignatureControl>(frm, "_signature").Lines.Add(new[] { new Point(10, 10), new Point(40, 30) });
+            Ui.Field<ComboBox>(frm, clarify).Text = "MARY";
+            Ui.Field<SignatureControl>(frm, "_signature").Lines.Add(new[] { new Point(10, 10), new Point(40, 30) });
         }
 
         /// <summary>
@@ -241,44 +227,13 @@ namespace SolneLor.Tests
         /// </summary>
         static string Complete(Form frm)
         {
-            string caption = null;
-            Timer t = new Timer();
-            t.Interval = 100;
-            t.Tick += delegate
-            {
-                foreach (Form f in Application.OpenForms)
-                {
-                    if (f.GetType().Name.Contains("MessageBox"))
-                    {
-                        caption = f.Text;
-                        f.Close();
-                        break;
-                    }
-                }
-            };
-            t.Start();
-            frm.GetType().GetMethod("btnComplete_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(frm, new object[] { null, EventArgs.Empty });
-            t.Dispose();
-            return caption;
-        }
-
-        /// <summary>Queued records with their wire length prefix, oldest first.</summary>
-        static List<byte[]> Records()
-        {
-            List<byte[]> l = new List<byte[]>();
-            FileUtil fu = FileUtil.NewFileUtil();
-            byte[] b;
-            int offset;
-            while (fu.NextRecordTrunc(out b, out offset, false))
-                l.Add(b);
-            fu.Close();
-            return l;
+            return Ui.Shown(() => Ui.Invoke(frm, "btnComplete_Click"));
         }
 
         /// <summary>Each queued record as "command stop-type stop-id".</summary>
         static string[] Queued()
         {
-            return Records().ConvertAll(r => string.Format("{0} {1} {2}", (char)r[2], (char)r[15], BitConverter.ToInt32(r, 5))).ToArray();
+            return Ui.Records().ConvertAll(r => string.Format("{0} {1} {2}", (char)r[2], (char)r[15], BitConverter.ToInt32(r, 5))).ToArray();
         }
 
         static byte[] Tail(byte[] b, int n)

@@ -17,14 +17,13 @@ namespace SolneLor.Tests
     /// GPS tracking from the own GPS (J18), the Bluetooth tracker, GPS Setup and truck change (J19),
     /// unplanned stops and wait notices (J17), and the rules they rest on.
     /// </summary>
-    public class GpsTests : IDisposable
+    public class GpsTests : TestBase
     {
         const string AcmeFence = "43.4462,-79.669;43.4462,-79.6664;43.4442,-79.6664;43.4442,-79.669";
         readonly Form parent = new Form();
         readonly TestHandler handler = new TestHandler();
         readonly Client client;
         readonly string dir = Path.Combine(Path.GetTempPath(), "gps-tests");
-        readonly bool loggedIn;
 
         /// <summary>GPSHandler with a way to hand it a fix as the GPS driver's event does.</summary>
         class TestHandler : GPSHandler
@@ -34,13 +33,9 @@ namespace SolneLor.Tests
 
         public GpsTests()
         {
-            TestEnv.Start();
             Directory.CreateDirectory(dir);
             IntPtr h = parent.Handle;   // the client posts status changes to it
             client = new Client(null, new GetPickups(), new AdHoc(new Panel(), new TabControl()), handler, parent);
-            File.Delete(Global.SendFileName("data.txt"));
-            File.Delete(Global.SendFileName("hpdata.txt"));
-            loggedIn = UserAppSettings.Default.LoggedIn;
             UserAppSettings.Default.LoggedIn = true;
             UserAppSettings.Default.RouteId = 101;
             UserAppSettings.Default.TruckNumber = "T22";
@@ -48,14 +43,11 @@ namespace SolneLor.Tests
             Global.GPSCheck = 1;
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             handler.Close(false);
             parent.Dispose();
-            UserAppSettings.Default.LoggedIn = loggedIn;
-            ProvisionSettings.Default.RemoveKey("GeoFenceTolerance");
-            ProvisionSettings.Default.RemoveKey("GPSIdle");
-            Global.GPSCheck = 5;
+            base.Dispose();
         }
 
         [Fact]
@@ -83,12 +75,12 @@ namespace SolneLor.Tests
             GeoInfo gi = handler.FindGeoInfo(1001);
 
             handler.Open(true, client);
-            Assert.True(WaitFor(() => gi.AtStop, 5));
-            Assert.True(WaitFor(() => !gi.AtStop, 20));
+            Assert.True(TestEnv.Until(() => gi.AtStop, 5));
+            Assert.True(TestEnv.Until(() => !gi.AtStop, 20));
             handler.Close(false);
             handler.FlushGPSData();
 
-            List<byte[]> recs = Outbox(false);
+            List<byte[]> recs = Ui.Records(false);
             List<string> notices = recs.FindAll(r => r[2] == 'n').ConvertAll(r => BitConverter.ToInt32(r, 7) + ":" + r[11]);
             Assert.Equal(new[] { "1001:1", "1001:2", "1001:5" }, notices);
             byte[] g = recs.Find(r => r[2] == 'G');
@@ -109,7 +101,7 @@ namespace SolneLor.Tests
                 handler.Fix(Position(t0.AddSeconds(i), 43.5 + north[i], -79.5, 20, heading[i]));
             handler.FlushGPSData();
 
-            byte[] g = Outbox(false).Find(r => r[2] == 'G');
+            byte[] g = Ui.Records(false).Find(r => r[2] == 'G');
             Assert.Equal(4 + 30 + 2 * 14, g.Length);                    // kept: 150 m, the turn, idle
             Assert.Equal(101, BitConverter.ToInt32(g, 4 + 3));
             Assert.Equal(t0.AddSeconds(2), FileUtil.GetDateTime(g, 4 + 7));
@@ -131,13 +123,12 @@ namespace SolneLor.Tests
                 Record(t.AddSeconds(50), 43.7f, -79.7f, 1237f, 180, 0));
             Devices("00:A0:96:12:AB:01\tT30 tracker\t127.0.0.1:" + ((IPEndPoint)tracker.LocalEndpoint).Port);
 
-            Call(client, "ProcessLogin", Encoding.ASCII.GetBytes("LY" + t.ToString("yyyyMMddHHmmss") + "0x00A09612AB01"));
+            Ui.Call(client, "ProcessLogin", Encoding.ASCII.GetBytes("LY" + t.ToString("yyyyMMddHHmmss") + "0x00A09612AB01"));
             Assert.False(handler.UsingInternalGPS);
-            Assert.True(WaitFor(() => handler.newData, 15));
+            Assert.True(TestEnv.Until(() => handler.newData, 15));
             handler.Close(false);
-            tracker.Stop();
 
-            byte[] g = Outbox(false).Find(r => r[2] == 'G');
+            byte[] g = Ui.Records(false).Find(r => r[2] == 'G');
             Assert.Equal(4 + 7 + 23 + 14, g.Length);
             Assert.Equal(t.AddSeconds(20).ToString("s"), FileUtil.GetDateTime(g, 4 + 7).ToString("s"));
             Assert.Equal(1234.5f, BitConverter.ToSingle(g, 4 + 13));
@@ -161,9 +152,9 @@ namespace SolneLor.Tests
                 handler.ParentForm = f;
                 handler.GPSStatus = GPSHandler.StatusFlags.Idle;
                 handler.DiscoveryComplete += new DiscoveryEventHandler(f.handler_DiscoveryComplete);
-                Call(f, "btnDiscover_Click", null, EventArgs.Empty);
-                ListBox list = (ListBox)Field(f, "deviceList");
-                Assert.True(WaitFor(() => { Application.DoEvents(); return list.Items.Count == 2; }, 10));
+                Ui.Invoke(f, "btnDiscover_Click");
+                ListBox list = (ListBox)Ui.Field(f, "deviceList");
+                Assert.True(TestEnv.Until(() => list.Items.Count == 2));
 
                 list.SelectedIndex = 1;
                 System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer();
@@ -173,7 +164,7 @@ namespace SolneLor.Tests
                         if (o.Visible) { o.Close(); break; }
                 };
                 closer.Start();
-                Call(f, "btnSend_Click", null, EventArgs.Empty);
+                Ui.Invoke(f, "btnSend_Click");
                 closer.Stop();
             }
             Assert.Equal("X" + (char)18 + "0x00A09612AB02T22", Encoding.ASCII.GetString(Priority(), 2, 2) + Encoding.ASCII.GetString(Priority(), 7, 17));
@@ -188,7 +179,7 @@ namespace SolneLor.Tests
             handler.SetAddress("0x00A09612AB01");
             handler.GPSStatus = GPSHandler.StatusFlags.Discovery;
             handler.Open(false, client);
-            Assert.True(WaitFor(() => Priority() != null, 10));
+            Assert.True(TestEnv.Until(() => Priority() != null, 10));
             Assert.Equal("N0x00A09612AB02", Encoding.ASCII.GetString(Priority(), 2, 1) + Encoding.ASCII.GetString(Priority(), 7, 14));
 
             handler.SaveTrucks(Encoding.ASCII.GetBytes("NT31\t0x00A09612AB02\tT22\t0x00A09612AB03"));
@@ -198,16 +189,16 @@ namespace SolneLor.Tests
                 // what the main timer does with the trucks found
                 frm.gpsHandler = handler;
                 frm._client = client;
-                frmBTNotify prompt = (frmBTNotify)Field(frm, "frmbtnotify");
+                frmBTNotify prompt = (frmBTNotify)Ui.Field(frm, "frmbtnotify");
                 prompt.gpsHandler = handler;
                 foreach (TruckInfo ti in handler.truckInfo)
                     prompt.lstTrucks.Items.Add(ti);
                 prompt.lstTrucks.SelectedIndex = 0;
-                Call(prompt, "btnSelect_Click", null, EventArgs.Empty);
+                Ui.Invoke(prompt, "btnSelect_Click");
             }
             Assert.Equal("T31", UserAppSettings.Default.TruckNumber);
             Assert.Equal("00.A0.96.12.AB.02", UserAppSettings.Default.BTAddress);
-            byte[] t = Outbox(true).Find(r => r[2] == 't');
+            byte[] t = Ui.Records(true).Find(r => r[2] == 't');
             Assert.Equal("T31", Encoding.ASCII.GetString(t, 7, t.Length - 7));
         }
 
@@ -216,8 +207,6 @@ namespace SolneLor.Tests
         {
             DateTime t0 = DateTime.UtcNow.AddMinutes(-10);
             unplan u = Global._unplan;
-            u.unplanData.Clear();
-            u.RealStopFlag = false;
             u.Reset(new LatLong(43.52, -79.78, t0));
             Assert.False(u.Stopped(Positions(new LatLong(43.5202, -79.78, t0.AddMinutes(4)))));
             Assert.False(u.StoppedFlag);
@@ -225,7 +214,7 @@ namespace SolneLor.Tests
             Assert.True(u.StoppedFlag);
             Assert.True(u.Stopped(Positions(new LatLong(43.5300, -79.78, t0.AddMinutes(7)))));
 
-            byte[] rec = Outbox(false).Find(r => r[2] == 'U');
+            byte[] rec = Ui.Records(false).Find(r => r[2] == 'U');
             Assert.Equal(255, rec[4 + 3]);
             Assert.Equal(43.5203f, BitConverter.ToSingle(rec, 4 + 8));
             Assert.Equal(t0.ToString("s"), FileUtil.GetDateTime(rec, 4 + 22).ToString("s"));
@@ -244,12 +233,11 @@ namespace SolneLor.Tests
                 f.RefreshUnplanned();
                 f.cboReason.SelectedIndex = 0;
                 f.txtComments.Text = "KEYS";
-                Call(f, "btnDone_Click", null, EventArgs.Empty);
+                Ui.Invoke(f, "btnDone_Click");
             }
-            rec = Outbox(false).Find(r => r[2] == 'u');
+            rec = Ui.Records(false).Find(r => r[2] == 'u');
             Assert.Equal(0, rec[4 + 3]);
             Assert.Equal("KEYS", Encoding.ASCII.GetString(rec, 4 + 10, 4));
-            u.unplanData.Clear();
         }
 
         [Fact]
@@ -264,25 +252,14 @@ namespace SolneLor.Tests
             s.Execute("SELECT id FROM stops WHERE stop_id = 777001");
             s.Read();
             unplan u = Global._unplan;
-            u.ArrivedStops.Clear();
             u.ArrivedStops.Add(s.fetchInt("id"));
             s.Close();
             u.ArrivedName = "Acme";
             u.ArrivedFlag = true;
-            typeof(unplan).GetField("_ArrivedSpan", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(u, TimeSpan.FromTicks(DateTime.UtcNow.AddMinutes(-31).Ticks));
-            try
-            {
-                u.HandleWaitTime();
-                u.HandleWaitTime();
-            }
-            finally
-            {
-                u.ArrivedFlag = false;
-                u.ArrivedStops.Clear();
-                DbFunc.DoSQL("DELETE FROM stops WHERE stop_id = 777001");
-            }
-            List<byte[]> notices = Outbox(false).FindAll(r => r[2] == 'n');
+            Ui.Set(u, "_ArrivedSpan", TimeSpan.FromTicks(DateTime.UtcNow.AddMinutes(-31).Ticks));
+            u.HandleWaitTime();
+            u.HandleWaitTime();
+            List<byte[]> notices = Ui.Records(false).FindAll(r => r[2] == 'n');
             Assert.Single(notices);
             Assert.Equal(777001, BitConverter.ToInt32(notices[0], 7));
             Assert.Equal(3, notices[0][11]);
@@ -290,46 +267,10 @@ namespace SolneLor.Tests
 
         // ---- helpers
 
-        static bool WaitFor(Func<bool> done, int seconds)
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!done())
-            {
-                if (DateTime.Now > end)
-                    return false;
-                Thread.Sleep(100);
-            }
-            return true;
-        }
-
-        static object Call(object o, string method, params object[] args)
-        {
-            return o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
-        }
-
-        static object Field(object o, string name)
-        {
-            return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(o);
-        }
-
         /// <summary>The priority message the client holds for sending, or null.</summary>
         byte[] Priority()
         {
-            return (byte[])Field(client, "_pbuf");
-        }
-
-        /// <summary>Takes every record out of the outbox: length, command, version, payload.</summary>
-        static List<byte[]> Outbox(bool highPriority)
-        {
-            List<byte[]> list = new List<byte[]>();
-            FileUtil fu = FileUtil.NewFileUtil(highPriority);
-            byte[] b;
-            int offset;
-            while (fu.NextRecord(out b, out offset))
-                list.Add(b);
-            fu.Close();
-            File.Delete(Global.SendFileName(highPriority ? "hpdata.txt" : "data.txt"));
-            return list;
+            return (byte[])Ui.Field(client, "_pbuf");
         }
 
         static TList<LatLong> Positions(LatLong l)
@@ -381,6 +322,7 @@ namespace SolneLor.Tests
         {
             TcpListener l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
+            TestEnv.AtEnd(l.Stop);
             Thread th = new Thread(delegate() {
                 try
                 {

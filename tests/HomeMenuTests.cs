@@ -7,15 +7,17 @@ using Xunit;
 
 namespace SolneLor.Tests
 {
-    public class HomeMenuTests
+    public class HomeMenuTests : TestBase
     {
         [Fact]
         public void SettingsBehindThePasswordSaveTheRingTonePickedInFileOpen()
         {
-            TestEnv.Start();
             string tone = @"\program files\solnelor\ring.wav";
             File.WriteAllText(tone, "RIFF");
             ProvisionSettings.Default.RingTone = @"\program files\solnelor\old.wav";
+            string config = Path.GetDirectoryName(typeof(ProvisionSettings).Assembly.Location) + @"\provision.config";
+            byte[] before = File.ReadAllBytes(config);
+            TestEnv.AtEnd(() => File.WriteAllBytes(config, before));
             using (frmMenu menu = new frmMenu())
             using (new Ui.Driver(
                 Ui.Step("frmMenu", f => Ui.Invoke(f, "btnSettings_Click")),
@@ -31,7 +33,6 @@ namespace SolneLor.Tests
                 Ui.Step("frmMenu", f => f.DialogResult = DialogResult.OK)))
                 menu.ShowDialog();
 
-            string config = Path.GetDirectoryName(typeof(ProvisionSettings).Assembly.Location) + @"\provision.config";
             Assert.Equal(tone, new ProvisionSettings(config).RingTone);
         }
 
@@ -50,8 +51,6 @@ namespace SolneLor.Tests
         [Fact]
         public void CancelledStopAndUnsentMailShowANoticeAndDismissingClearsItsBit()
         {
-            TestEnv.Start();
-            UserAppSettings.Default.LoggedIn = false;
             using (FrmMain main = Ui.NewMain())
             {
                 frmNotice notice = (frmNotice)Ui.Field(main, "frmnotice");
@@ -81,14 +80,12 @@ namespace SolneLor.Tests
                 Assert.Equal("Send Mail Failure!", notice.lblHeading.Text);
                 Ui.Invoke(notice, "btnOk_Click");
                 Assert.Equal(0, main.SetNotificationBits);
-                Directory.Delete(outbox, true);
             }
         }
 
         [Fact]
         public void PanicQueuesAnAlertMailInTheHighPriorityQueue()
         {
-            TestEnv.Start();
             UserAppSettings.Default.TruckNumber = "T22";
             UserAppSettings.Default.DriverName = "JOE";
             using (FrmMain main = Ui.NewMain())
@@ -110,7 +107,6 @@ namespace SolneLor.Tests
 
         static void Delays()
         {
-            TestEnv.Start();
             File.WriteAllText(TestEnv.Inbox + "delay.txt", "N\tTRAFFIC\nN\tWEATHER\n");
             using (frmSplash splash = new frmSplash())
                 splash.ShowDialog();
@@ -177,7 +173,6 @@ namespace SolneLor.Tests
                 Assert.False(u.Visible);
                 Assert.Equal(0, main.SetNotificationBits);
             }
-            UserAppSettings.Default.LoggedIn = false;
             // 'u' v4: blk, i16 handheld, reason index, dt6 of the detected stop, comment
             byte[] r = Ui.Records(false)[0];
             Assert.Equal(new byte[] { (byte)'u', 4 }, new byte[] { r[2], r[3] });

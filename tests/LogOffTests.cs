@@ -10,7 +10,7 @@ using Xunit;
 
 namespace SolneLor.Tests
 {
-    public class LogOffTests
+    public class LogOffTests : TestBase
     {
         static readonly Point[] Stroke = { new Point(10, 10), new Point(40, 25), new Point(200, 30) };
 
@@ -29,7 +29,6 @@ namespace SolneLor.Tests
         [Fact]
         public void LogOutFromHomeQueuesPostTripLogOffAndSummaryThenShowsLoginWithPreTripPending()
         {
-            TestEnv.Start();
             File.WriteAllText(TestEnv.Inbox + "posttrip.txt", "BRAKES,1,0\nLIGHTS,4,0\n");
             ProvisionSettings.Default.PostTripInspection = "posttrip.txt";
             ProvisionSettings.Default.PreTripInspection = "pretrip.txt";
@@ -49,78 +48,66 @@ namespace SolneLor.Tests
             UserAppSettings.Default.RouteId = 101;
             UserAppSettings.Default.LoggedIn = true;
             UserAppSettings.Default.LoggedOut = false;
-            try
+            using (FrmMain main = Ui.NewMain())
             {
-                using (FrmMain main = Ui.NewMain())
-                {
-                    Ui.Set(main, "AllStopsComplete", false);
-                    using (new Ui.Driver(
-                        Ui.Step("frmMenu", f => Ui.Invoke(f, "btnLogOut_Click")),
-                        Ui.Step("MessageBoxForm", f => f.DialogResult = DialogResult.Yes),
-                        Ui.Step("frmLogReason", f => { ((frmLogReason)f).txtReason.Text = "TRUCK BROKE DOWN"; Ui.Invoke(f, "btnOk_Click"); }),
-                        Ui.Step("frmTripInspection", f =>
-                        {
-                            foreach (Control c in ((Panel)Ui.Field(f, "pnlMain")).Controls)
-                                if (c.Text == "BRAKES")
-                                    ((CheckButton)c).Checked = true;
-                            Sign(f);
-                            Ui.Invoke(f, "btnConfirm_Click");
-                        }),
-                        Ui.Step("frmSummary", f => { Sign(f); Ui.Invoke(f, "btnAccept_Click"); }),
-                        Ui.Step("frmLogin", f => f.DialogResult = DialogResult.OK)))
-                        Ui.Invoke(main, "menuItem2_Click_1");
+                Ui.Set(main, "AllStopsComplete", false);
+                using (new Ui.Driver(
+                    Ui.Step("frmMenu", f => Ui.Invoke(f, "btnLogOut_Click")),
+                    Ui.Step("MessageBoxForm", f => f.DialogResult = DialogResult.Yes),
+                    Ui.Step("frmLogReason", f => { ((frmLogReason)f).txtReason.Text = "TRUCK BROKE DOWN"; Ui.Invoke(f, "btnOk_Click"); }),
+                    Ui.Step("frmTripInspection", f =>
+                    {
+                        foreach (Control c in ((Panel)Ui.Field(f, "pnlMain")).Controls)
+                            if (c.Text == "BRAKES")
+                                ((CheckButton)c).Checked = true;
+                        Sign(f);
+                        Ui.Invoke(f, "btnConfirm_Click");
+                    }),
+                    Ui.Step("frmSummary", f => { Sign(f); Ui.Invoke(f, "btnAccept_Click"); }),
+                    Ui.Step("frmLogin", f => f.DialogResult = DialogResult.OK)))
+                    Ui.Invoke(main, "menuItem2_Click_1");
 
-                    Assert.True(main.PreTripFlag);
-                    Assert.True(((Timer)Ui.Field(main, "tmrMain")).Enabled);
-                }
-                Assert.False(UserAppSettings.Default.LoggedIn);
-                Assert.False(UserAppSettings.Default.RouteLoggedIn);
-                Assert.True(UserAppSettings.Default.LoggedOut);
-                Assert.True(File.Exists(Path.Combine(scripts, "ran.txt")));
-
-                // 'l': length, 'l', 11, handheld (blk, i16), 'Y', reason
-                byte[] l = Ui.Records(true)[0];
-                Assert.Equal((byte)'l', l[2]);
-                Assert.Equal(11, l[3]);
-                Assert.Equal(7, BitConverter.ToInt16(l, 5));
-                Assert.Equal("YTRUCK BROKE DOWN", Encoding.ASCII.GetString(l, 7, l.Length - 7));
-
-                List<byte[]> data = Ui.Records(false);
-                Assert.Equal(2, data.Count);
-                // 'J' v8: blk, i16 handheld, i32 route, dt6 UTC, tab-separated text, signature to the end
-                byte[] j = data[0];
-                Assert.Equal(new byte[] { (byte)'J', 8 }, new byte[] { j[2], j[3] });
-                Assert.Equal(7, BitConverter.ToInt16(j, 5));
-                Assert.Equal(101, BitConverter.ToInt32(j, 7));
-                Assert.True((DateTime.UtcNow - FileUtil.GetDateTime(j, 11)).TotalMinutes < 2);
-                string text = "N\tJOE\tT22\tTR5\t\t2\tBRAKES\t1\tY\tY\tLIGHTS\t4\tY\tN\t";
-                Assert.Equal(text, Encoding.ASCII.GetString(j, 17, text.Length));
-                AssertSignature(j, 17 + text.Length);
-                // 'D' v9: blk, i16 handheld, 1 = accepted, login and end dt6, counts, route at 38,
-                // comment, 9, signature
-                byte[] d = data[1];
-                Assert.Equal(new byte[] { (byte)'D', 9 }, new byte[] { d[2], d[3] });
-                Assert.Equal(7, BitConverter.ToInt16(d, 5));
-                Assert.Equal(1, d[7]);
-                Assert.Equal(0, BitConverter.ToInt16(d, 4 + 20));
-                Assert.Equal(101, BitConverter.ToInt32(d, 4 + 38));
-                Assert.Equal(9, d[4 + 42]);
-                AssertSignature(d, 4 + 43);
+                Assert.True(main.PreTripFlag);
+                Assert.True(((Timer)Ui.Field(main, "tmrMain")).Enabled);
             }
-            finally
-            {
-                ProvisionSettings.Default.PostTripInspection = string.Empty;
-                ProvisionSettings.Default.PreTripInspection = string.Empty;
-                ProvisionSettings.Default["AllowIncompleteLogOut"] = "0";
-                ProvisionSettings.Default["DriverSummary"] = "false";
-                ProvisionSettings.Default["ScriptFolder"] = @"\program files\solnelor";
-            }
+            Assert.False(UserAppSettings.Default.LoggedIn);
+            Assert.False(UserAppSettings.Default.RouteLoggedIn);
+            Assert.True(UserAppSettings.Default.LoggedOut);
+            Assert.True(File.Exists(Path.Combine(scripts, "ran.txt")));
+
+            // 'l': length, 'l', 11, handheld (blk, i16), 'Y', reason
+            byte[] l = Ui.Records(true)[0];
+            Assert.Equal((byte)'l', l[2]);
+            Assert.Equal(11, l[3]);
+            Assert.Equal(7, BitConverter.ToInt16(l, 5));
+            Assert.Equal("YTRUCK BROKE DOWN", Encoding.ASCII.GetString(l, 7, l.Length - 7));
+
+            List<byte[]> data = Ui.Records(false);
+            Assert.Equal(2, data.Count);
+            // 'J' v8: blk, i16 handheld, i32 route, dt6 UTC, tab-separated text, signature to the end
+            byte[] j = data[0];
+            Assert.Equal(new byte[] { (byte)'J', 8 }, new byte[] { j[2], j[3] });
+            Assert.Equal(7, BitConverter.ToInt16(j, 5));
+            Assert.Equal(101, BitConverter.ToInt32(j, 7));
+            Assert.True((DateTime.UtcNow - FileUtil.GetDateTime(j, 11)).TotalMinutes < 2);
+            string text = "N\tJOE\tT22\tTR5\t\t2\tBRAKES\t1\tY\tY\tLIGHTS\t4\tY\tN\t";
+            Assert.Equal(text, Encoding.ASCII.GetString(j, 17, text.Length));
+            AssertSignature(j, 17 + text.Length);
+            // 'D' v9: blk, i16 handheld, 1 = accepted, login and end dt6, counts, route at 38,
+            // comment, 9, signature
+            byte[] d = data[1];
+            Assert.Equal(new byte[] { (byte)'D', 9 }, new byte[] { d[2], d[3] });
+            Assert.Equal(7, BitConverter.ToInt16(d, 5));
+            Assert.Equal(1, d[7]);
+            Assert.Equal(0, BitConverter.ToInt16(d, 4 + 20));
+            Assert.Equal(101, BitConverter.ToInt32(d, 4 + 38));
+            Assert.Equal(9, d[4 + 42]);
+            AssertSignature(d, 4 + 43);
         }
 
         [Fact]
         public void ReasonIsAskedOnlyAtSettingTwoWithOpenStopsAndCancelKeepsTheDriverIn()
         {
-            TestEnv.Start();
             ProvisionSettings.Default["AllowIncompleteLogOut"] = "2";
             UserAppSettings.Default.LoggedIn = true;
             using (FrmMain main = Ui.NewMain())
@@ -143,104 +130,6 @@ namespace SolneLor.Tests
                 Assert.Equal(8, l.Length);
                 Assert.Equal((byte)'N', l[7]);
                 Assert.False(UserAppSettings.Default.LoggedIn);
-            }
-            ProvisionSettings.Default["AllowIncompleteLogOut"] = "0";
-        }
-    }
-
-    /// <summary>
-    /// Drives the program's forms in tests: a main form with its client but without the start-up
-    /// (no splash, lock file or comm timer), the queued records, and a driver answering dialogs.
-    /// </summary>
-    static class Ui
-    {
-        const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-        public static object Field(object o, string name)
-        {
-            return o.GetType().GetField(name, Any).GetValue(o);
-        }
-
-        public static void Set(object o, string name, object value)
-        {
-            o.GetType().GetField(name, Any).SetValue(o, value);
-        }
-
-        /// <summary>Calls an event handler, e.g. a button's Click, as the control would.</summary>
-        public static void Invoke(object o, string handler)
-        {
-            o.GetType().GetMethod(handler, Any).Invoke(o, new object[] { null, EventArgs.Empty });
-        }
-
-        /// <summary>The main form as FrmMain_Load sets it up, with empty outbox queues; handheld 7.</summary>
-        public static FrmMain NewMain()
-        {
-            File.Delete(Global.SendFileName("data.txt"));
-            File.Delete(Global.SendFileName("hpdata.txt"));
-            UserAppSettings.Default.HandheldName = 7;
-            FrmMain main = new FrmMain();
-            IntPtr handle = main.Handle;
-            AdHoc adHoc = new AdHoc(new Panel(), new TabControl());
-            Set(main, "adHoc", adHoc);
-            main.gpsHandler = new GPSHandler();
-            main._client = new Client((OpenNETCF.Windows.Forms.StatusBarEx)Field(main, "stsBar"), new GetPickups(), adHoc, main.gpsHandler, main);
-            return main;
-        }
-
-        /// <summary>The live records of data.txt or hpdata.txt, each with its 2-byte length first.</summary>
-        public static List<byte[]> Records(bool highPriority)
-        {
-            List<byte[]> list = new List<byte[]>();
-            FileUtil fu = FileUtil.NewFileUtil(highPriority);
-            byte[] b;
-            int offset;
-            while (fu.NextRecordTrunc(out b, out offset, false))
-                list.Add(b);
-            fu.Close();
-            return list;
-        }
-
-        public static KeyValuePair<string, Action<Form>> Step(string formType, Action<Form> act)
-        {
-            return new KeyValuePair<string, Action<Form>>(formType, act);
-        }
-
-        /// <summary>
-        /// Answers the dialogs in the order given, each once its form (by type name) is the topmost
-        /// one shown; a step left over fails the test.
-        /// </summary>
-        public class Driver : IDisposable
-        {
-            readonly Queue<KeyValuePair<string, Action<Form>>> steps;
-            readonly Timer timer = new Timer();
-
-            public Driver(params KeyValuePair<string, Action<Form>>[] steps)
-            {
-                this.steps = new Queue<KeyValuePair<string, Action<Form>>>(steps);
-                timer.Interval = 200;
-                timer.Tick += Tick;
-                timer.Start();
-            }
-
-            void Tick(object sender, EventArgs e)
-            {
-                Form top = null;
-                foreach (Form f in Application.OpenForms)
-                    if (f.Visible && f.Modal)
-                        top = f;
-                if (top != null && steps.Count > 0 && top.GetType().Name == steps.Peek().Key)
-                {
-                    // Run from the message loop, not the tick, so the timer keeps ticking under a
-                    // dialog the step opens.
-                    Action<Form> act = steps.Dequeue().Value;
-                    top.BeginInvoke((MethodInvoker)delegate { act(top); });
-                }
-            }
-
-            public void Dispose()
-            {
-                timer.Dispose();
-                Assert.Empty(steps);
             }
         }
     }

@@ -15,24 +15,18 @@ namespace SolneLor.Tests
     /// The main window over a route saved by Client as dispatch sends it: manifest (J4), open a stop
     /// (J5), Enroute and Arrived (J12), consolidate (J13).
     /// </summary>
-    public class MainWindowTests : IDisposable
+    public class MainWindowTests : TestBase
     {
         const int Delivery = 0, Pickup = 1, Consolidate = 4;
         readonly FrmMain frm;
 
         public MainWindowTests()
         {
-            TestEnv.Start();
             UserAppSettings.Default.RouteNumber = "R1";
             UserAppSettings.Default.TrailerNumber = "TR5";
-            Global._unplan.ArrivedStops.Clear();
             ProvisionSettings.Default.ChangeKey("AllowBarCodeScanMain", true);
-            File.Delete(Global.SendFileName("data.txt"));
-            frm = new FrmMain();
-            // What FrmMain_Load sets up before the route arrives.
-            frm.gpsHandler = new GPSHandler();
-            frm._client = new Client(null, new GetPickups(), new AdHoc(new Panel(), new TabControl()), frm.gpsHandler, frm);
-            Call(frm._client, "ProcessStop", Encoding.ASCII.GetBytes("R" + string.Join("\n",
+            frm = Ui.NewMain();
+            Ui.Call(frm._client, "ProcessStop", Encoding.ASCII.GetBytes("R" + string.Join("\n",
                 Stop("S", 1000, 0, "North Yard", 43.5101, -79.8832, "07:00", ""),
                 Stop("D", 1001, 1, "Acme Hardware", 43.4452, -79.6677, "08:30", "", "ORD5001", "ORD5002"),
                 Stop("P", 1002, 2, "Bolt Supply", 43.3255, -79.7990, "10:00", "", "PU6001"),
@@ -43,10 +37,10 @@ namespace SolneLor.Tests
             frm.RefreshList(null, null);   // what the route's arrival starts (Client.RefreshHandler)
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             frm.Dispose();
-            ProvisionSettings.Default.RemoveKey("AllowBarCodeScanMain");
+            base.Dispose();
         }
 
         [Fact]
@@ -92,7 +86,7 @@ namespace SolneLor.Tests
             Assert.Equal(new[] { "5 Fresh Foods", " North Yard" }, Rows());
             Global.LastLatitude = 43.5260F;     // 2.25 km from the yard (the end stop, listed last)
             Global.LastLongitude = -79.8660F;
-            Call(frm, "ViewDistanceCheck");
+            Ui.Call(frm, "ViewDistanceCheck");
             Assert.Equal(new[] { "5 Fresh Foods" }, Rows());
         }
 
@@ -106,18 +100,11 @@ namespace SolneLor.Tests
             Assert.False(early.LateArrival);  // off by default (-1)
 
             ProvisionSettings.Default.ChangeKey("MinutesToHiLiteAppTime", 15);
-            try
-            {
-                view.UpdateArrivalTimes();
-                Assert.True(early.LateArrival);
-                Assert.Equal(DateTime.Now.TimeOfDay >= new TimeSpan(23, 44, 0), late.LateArrival);
-                Assert.False(none.LateArrival);
-                Assert.True(done.LateArrival);
-            }
-            finally
-            {
-                ProvisionSettings.Default.RemoveKey("MinutesToHiLiteAppTime");
-            }
+            view.UpdateArrivalTimes();
+            Assert.True(early.LateArrival);
+            Assert.Equal(DateTime.Now.TimeOfDay >= new TimeSpan(23, 44, 0), late.LateArrival);
+            Assert.False(none.LateArrival);
+            Assert.True(done.LateArrival);
         }
 
         [Fact]
@@ -129,9 +116,9 @@ namespace SolneLor.Tests
             Tab(Pickup);
             Assert.Equal("p", ((frmTrailer)Open(2, "btnStop_Click")).StopType);   // a trailer pick without orders
 
-            using (Answer a = new Answer(f => f is frmDelivery, DialogResult.Cancel))
+            using (Ui.Answer a = new Ui.Answer(f => f is frmDelivery, DialogResult.Cancel))
             {
-                Call(frm, "BarcodeRead", null, new BarcodeReadEventArgs("ORD5003"));
+                Ui.Call(frm, "BarcodeRead", null, new BarcodeReadEventArgs("ORD5003"));
                 Assert.Equal(StopId(1005), ((frmDelivery)a.Seen).StopId);
             }
         }
@@ -141,12 +128,12 @@ namespace SolneLor.Tests
         {
             Tab(Delivery);
             View().SelectedIndex = 1;
-            using (Answer a = new Answer(f => f is frmEnroute, DialogResult.OK))
-                Call(frm, "btnEnRoute_Click", null, EventArgs.Empty);
+            using (Ui.Answer a = new Ui.Answer(f => f is frmEnroute, DialogResult.OK))
+                Ui.Invoke(frm, "btnEnRoute_Click");
             Assert.Equal("1 (E) Acme Hardware", Rows()[1]);
             Assert.Equal(1, View().SelectedIndex);
-            using (new Answer(IsMessageBox, DialogResult.Yes))
-                Call(frm, "menuArrived_Click", null, EventArgs.Empty);
+            using (new Ui.Answer(Ui.Answer.IsMessageBox, DialogResult.Yes))
+                Ui.Invoke(frm, "menuArrived_Click");
             Assert.Equal("1 (A) Acme Hardware", Rows()[1]);
             Assert.Equal(new[] { "E1001", "T1001" }, Records());
         }
@@ -157,48 +144,48 @@ namespace SolneLor.Tests
             Tab(Delivery);
             View().SelectedIndex = 1;
             frm.PreTripFlag = true;
-            using (Answer a = new Answer(f => f is frmTripInspection, DialogResult.Cancel))
+            using (Ui.Answer a = new Ui.Answer(f => f is frmTripInspection, DialogResult.Cancel))
             {
-                Call(frm, "btnEnRoute_Click", null, EventArgs.Empty);
+                Ui.Invoke(frm, "btnEnRoute_Click");
                 Assert.True(((frmTripInspection)a.Seen).PreTrip);
             }
             Assert.True(frm.PreTripFlag);
-            using (new Answer(f => f is frmTripInspection, DialogResult.OK))
-                Call(frm, "menuArrived_Click", null, EventArgs.Empty);
+            using (new Ui.Answer(f => f is frmTripInspection, DialogResult.OK))
+                Ui.Invoke(frm, "menuArrived_Click");
             Assert.False(frm.PreTripFlag);
-            Assert.Equal("Open", Get<Button>("btnStop").Text);
+            Assert.Equal("Open", Ui.Field<Button>(frm, "btnStop").Text);
             Assert.Empty(Records());
         }
 
         [Fact]
         public void ConsolidatedStopsGoEnrouteArriveAndOpenTogether()
         {
-            ListViewCust all = Get<ListViewCust>("lstStopsAll"), cons = Get<ListViewCust>("lstStopsCons");
+            ListViewCust all = Ui.Field<ListViewCust>(frm, "lstStopsAll"), cons = Ui.Field<ListViewCust>(frm, "lstStopsCons");
             Tab(Consolidate);
             Assert.Equal(new[] { "Acme Hardware", "Bolt Supply", "Fresh Foods" }, all.Items.ConvertAll(i => i.CustName));
             all.SelectedIndex = 0;
-            Call(frm, "lstStopsAll_DoubleClick", null, EventArgs.Empty);
+            Ui.Invoke(frm, "lstStopsAll_DoubleClick");
             // A group keeps to one stop type: the pickup is left out.
             Assert.Equal(new[] { "Fresh Foods" }, all.Items.ConvertAll(i => i.CustName));
-            Call(frm, "BarcodeRead", null, new BarcodeReadEventArgs("ORD5003"));   // scan, as on the device
+            Ui.Call(frm, "BarcodeRead", null, new BarcodeReadEventArgs("ORD5003"));   // scan, as on the device
             Assert.Empty(all.Items);
             Assert.Equal(new[] { "Acme Hardware", "Fresh Foods" }, cons.Items.ConvertAll(i => i.CustName));
 
             cons.SelectedIndex = 1;
-            using (new Answer(f => f is frmEnroute, DialogResult.OK))
-                Call(frm, "btnEnRoute_Click", null, EventArgs.Empty);
-            using (new Answer(IsMessageBox, DialogResult.Yes))
-                Call(frm, "menuArrived_Click", null, EventArgs.Empty);
+            using (new Ui.Answer(f => f is frmEnroute, DialogResult.OK))
+                Ui.Invoke(frm, "btnEnRoute_Click");
+            using (new Ui.Answer(Ui.Answer.IsMessageBox, DialogResult.Yes))
+                Ui.Invoke(frm, "menuArrived_Click");
             Assert.True(cons.Items.TrueForAll(i => i.EnrouteFlag && i.ArrivedFlag));
             Assert.Equal(new[] { "E1001", "E1005", "T1001", "T1005" }, Records());
 
-            Call(frm, "MoveFrom", 0);   // ungroup one: its marks go
+            Ui.Call(frm, "MoveFrom", 0);   // ungroup one: its marks go
             Assert.False(all.Items[0].EnrouteFlag || all.Items[0].ArrivedFlag);
             List<string> opened = null;
-            using (Answer a = new Answer(f => f is frmDelivery && (opened = ((frmDelivery)f).consStops.ConvertAll(i => i.CustName)) != null, DialogResult.Cancel))
+            using (Ui.Answer a = new Ui.Answer(f => f is frmDelivery && (opened = ((frmDelivery)f).consStops.ConvertAll(i => i.CustName)) != null, DialogResult.Cancel))
             {
-                Call(frm, "mnuConsOpen_Click", null, EventArgs.Empty);
-                Assert.Equal(-1, ((frmDelivery)a.Seen).StopId);
+                Ui.Invoke(frm, "mnuConsOpen_Click");
+                Assert.Equal(StopId(1005), ((frmDelivery)a.Seen).StopId);   // opened with -1, it works as the group's first stop
             }
             Assert.Equal(new[] { "Fresh Foods" }, opened);
             Assert.Empty(cons.Items);   // the group is done with
@@ -225,19 +212,9 @@ namespace SolneLor.Tests
             return new MyListViewItem(1, "D", TrailerType.None, "", System.Drawing.Color.White, "1", "N", "A", arrival, "", "", completed, false);
         }
 
-        static object Call(object o, string name, params object[] args)
-        {
-            return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, args);
-        }
-
-        T Get<T>(string name)
-        {
-            return (T)typeof(FrmMain).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(frm);
-        }
-
         void Tab(int index)
         {
-            TabControl tabs = Get<TabControl>("tabMain");
+            TabControl tabs = Ui.Field<TabControl>(frm, "tabMain");
             if (tabs.Handle == IntPtr.Zero)   // a tab control raises its change event once it has a window
                 return;
             tabs.SelectedIndex = index;
@@ -245,12 +222,12 @@ namespace SolneLor.Tests
 
         void Filter(int index)
         {
-            Get<ComboBox>("cboView").SelectedIndex = index;
+            Ui.Field<ComboBox>(frm, "cboView").SelectedIndex = index;
         }
 
         ListViewSP View()
         {
-            return (ListViewSP)Call(frm, "GetListView");
+            return (ListViewSP)Ui.Call(frm, "GetListView");
         }
 
         string[] Rows()
@@ -263,75 +240,24 @@ namespace SolneLor.Tests
 
         static int StopId(int dispatchId)
         {
-            SqlStmt s = new SqlStmt();
-            s.Execute("SELECT id FROM stops WHERE stop_id = {0}", dispatchId);
-            s.Read();
-            int id = s.fetchInt("id");
-            s.Close();
-            return id;
+            return new SqlStmt().ExecuteScalar("SELECT id FROM stops WHERE stop_id = {0}", dispatchId);
         }
 
         /// <summary>Selects row ix of the shown list and opens it as the driver does; returns the form.</summary>
         Form Open(int ix, string how)
         {
             View().SelectedIndex = ix;
-            using (Answer a = new Answer(f => f.Modal, DialogResult.Cancel))
+            using (Ui.Answer a = new Ui.Answer(f => f.Modal, DialogResult.Cancel))
             {
-                Call(frm, how, null, EventArgs.Empty);
+                Ui.Call(frm, how, null, EventArgs.Empty);
                 return a.Seen;
             }
-        }
-
-        static bool IsMessageBox(Form f)
-        {
-            return f.GetType().DeclaringType == typeof(System.Windows.Forms.MessageBox);
         }
 
         /// <summary>The queued outbox records, as command letter and dispatch stop id.</summary>
         static string[] Records()
         {
-            List<string> recs = new List<string>();
-            FileUtil fu = FileUtil.NewFileUtil();
-            byte[] b;
-            int offset;
-            while (fu.NextRecordTrunc(out b, out offset, false))
-                recs.Add((char)b[2] + BitConverter.ToInt32(b, 7).ToString());
-            fu.Close();
-            return recs.ToArray();
-        }
-
-        /// <summary>
-        /// Answers the first modal form matching which that the code under test shows, as the driver
-        /// would by pressing a button giving result.
-        /// </summary>
-        class Answer : IDisposable
-        {
-            public Form Seen;
-            readonly Timer timer = new Timer();
-
-            public Answer(Func<Form, bool> which, DialogResult result)
-            {
-                timer.Interval = 50;
-                timer.Tick += delegate
-                {
-                    foreach (Form f in Application.OpenForms)
-                    {
-                        if (f.Visible && which(f))
-                        {
-                            timer.Stop();
-                            Seen = f;
-                            f.DialogResult = result;
-                            return;
-                        }
-                    }
-                };
-                timer.Start();
-            }
-
-            public void Dispose()
-            {
-                timer.Dispose();
-            }
+            return Ui.Records().ConvertAll(b => (char)b[2] + BitConverter.ToInt32(b, 7).ToString()).ToArray();
         }
     }
 }

@@ -15,33 +15,24 @@ namespace SolneLor.Tests
     /// Pickups on the advanced pickup screen (J7): completion through frmPickupAdv's own Complete,
     /// the checks on its tabs and at Complete, the cube arithmetic of frmCubeAdv and the 'Z' record.
     /// </summary>
-    public class PickupTests : IDisposable
+    public class PickupTests : TestBase
     {
         readonly Form owner = new Form();
         readonly Client client;
 
         public PickupTests()
         {
-            TestEnv.Start();
-            if (new SqlStmt().ExecuteScalar("SELECT COUNT(*) FROM rescodes") == 0)
-            {
-                // The status codes shipped with the program, imported by its own splash.
-                File.Copy(Path.Combine(TestEnv.RepoRoot, "src/inbox/rescodes.txt"), TestEnv.Inbox + "rescodes.txt");
-                using (frmSplash splash = new frmSplash())
-                    splash.ShowDialog();
-            }
-            foreach (string table in new[] { "stops", "orders", "cube", "billitems", "details", "returns" })
-                DbFunc.DoSQL("DELETE FROM " + table);
-            File.Delete(Global.SendFileName("data.txt"));
+            TestEnv.Shipped("rescodes");       // the status codes
             UserAppSettings.Default.RouteNumber = "R1";
             if (Global.formClass == null)
                 Global.formClass = FormClass.Load();     // as FrmMain does at start
             client = new Client(null, new GetPickups(), new AdHoc(new Panel(), new TabControl()), new GPSHandler(), owner);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             owner.Dispose();
+            base.Dispose();
         }
 
         [Fact]
@@ -54,7 +45,7 @@ namespace SolneLor.Tests
                 frm.StopId = id;
                 frm.Show();
                 frm.txtOrderNo.Text = "pu7002";
-                Invoke(frm, "btnAdd_Click");
+                Ui.Invoke(frm, "btnAdd_Click");
                 // as frmCubeAdv and frmBillableItems leave them
                 frm.pOrder.Cubes.Add(new CubeInfo { Length = 48, Width = 40, Height = 36, Qty = 2, Cube = 80 });
                 frm.pOrder.Volume = 80;
@@ -83,23 +74,23 @@ namespace SolneLor.Tests
                 frm.client = client;
                 frm.StopId = -1;
                 frm.Show();
-                TabControl tabs = Field<TabControl>(frm, "tabControl");
+                TabControl tabs = Ui.Field<TabControl>(frm, "tabControl");
                 tabs.SelectedIndex = 1;
-                Assert.Equal("Invalid Order No.", Shown(() => tabs.SelectedIndex = 2));
+                Assert.Equal("Invalid Order No.", Ui.Shown(() => tabs.SelectedIndex = 2));
                 Assert.Equal(1, tabs.SelectedIndex);
                 frm.txtOrderNo.Text = "N100";
                 tabs.SelectedIndex = 2;
-                Assert.Equal("Invalid ShipTo", Shown(() => tabs.SelectedIndex = 3));
+                Assert.Equal("Invalid ShipTo", Ui.Shown(() => tabs.SelectedIndex = 3));
                 Assert.Equal(2, tabs.SelectedIndex);
                 frm.txtSTCity.Text = "MILTON";
                 tabs.SelectedIndex = 3;
                 frm.pOrder.Details.Add(new DetailInfo { Pieces = 2 });
-                Assert.Equal("Invalid Weight", Shown(() => tabs.SelectedIndex = 4));
+                Assert.Equal("Invalid Weight", Ui.Shown(() => tabs.SelectedIndex = 4));
                 Assert.Equal(3, tabs.SelectedIndex);
                 ((DetailInfo)frm.pOrder.Details[0]).Weight = 250;
                 tabs.SelectedIndex = 4;
                 Assert.Equal("Invalid Status", Complete(frm));
-                ComboBox status = Field<ComboBox>(frm, "cboStatus");
+                ComboBox status = Ui.Field<ComboBox>(frm, "cboStatus");
                 status.SelectedIndex = status.FindStringExact("PICKED UP");
                 Assert.Equal("Please complete", Complete(frm));       // PICKED UP asks for a signature
                 Sign(frm, "PICKED UP");
@@ -120,22 +111,22 @@ namespace SolneLor.Tests
                 f.pOrder = o;
                 f.Show();
                 KeyPressEventArgs letter = new KeyPressEventArgs('x');
-                Invoke(f, "txtQty_KeyPress", f.txtQty, letter);
+                Ui.Call(f, "txtQty_KeyPress", f.txtQty, letter);
                 Assert.True(letter.Handled);
                 f.txtLength.Text = "48";
                 f.txtWidth.Text = "40";
                 f.txtHeight.Text = "36";
                 f.txtQty.Text = "2";
-                Invoke(f, "btnAddCube_Click");
+                Ui.Invoke(f, "btnAddCube_Click");
                 f.txtCube.Text = "10";
                 f.txtQty.Text = "3";
-                Invoke(f, "btnAddCube_Click");
+                Ui.Invoke(f, "btnAddCube_Click");
                 Assert.Equal(80.0, ((CubeInfo)o.Cubes[0]).Cube, 3);
                 Assert.Equal(30.0, ((CubeInfo)o.Cubes[1]).Cube, 3);
                 Assert.Equal(110.0, o.Volume, 3);
-                ListView lst = Field<ListView>(f, "lstCube");
+                ListView lst = Ui.Field<ListView>(f, "lstCube");
                 lst.Items[2].Selected = true;       // the Total row
-                Invoke(f, "menuDelete_Click");
+                Ui.Invoke(f, "menuDelete_Click");
                 Assert.Equal(2, o.Cubes.Count);
             }
         }
@@ -159,7 +150,7 @@ namespace SolneLor.Tests
 
             Global.SendPickupToServer(id, 'Z', sig, returns);
 
-            byte[] r = Records()[0];
+            byte[] r = Ui.Records()[0];
             Assert.Equal((byte)Commands.HHPICKUP, r[3]);
             Assert.Equal(101, BitConverter.ToInt32(r, 11));
             byte[] bits = sig.SignatureBits;
@@ -212,74 +203,25 @@ namespace SolneLor.Tests
             return id;
         }
 
-        static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
-        static void Invoke(object o, string handler, object sender = null, EventArgs e = null)
-        {
-            o.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, new object[] { sender, e ?? EventArgs.Empty });
-        }
-
         /// <summary>Picks the status by name, gives the signer SAM and one stroke.</summary>
         static void Sign(Form frm, string status)
         {
-            ComboBox cbo = Field<ComboBox>(frm, "cboStatus");
+            ComboBox cbo = Ui.Field<ComboBox>(frm, "cboStatus");
             cbo.SelectedIndex = cbo.FindStringExact(status);
-            Field<ComboBox>(frm, "cboClarify").Text = "SAM";
-            Field<SignatureControl>(frm, "_signature").Lines.Add(new[] { new Point(10, 10), new Point(40, 30) });
+            Ui.Field<ComboBox>(frm, "cboClarify").Text = "SAM";
+            Ui.Field<SignatureControl>(frm, "_signature").Lines.Add(new[] { new Point(10, 10), new Point(40, 30) });
         }
 
-        /// <summary>
-        /// Runs the action; returns the caption of the message box it shows (closed at once), or
-        /// null when none shows.
-        /// </summary>
-        static string Shown(Action action)
-        {
-            string caption = null;
-            Timer t = new Timer();
-            t.Interval = 100;
-            t.Tick += delegate
-            {
-                foreach (Form f in Application.OpenForms)
-                {
-                    if (f.GetType().Name.Contains("MessageBox"))
-                    {
-                        caption = f.Text;
-                        f.Close();
-                        break;
-                    }
-                }
-            };
-            t.Start();
-            action();
-            t.Dispose();
-            return caption;
-        }
-
+        /// <summary>Presses Complete; returns the caption of the message box it shows (closed at once), or null.</summary>
         static string Complete(Form frm)
         {
-            return Shown(() => Invoke(frm, "btnComplete_Click"));
-        }
-
-        /// <summary>Queued records with their wire length prefix, oldest first.</summary>
-        static List<byte[]> Records()
-        {
-            List<byte[]> l = new List<byte[]>();
-            FileUtil fu = FileUtil.NewFileUtil();
-            byte[] b;
-            int offset;
-            while (fu.NextRecordTrunc(out b, out offset, false))
-                l.Add(b);
-            fu.Close();
-            return l;
+            return Ui.Shown(() => Ui.Invoke(frm, "btnComplete_Click"));
         }
 
         /// <summary>Each queued record as "command stop-type stop-id orders count".</summary>
         static string[] Queued()
         {
-            return Records().ConvertAll(r => string.Format("{0} {1} {2} orders {3}", (char)r[2], (char)r[15], BitConverter.ToInt32(r, 5),
+            return Ui.Records().ConvertAll(r => string.Format("{0} {1} {2} orders {3}", (char)r[2], (char)r[15], BitConverter.ToInt32(r, 5),
                 Encoding.ASCII.GetString(r, 36, r.Length - 36).Split('\t')[18])).ToArray();
         }
 

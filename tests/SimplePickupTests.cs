@@ -1,12 +1,9 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Text;
-using System.Threading;
 using System.Windows.Forms;
 using NorleRio;
-using OpenNETCF.Windows.Forms;
 using Xunit;
 
 namespace SolneLor.Tests
@@ -15,8 +12,14 @@ namespace SolneLor.Tests
     /// Jobs J8 (simple pickup screen, order details, required fields) and J9 (pick list of the
     /// customers near the handheld), and the rules they rest on.
     /// </summary>
-    public class SimplePickupTests
+    public class SimplePickupTests : TestBase
     {
+        public SimplePickupTests()
+        {
+            if (Global.formClass == null)
+                Global.formClass = FormClass.Load();     // the screen texts, as FrmMain loads them at start
+        }
+
         static Control Find(Control root, string name)
         {
             return root.Controls.Find(name, true)[0];
@@ -33,6 +36,7 @@ namespace SolneLor.Tests
         static void OnDialog<T>(Action<T> act) where T : Form
         {
             System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
+            TestEnv.AtEnd(t.Dispose);
             t.Interval = 100;
             t.Tick += delegate
             {
@@ -49,31 +53,6 @@ namespace SolneLor.Tests
             t.Start();
         }
 
-        static bool Until(Func<bool> done, int seconds)
-        {
-            DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-            while (!done())
-            {
-                if (DateTime.UtcNow > end)
-                    return false;
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            return true;
-        }
-
-        /// <summary>A Client as FrmMain_Load builds it, and the screen texts FrmMain loads for the pickup screens.</summary>
-        static Client NewClient(Form form, GetPickups getp)
-        {
-            if (Global.formClass == null)
-                Global.formClass = FormClass.Load();
-            IntPtr handle = form.Handle;
-            StatusBarEx bar = new StatusBarEx();
-            bar.Panels.Add(new OpenNETCF.Windows.Forms.StatusBarPanel());
-            bar.Panels.Add(new OpenNETCF.Windows.Forms.StatusBarPanel());
-            return new Client(bar, getp, new AdHoc(new Panel(), new TabControl()), new GPSHandler(), form);
-        }
-
         /// <summary>Fills frmDetailsSimple for a new order as a driver does, then taps Done.</summary>
         static void NewOrder(frmDetailsSimple d, string proBill)
         {
@@ -88,10 +67,7 @@ namespace SolneLor.Tests
         [Fact]
         public void SimplePickupWithTwoOrdersIsSavedAndQueuedForDispatch()
         {
-            TestEnv.Start();
             File.Delete(FileUtil.ApplicationPath() + "PickupDetails.xml");
-            File.Delete(Global.SendFileName("data.txt"));
-            DbFunc.DoSQL("DELETE FROM stops WHERE stop_id = 424300");
             SqlHelper sh = new SqlHelper();
             sh.Add("route_num", "R1");
             sh.Add("stop_id", 424300);
@@ -104,11 +80,11 @@ namespace SolneLor.Tests
             s.Read();
             int id = s.fetchInt("id");
 
-            using (Form main = new Form())
+            using (FrmMain main = Ui.NewMain())
             using (frmPickupSimple f = new frmPickupSimple())
             {
                 f.StopId = id;
-                f.client = NewClient(main, new GetPickups());
+                f.client = main._client;
                 f.Show();
                 Assert.Equal("BOLT SUPPLY", f.txtSFName.Text);
                 OnDialog<frmDetailsSimple>(d => NewOrder(d, "PB1"));
@@ -128,8 +104,6 @@ namespace SolneLor.Tests
             s.Execute("SELECT COUNT(*) AS n FROM orders WHERE stop_id = {0}", id);
             s.Read();
             Assert.Equal(2, s.fetchInt64("n"));
-            s.ExecuteNonQuery("DELETE FROM orders WHERE stop_id = {0}", id);
-            s.ExecuteNonQuery("DELETE FROM stops WHERE id = {0}", id);
             s.Close();
             FileUtil fu = FileUtil.NewFileUtil();
             byte[] b;
@@ -146,7 +120,6 @@ namespace SolneLor.Tests
         [Fact]
         public void AFieldMarkedRequiredKeepsDoneOffWhileEmptyOrZero()
         {
-            TestEnv.Start();
             string file = FileUtil.ApplicationPath() + "PickupDetails.xml";
             File.Delete(file);
             try
@@ -166,8 +139,7 @@ namespace SolneLor.Tests
                             li.Checked = li.Text == "Weight";
                         Click(r, "btnOk");
                     });
-                    ((MenuItem)typeof(frmDetailsSimple).GetField("mnuEditRequiredFields", BindingFlags.NonPublic | BindingFlags.Instance)
-                        .GetValue(d)).PerformClick();
+                    Ui.Field<MenuItem>(d, "mnuEditRequiredFields").PerformClick();
                     Assert.Contains("<Required>true</Required>", File.ReadAllText(file));
 
                     Find(d, "txtCustProBill").Text = "CP1";
@@ -186,35 +158,19 @@ namespace SolneLor.Tests
         [Fact]
         public void PickListShowsTheNearestCustomersAndStartsAPickupForOne()
         {
-            Process server = TestEnv.StartDispatch();
-            GetPickups getp = new GetPickups();
-            Form main = new Form();
-            Client client = NewClient(main, getp);
-            bool running = true;
-            Thread ticker = new Thread(delegate() { while (running) { client.TimerProc(); Thread.Sleep(100); } });
-            ticker.IsBackground = true;
-            ticker.Start();
             ProvisionSettings.Default["ShowSimplePickup"] = "true";
-            try
+            using (Handheld h = new Handheld())
             {
-                // commissioning (frmLogin.Commission's 'P') so the stand-in knows the handheld
-                UserAppSettings.Default.Commissioned = false;
-                string p = DateTime.UtcNow.ToString("yyyyMMddHHmmss") + "\tUTC\t\t0\t459721410602624";
-                byte[] b = new byte[p.Length + 1];
-                FileUtil.StringToBytes(b, 1, p.Length, p);
-                b[0] = Global.blkCountIP++;
-                Assert.True(client.PriorityMessage('P', b));
-                Assert.True(Until(() => UserAppSettings.Default.Commissioned, 10));
-
                 Global.LastLatitude = 43.513f;
                 Global.LastLongitude = -79.88f;
                 using (frmPickList f = new frmPickList())
+                using (new Ui.Answer(DialogResult.OK))     // a reply timed out: fail, not hang on its message box
                 {
-                    f.getp = getp;
-                    f.client = client;
+                    f.getp = Ui.Field<GetPickups>(h.Main, "getp");
+                    f.client = h.Client;
                     f.Show();
                     ListView list = (ListView)Find(f, "listView");
-                    Assert.True(Until(() => list.Items.Count > 0, 15));
+                    Assert.True(TestEnv.Until(() => list.Items.Count > 0, 15));
                     Assert.Equal("0.4", list.Items[0].Text);
                     Assert.Equal("North Yard", list.Items[0].SubItems[1].Text);
                     for (int i = 1; i < list.Items.Count; i++)
@@ -233,16 +189,6 @@ namespace SolneLor.Tests
                     Assert.Equal("ANA CRUZ", receivers);
                     Assert.Equal(DialogResult.OK, f.DialogResult);
                 }
-            }
-            finally
-            {
-                ProvisionSettings.Default["ShowSimplePickup"] = "false";
-                running = false;
-                ticker.Join();
-                main.Dispose();
-                if (!server.HasExited)
-                    server.Kill();
-                server.WaitForExit();
             }
         }
 

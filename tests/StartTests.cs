@@ -5,12 +5,11 @@ using Xunit;
 
 namespace SolneLor.Tests
 {
-    public class StartTests
+    public class StartTests : TestBase
     {
         [Fact]
         public void SplashCreatesTheDatabaseAndImportsTheInboxLists()
         {
-            TestEnv.Start();
             string file = TestEnv.Inbox + "delay.txt";
             File.WriteAllText(file, "N\tTRAFFIC\nY\tLUNCH\n");
             using (frmSplash splash = new frmSplash())
@@ -32,7 +31,6 @@ namespace SolneLor.Tests
         [Fact]
         public void OutboxRecordsComeOutInOrderWithTheirLengthAndGoOnceDeleted()
         {
-            File.Delete(Global.SendFileName("data.txt"));
             FileUtil fu = FileUtil.NewFileUtil();
             fu.Add('T', 4, new byte[] { 1, 2, 3 });
             fu.Add('E', 5, "abc");
@@ -74,7 +72,6 @@ namespace SolneLor.Tests
         [Fact]
         public void SqlStmtReadsBackWhatSqlHelperWrote()
         {
-            TestEnv.Start();
             DateTime when = new DateTime(2026, 5, 4, 13, 14, 15);
             SqlHelper sh = new SqlHelper();
             sh.Add("route_num", "TEST9");
@@ -94,7 +91,6 @@ namespace SolneLor.Tests
             Assert.Equal(when, s.fetchDateTime("sched_arr"));
             Assert.True(s.IsDBNull("comp_date"));
             s.Close();
-            DbFunc.DoSQL("DELETE FROM stops WHERE stop_id = 424242");
         }
     }
 }
