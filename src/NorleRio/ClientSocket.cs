@@ -189,6 +189,13 @@ namespace NorleRio
 
                 // Read data from the client socket. 
                 int bytesRead = handler.EndReceive(ar);
+                // A read of no bytes means the server closed the connection: reported as an error,
+                // so the next send connects again, instead of reading the closed socket for ever.
+                if (bytesRead == 0)
+                {
+                    RaiseNotifyEvent(NotifyCommand.Error, "Connection closed");
+                    return;
+                }
 
                 // This code is designed to recognize the framing required by the application layer protocol and work with
                 // a fragmented block of data from the wire.  Therefore we cannot just copy the buffer blindly since this
