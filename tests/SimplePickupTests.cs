@@ -16,6 +16,7 @@ namespace SolneLor.Tests
     {
         public SimplePickupTests()
         {
+            TestEnv.Shipped("rescodes");       // the status codes
             if (Global.formClass == null)
                 Global.formClass = FormClass.Load();     // the screen texts, as FrmMain loads them at start
         }
