@@ -65,14 +65,15 @@ namespace SolneLor.Tests
 
         /// <summary>
         /// Runs the program's splash once per test run, as FrmMain_Load does at start, over the settings
-        /// of a fresh handheld (none saved by the driver, provisioning as shipped), whatever an earlier
-        /// run left in the settings files; what it leaves is what Reset goes back to.
+        /// and with no database of a fresh handheld (none saved by the driver, provisioning as shipped),
+        /// whatever an earlier run left in the settings files; what it leaves is what Reset goes back to.
         /// </summary>
         public static void Start()
         {
             if (userSettings != null)
                 return;
             Directory.CreateDirectory("/My Documents");
+            File.Delete("/My Documents/Alderex.sdf");       // what an earlier run or the program left
             Directory.CreateDirectory("/my documents/my pictures");
             Directory.CreateDirectory(Inbox);
             Restore(UserAppSettings.Default, new Hashtable());
