@@ -318,10 +318,7 @@ namespace SolneLor
 
 		private void allow_Nmber(object sender, KeyPressEventArgs e)
 		{
-			if ((e.KeyChar < '0' | e.KeyChar > '9') & e.KeyChar != 8)
-			{
-				e.Handled = true;
-			}
+			Global.NumOnly(e);
 		}
 
 		private void cboClarify_KeyPress(object sender, KeyPressEventArgs e)
