@@ -607,7 +607,7 @@ namespace SolneLor
 			{
 				// Another instance holds the lock file, so this one closes GPS and quits.
 				gpsHandler.Close(true);
-				Application.Exit();
+				Environment.Exit(0);
 			}
 		}
 
