@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 using NorleRio;
 using Xunit;
 
@@ -26,6 +27,27 @@ namespace SolneLor.Tests
             Assert.True(s.fetchBool("breakflag"));
             Assert.False(s.Read());
             s.Close();
+        }
+
+        [Fact]
+        public void ACaptionChangedInLanguageXmlShowsOnTheNextStart()
+        {
+            string path = FileUtil.ApplicationPath() + "language.xml";
+            File.Delete(path);
+            try
+            {
+                new FrmMain().Dispose();        // the first start writes the main window's captions
+                File.WriteAllText(path, File.ReadAllText(path).Replace(">Manifest<", ">Stops<").Replace(">Home<", ">Start<"));
+                using (FrmMain frm = new FrmMain())
+                {
+                    Assert.Equal("Stops", Ui.Field<Label>(frm, "lblManifestD").Text);
+                    Assert.Equal("Start", frm.Menu.MenuItems[1].Text);
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
         }
 
         [Fact]
