@@ -9,6 +9,7 @@ disp=":${SOLNELOR_DISPLAY:-99}"
 
 dotnet build "$here/src/SolneLor.csproj" -nologo -v q
 mkdir -p "$app" "/My Documents" "/my documents/my pictures" /Windows/Startup
+ln -sfn "/my documents/my pictures" "/My Documents/My Pictures"      # one folder, as on the device (its names ignore case)
 cp "$here/stubs/scripts/commloader.sh" /Windows/Startup/CommLoader.exe
 # Provisioning: the program and its reference lists; settings the driver changed are kept.
 (cd "$here/src/bin/Debug/net48" && for f in *; do

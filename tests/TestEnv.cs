@@ -75,6 +75,7 @@ namespace SolneLor.Tests
             Directory.CreateDirectory("/My Documents");
             File.Delete("/My Documents/Alderex.sdf");       // what an earlier run or the program left
             Directory.CreateDirectory("/my documents/my pictures");
+            Process.Start("ln", "-sfn \"/my documents/my pictures\" \"/My Documents/My Pictures\"").WaitForExit();     // one folder, as on the device
             Directory.CreateDirectory(Inbox);
             Restore(UserAppSettings.Default, new Hashtable());
             Restore(ProvisionSettings.Default, (Hashtable)settingsList.GetValue(new ProvisionSettings(Path.Combine(RepoRoot, "src/provision.config"))));

@@ -324,7 +324,7 @@ namespace SolneLor
 						sw.WriteLine(string.Format(@"<html><body scroll=no><img src ='{0}'></img></body></html>", MyImages.ThumbName(Order, ImgNdx - 1)));
 					}
 
-					webBrowser.Navigate(new Uri(@"\My Documents\My Pictures\image.html", UriKind.Absolute));
+					webBrowser.Navigate(new Uri("file:///My Documents/My Pictures/image.html", UriKind.Absolute));
 					DispImgNdx(); 
 				} 
 				catch 
