@@ -102,6 +102,23 @@ namespace SolneLor.Tests
         }
 
         [Fact]
+        public void DispatchedItemsAreKeptWhenThePickupIsSavedAndGoInZ()
+        {
+            int id = Stop(1002, "PU6001");
+            DbFunc.DoSQL("INSERT INTO items (order_id, item_type, item_code, pieces) SELECT ndx, 'SKD', 'STL-30', 3 FROM orders");
+            using (frmPickupAdv frm = new frmPickupAdv())
+            {
+                frm.client = client;
+                frm.StopId = id;
+                frm.Show();
+                Sign(frm, "PICKED UP");
+                Assert.Null(Complete(frm));
+            }
+            Assert.Equal(1, new SqlStmt().ExecuteScalar("SELECT COUNT(*) FROM items, orders WHERE items.order_id = orders.ndx AND item_code = 'STL-30' AND items.pieces = 3"));
+            Assert.Contains("\tSKD\t\t\t0\t\tSTL-30\t3\tN\t", Encoding.ASCII.GetString(Ui.Records()[0]));
+        }
+
+        [Fact]
         public void CubeLinesAddUpByTheInchOrByTheTypedCubeAndTheTotalRowStays()
         {
             OrderInfo o = new OrderInfo();

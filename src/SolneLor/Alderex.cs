@@ -151,6 +151,24 @@ namespace SolneLor {
         }
         
         /// <summary>
+        /// Adds this order's item rows to Items, with the fields Save writes.
+        /// </summary>
+        public void LoadItems(NorleRio.SqlStmt stmt) {
+            stmt.Execute("SELECT * FROM items WHERE order_id = {0} ORDER BY ndx", this.OrdNdx);
+            while (stmt.Read()) {
+                ItemInfo i = new ItemInfo();
+                i.ItemType = stmt.fetch("item_type");
+                i.ItemCode = stmt.fetch("item_code");
+                i.Pieces = stmt.fetchInt("pieces");
+                i.Damage = stmt.fetch("damage");
+                i.Comment = stmt.fetch("comments");
+                i.OSDPieces = stmt.fetchInt("osdpieces");
+                i.OSDProdCode = stmt.fetch("osdprodcode");
+                this.Items.Add(i);
+            }
+        }
+        
+        /// <summary>
         /// Writes this order as one row in orders, then its cube, bill, item and detail rows, all
         /// keyed to the new order id. The order row must go first because the child rows need its
         /// identity value. The stop comes from the StopId argument; the StopId field is not read

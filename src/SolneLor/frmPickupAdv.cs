@@ -2723,8 +2723,8 @@ namespace SolneLor
 
         /// <summary>
         /// Builds the form state. For an existing stop it loads the stop, its orders and each
-        /// order's cubes, bill items and details from the local database. For a new stop it clears
-        /// every field.
+        /// order's cubes, bill items, items and details from the local database. For a new stop it
+        /// clears every field.
         /// </summary>
         private void frmPickupAdv_Load(object sender, System.EventArgs e)
         {
@@ -3008,6 +3008,7 @@ namespace SolneLor
                         b.Descr = sqlSubStmt.fetch("descr");
                         o.Bills.Add(b);
                     }
+                    o.LoadItems(sqlSubStmt);
                     sqlSubStmt.Execute("SELECT * FROM details WHERE order_id = {0} ORDER BY ndx", hStmt.fetchInt("ndx"));
                     while (sqlSubStmt.Read())
                     {

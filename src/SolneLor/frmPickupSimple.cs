@@ -242,19 +242,7 @@ namespace SolneLor
                         b.Descr = sqlSubStmt.fetch("descr");
                         o.Bills.Add(b);
                     }
-                    sqlSubStmt.Execute("SELECT * FROM items WHERE order_id = {0} ORDER BY ndx", o.OrdNdx);
-                    while (sqlSubStmt.Read())
-                    {
-                        ItemInfo i = new ItemInfo();
-                        i.ItemType = sqlSubStmt.fetch("item_type");
-                        i.ItemCode = sqlSubStmt.fetch("item_code");
-                        i.Pieces = sqlSubStmt.fetchInt("pieces");
-                        i.Damage = sqlSubStmt.fetch("damage");
-                        i.Comment = sqlSubStmt.fetch("comments");
-                        i.OSDPieces = sqlSubStmt.fetchInt("osdpieces");
-                        i.OSDProdCode = sqlSubStmt.fetch("osdprodcode");
-                        o.Items.Add(i);
-                    }
+                    o.LoadItems(sqlSubStmt);
                     sqlSubStmt.Execute("SELECT * FROM details WHERE order_id = {0} ORDER BY ndx", o.OrdNdx);
                     while (sqlSubStmt.Read())
                     {
