@@ -119,6 +119,28 @@ namespace SolneLor.Tests
         }
 
         [Fact]
+        public void NewPickupSendsItsOSDPhotoInZ()
+        {
+            using (frmPickupAdv frm = new frmPickupAdv())
+            {
+                frm.client = client;
+                frm.StopId = -1;
+                frm.Show();
+                frm.txtOrderNo.Text = "N100";
+                Ui.Invoke(frm, "btnAdd_Click");
+                using (frmOSD osd = new frmOSD())
+                {
+                    osd.Order = frm.pOrder;
+                    osd.Show();
+                    Assert.Null(Ui.Shown(() => Ui.Invoke(osd, "btnCapture_Click")));
+                }
+                Sign(frm, "PICKED UP");
+                Assert.Null(Complete(frm));
+            }
+            Assert.Contains("\t0\t1\b", Encoding.ASCII.GetString(Ui.Records()[0]));      // no bills, one photo (its bytes follow)
+        }
+
+        [Fact]
         public void CubeLinesAddUpByTheInchOrByTheTypedCubeAndTheTotalRowStays()
         {
             OrderInfo o = new OrderInfo();

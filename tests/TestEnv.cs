@@ -88,7 +88,7 @@ namespace SolneLor.Tests
 
         /// <summary>
         /// Puts back what the start left: settings, the program's statics, no stops (route tables
-        /// empty), no queued records, no messages, the stand-ins' environment.
+        /// empty), no queued records, no photos, no messages, the stand-ins' environment.
         /// </summary>
         public static void Reset()
         {
@@ -107,6 +107,8 @@ namespace SolneLor.Tests
                 DbFunc.DoSQL("DELETE FROM " + table);
             File.Delete(Global.SendFileName("data.txt"));
             File.Delete(Global.SendFileName("hpdata.txt"));
+            foreach (string photo in Directory.GetFiles("/my documents/my pictures"))
+                File.Delete(photo);
             if (Directory.Exists(Messages))
                 Directory.Delete(Messages, true);
         }

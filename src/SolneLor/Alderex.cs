@@ -233,7 +233,7 @@ namespace SolneLor {
             int id = ((int)(stmt.fetchDecimal("orderndx")));
             // Photos are renamed as soon as the new order id is known, before the child rows are
             // inserted.
-            MyImages.RenameOrder(this, id);
+            MyImages.RenameOrder(this, StopId, id);
             foreach (CubeInfo c in this.Cubes) {
                 // The helper is reused for every row, so it must be cleared first. Otherwise
                 // columns from the previous insert would carry into this one.

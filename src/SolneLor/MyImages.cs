@@ -135,15 +135,14 @@ namespace SolneLor
             return String.Format(FILE_FMT2, IMG_DIR, order.StopId, order.OrdNdx, photoNo + 1);
         }
 		/// <summary>
-		/// Change the order id in the filenames.
+		/// Change the stop and order ids in the filenames.
 		/// </summary>
-		public static void RenameOrder(OrderInfo order, int newNdx)
+		public static void RenameOrder(OrderInfo order, int stopId, int newNdx)
 		{
             string[] pics = GetFiles(order, false);
 			foreach(string p in pics)
 			{
-                int i1 = p.IndexOf('_') + 1;
-                string new1 = p.Substring(0, i1);
+                string new1 = Path.GetDirectoryName(p) + "\\Stop" + stopId + "_";
 
                 // Get everything after last underscore.
                 string rest = p.Substring(p.LastIndexOf('_'));
@@ -158,7 +157,7 @@ namespace SolneLor
 					Path.GetFileName(p).Substring(4);
 
 				                // Rename thumb
-                string v = newPath.Substring(0, newPath.IndexOf('_') + 1);
+                string v = Path.GetDirectoryName(p) + "\\Thum" + stopId + "_";
                 string newpath2 = String.Format("{0}{1}{2}", v, newNdx, rest);
                 Global.log.Add("Moving {0} to {1}", newPath, newpath2);
 
