@@ -75,6 +75,7 @@ namespace SolneLor.Tests
             Directory.CreateDirectory("/My Documents");
             File.Delete("/My Documents/Alderex.sdf");       // what an earlier run or the program left
             Directory.CreateDirectory("/my documents/my pictures");
+            Process.Start("ln", "-sfn \"/my documents/my pictures\" \"/My Documents/My Pictures\"").WaitForExit();     // one folder, as on the device
             Directory.CreateDirectory(Inbox);
             Restore(UserAppSettings.Default, new Hashtable());
             Restore(ProvisionSettings.Default, (Hashtable)settingsList.GetValue(new ProvisionSettings(Path.Combine(RepoRoot, "src/provision.config"))));
@@ -87,7 +88,7 @@ namespace SolneLor.Tests
 
         /// <summary>
         /// Puts back what the start left: settings, the program's statics, no stops (route tables
-        /// empty), no queued records, no messages, the stand-ins' environment.
+        /// empty), no queued records, no photos, no messages, the stand-ins' environment.
         /// </summary>
         public static void Reset()
         {
@@ -106,6 +107,8 @@ namespace SolneLor.Tests
                 DbFunc.DoSQL("DELETE FROM " + table);
             File.Delete(Global.SendFileName("data.txt"));
             File.Delete(Global.SendFileName("hpdata.txt"));
+            foreach (string photo in Directory.GetFiles("/my documents/my pictures"))
+                File.Delete(photo);
             if (Directory.Exists(Messages))
                 Directory.Delete(Messages, true);
         }
