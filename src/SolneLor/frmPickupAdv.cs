@@ -2987,7 +2987,7 @@ namespace SolneLor
                     o.ReqReturn = hStmt.fetchBool("reqreturn");
                     o.ToBeWeighed = hStmt.fetchBool("tobeweighed");
                     o.HostId = hStmt.fetchInt("host_id");
-                    // An order's ndx is the key for its cube, bill item and detail rows.
+                    // An order's ndx is the key for its cube, bill item, item and detail rows.
                     int key = hStmt.fetchInt("ndx");
                     orders.Add(o);
                     sqlSubStmt.Execute("SELECT * FROM cube WHERE order_id = {0} ORDER BY ndx", key);
