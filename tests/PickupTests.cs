@@ -128,6 +128,8 @@ namespace SolneLor.Tests
                 frm.Show();
                 frm.txtOrderNo.Text = "N100";
                 Ui.Invoke(frm, "btnAdd_Click");
+                frm.txtOrderNo.Text = "N101";
+                Ui.Invoke(frm, "btnAdd_Click");
                 using (frmOSD osd = new frmOSD())
                 {
                     osd.Order = frm.pOrder;
@@ -137,7 +139,8 @@ namespace SolneLor.Tests
                 Sign(frm, "PICKED UP");
                 Assert.Null(Complete(frm));
             }
-            Assert.Contains("\t0\t1\b", Encoding.ASCII.GetString(Ui.Records()[0]));      // no bills, one photo (its bytes follow)
+            // no bills and no photo on N100; no bills and the one photo (its bytes follow) on N101
+            Assert.Matches("N100\t[^\b]*\t0\t0\b[^\b]*N101\t[^\b]*\t0\t1\b", Encoding.ASCII.GetString(Ui.Records()[0]));
         }
 
         [Fact]

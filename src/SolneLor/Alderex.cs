@@ -98,11 +98,16 @@ namespace SolneLor {
         
         public ArrayList Details;
         
+        private static int lastNewNdx;
+        
         /// <summary>
         /// Every string starts empty and every number starts at zero, so Save never writes a null
-        /// for these columns unless a caller assigns one.
+        /// for these columns unless a caller assigns one. OrdNdx counts down below zero, so each
+        /// order made on the handheld names its photos apart until Save gives it an id; orders
+        /// read from the database overwrite it with their ndx.
         /// </summary>
         public OrderInfo() {
+            this.OrdNdx = --lastNewNdx;
             this.ToBeWeighed = false;
             this.CubeOnBill = false;
             this.OrderNo = string.Empty;
