@@ -195,6 +195,24 @@ namespace SolneLor.Tests
             Assert.Equal(84, cons.LeftColumn);
         }
 
+        [Fact]
+        public void ConsolidateListKeepsItsSelectionAndDividerInsideTheList()
+        {
+            ListViewCust all = Ui.Field<ListViewCust>(frm, "lstStopsAll");
+            Tab(Consolidate);
+            all.SelectedIndex = all.Items.Count - 1;
+            Ui.Call(all, "OnKeyDown", new KeyEventArgs(Keys.Down));     // Down on the last row keeps it
+            Assert.Equal(all.Items.Count - 1, all.SelectedIndex);
+
+            int column = all.LeftColumn;
+            Ui.Call(all, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, column, 5, 0));
+            Ui.Call(all, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, -4, 5, 0));   // released left of the list
+            Assert.Equal(column, UserAppSettings.Default.ConsColumn);
+
+            all.Height = 20;                                            // no room for a row: lays out, no throw
+            all.Refresh();
+        }
+
         /// <summary>One stop line of a route frame ('R') as Client.SaveStop reads it.</summary>
         static string Stop(string type, int id, int num, string name, double lat, double lon, string arrive, string trailer, params string[] orders)
         {

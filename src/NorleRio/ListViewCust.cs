@@ -56,7 +56,8 @@ namespace NorleRio
             // Rows are drawn into the OffScreen bitmap and copied to the screen at the end of the
             // method.
             Graphics g = Graphics.FromImage(OffScreen);
-            g.FillRectangle(new SolidBrush(BackColor), 0, 0, OffScreen.Width, OffScreen.Height);
+            using (SolidBrush b = new SolidBrush(BackColor))
+                g.FillRectangle(b, 0, 0, OffScreen.Width, OffScreen.Height);
 
             Color myColor;
             int j = 0;
@@ -64,34 +65,37 @@ namespace NorleRio
 
             // Draw the header lines
             j = this.ItemHeight;
-            g.FillRectangle(new SolidBrush(System.Drawing.SystemColors.Control), 0, 1, OffScreen.Width, ItemHeight - 2);
+            using (SolidBrush b = new SolidBrush(System.Drawing.SystemColors.Control))
+                g.FillRectangle(b, 0, 1, OffScreen.Width, ItemHeight - 2);
             myColor = this.ForeColor;
             Font f = new Font(this.Font.Name, 10, FontStyle.Regular);
             RectangleF r1 = new RectangleF(Column1Left, 0, Column2Left - Column1Left - 3, ItemHeight - 2);
             // Text holds the header labels separated by ';', for example "Customer;Orders"; the
             // second label is optional and is drawn empty when it is missing.
             string[] hdr = this.Text.Split(new char[] { ';' });
-            g.DrawString(hdr[0], f, new SolidBrush(myColor), r1);
+            SolidBrush text = new SolidBrush(myColor);
+            g.DrawString(hdr[0], f, text, r1);
             Pen p = new Pen(Color.Black);
             g.DrawLine(p, Column2Left - 1, 0, Column2Left - 1, ItemHeight - 1);
             string fld2 = string.Empty;
             if (hdr.Length > 1)
                 fld2 = hdr[1];
-            g.DrawString(fld2, f, new SolidBrush(myColor), Column2Left + 2, 0);
+            g.DrawString(fld2, f, text, Column2Left + 2, 0);
             g.DrawLine(p, 0, ItemHeight - 1, OffScreen.Width, ItemHeight - 1);
-            p.Dispose();
+            p.Color = Color.Gray;                                   // the row lines
 
             // Draw the Lines
             for (i = VScrollBar.Value; i < (VScrollBar.Value + DrawCount) && i < this.Items.Count; i++)
             {
                 // Row 0 starts one ItemHeight down, below the header, so j tracks the top of the
                 // current row.
-                g.DrawLine(new Pen(Color.Gray), 1, j + ItemHeight, OffScreen.Width, j + ItemHeight);
+                g.DrawLine(p, 1, j + ItemHeight, OffScreen.Width, j + ItemHeight);
                 ListViewItemCust item = (ListViewItemCust)this.Items[i];
                 // Selection highlight takes precedence over every status color.
                 if (i == SelectedIndex)
                 {
-                    g.FillRectangle(new SolidBrush(SystemColors.Highlight), 0, j + 1, OffScreen.Width, ItemHeight - 1);
+                    using (SolidBrush b = new SolidBrush(SystemColors.Highlight))
+                        g.FillRectangle(b, 0, j + 1, OffScreen.Width, ItemHeight - 1);
                     myColor = Color.White;
                 }
                 else
@@ -105,16 +109,20 @@ namespace NorleRio
                         rowClr = Color.GreenYellow;
                     else if (item.StopType == ViewStopType.Pickup || item.StopType == ViewStopType.TrailerPick)
                         rowClr = Color.BlanchedAlmond;
-                    g.FillRectangle(new SolidBrush(rowClr), 0, j + 1, OffScreen.Width, ItemHeight - 1);
+                    using (SolidBrush b = new SolidBrush(rowClr))
+                        g.FillRectangle(b, 0, j + 1, OffScreen.Width, ItemHeight - 1);
                     myColor = this.ForeColor;
                 }
                 RectangleF r2 = new RectangleF(Column1Left, j, Column2Left - Column1Left - 3, ItemHeight - 2);
-                g.DrawString(item.CustName, f, new SolidBrush(myColor), r2);
+                text.Color = myColor;
+                g.DrawString(item.CustName, f, text, r2);
                 // String.Join needs OrderNums to be non-null.
-                g.DrawString(String.Join(",", item.OrderNums), f, new SolidBrush(myColor), Column2Left, j);
+                g.DrawString(String.Join(",", item.OrderNums), f, text, Column2Left, j);
                 j += this.ItemHeight;
             }
             f.Dispose();
+            text.Dispose();
+            p.Dispose();
 
             // The source rectangle is shifted by the horizontal scroll value, so only the visible
             // slice of the bitmap is copied.
@@ -126,7 +134,8 @@ namespace NorleRio
 
         protected override void OnPaintBackground(PaintEventArgs e)
         {
-            e.Graphics.DrawRectangle(new Pen(Color.Black), 0, 0, this.ClientSize.Width - 1, this.ClientSize.Height - 1);
+            using (Pen p = new Pen(Color.Black))
+                e.Graphics.DrawRectangle(p, 0, 0, this.ClientSize.Width - 1, this.ClientSize.Height - 1);
         }
 
         public int LeftColumn
@@ -172,9 +181,9 @@ namespace NorleRio
             if (colResizeFlag)
             {
                 colResizeFlag = false;
-                // The final position is taken from the release point without the e.X > 0 check
-                // applied during the move.
-                Column2Left = e.X;
+                // The release point is taken with the same e.X > 0 check as during the move.
+                if (e.X > 0)
+                    Column2Left = e.X;
                 this.Invalidate();
                 OnColumnWidthChanged(EventArgs.Empty);              // changes reported after change
             }

@@ -221,7 +221,7 @@ namespace NorleRio
             {
                 case Keys.Down:
                     // Select the next index if its available
-                    if (SelectedIndex < vs.Maximum)
+                    if (SelectedIndex < Items.Count - 1)
                     {
                         EnsureVisible(SelectedIndex = SelectedIndex + 1);
                         Refresh();
@@ -285,12 +285,13 @@ namespace NorleRio
         protected override void OnResize(EventArgs e)
         {
             // Client height 200, hscrollHeight 21 and item height 20 give 179 / 20 = 8 rows, minus
-            // the reserved row, so 7.
-            viewableItemCount = (ClientSize.Height - hscrollHeight) / ItemHeight - 1;
+            // the reserved row, so 7. A height without room for a row gives 0.
+            viewableItemCount = Math.Max(0, (ClientSize.Height - hscrollHeight) / ItemHeight - 1);
 
-            // The vertical bar starts one ItemHeight down, below the reserved row.
+            // The vertical bar starts one ItemHeight down, below the reserved row, and ends at the
+            // horizontal bar.
             vs.Bounds = new Rectangle(ClientSize.Width - vscrollWidth, ItemHeight,
-                vscrollWidth, ClientSize.Height - hscrollHeight);
+                vscrollWidth, ClientSize.Height - hscrollHeight - ItemHeight);
 
             hs.Bounds = new Rectangle(0, ClientSize.Height - hscrollHeight,
                 ClientSize.Width, hscrollHeight);
