@@ -62,6 +62,12 @@ namespace SolneLor.Tests
             s.Close();
             Assert.True(client.FindGeoInfo(1001).MarkedCompleted);
             Assert.Equal(new[] { "S D 1001" }, Queued());
+            using (frmDelivery frm = new frmDelivery())     // the done stop shows its signature, a tap in it too
+            {
+                frm.StopId = id;
+                frm.Show();
+                Assert.Equal(2, Ui.Field<SignatureControl>(frm, "_signature").Lines.Count);
+            }
         }
 
         [Fact]
@@ -212,13 +218,14 @@ namespace SolneLor.Tests
             return id;
         }
 
-        /// <summary>Picks the status by name, gives the signer MARY and one stroke.</summary>
+        /// <summary>Picks the status by name, gives the signer MARY, one stroke and a tap.</summary>
         static void Sign(Form frm, string clarify, string status)
         {
             ComboBox cbo = Ui.Field<ComboBox>(frm, "cboStatus");
             cbo.SelectedIndex = cbo.FindStringExact(status);
             Ui.Field<ComboBox>(frm, clarify).Text = "MARY";
             Ui.Field<SignatureControl>(frm, "_signature").Lines.Add(new[] { new Point(10, 10), new Point(40, 30) });
+            Ui.Field<SignatureControl>(frm, "_signature").Lines.Add(new[] { new Point(60, 20) });
         }
 
         /// <summary>

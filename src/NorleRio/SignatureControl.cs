@@ -71,6 +71,7 @@ namespace NorleRio
                 if (_graphics != null) _graphics.Dispose();
                 _lines.Clear();
                 _points.Clear();
+                base.Dispose(disposing);
             }
             /// <summary>
             /// Replaces the stored strokes with the decoded ones and draws them over the current
@@ -157,6 +158,8 @@ namespace NorleRio
             }
             private void InitMemoryBitmap()
             {
+                if (_graphics != null) _graphics.Dispose();
+                if (_bmp != null) _bmp.Dispose();
             	if( _osdFlag)
             	{
 	                if (_upsideDown)
@@ -171,8 +174,7 @@ namespace NorleRio
 	                else
 	                	_bmp = Global.LoadImage("sign_here_inv.png");
 				}
-                // Draws into a new bitmap each time, and the previous bitmap and Graphics are not
-                // disposed here.
+                // Draws into a new bitmap each time; the previous bitmap and Graphics are disposed above.
                 _graphics = Graphics.FromImage(_bmp);
 
             }
