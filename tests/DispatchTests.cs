@@ -182,6 +182,10 @@ namespace SolneLor.Tests
                 peer.Send(new byte[] { (byte)'A', 0, 0, 42 });
                 Assert.True(got.TryTake(out d, 5000));
                 Assert.Equal(new byte[] { (byte)'A' }, (byte[])d);
+
+                peer.Shutdown(SocketShutdown.Send);                         // the server closes first
+                Assert.True(got.TryTake(out d, 5000));
+                Assert.Equal("Connection closed", d);
             }
             cs.Disconnect();
             l.Stop();
