@@ -85,9 +85,10 @@ namespace NorleRio
                     while (type == 1)
                     {
                         pe32 = new PROCESSENTRY32(b);                        
-                        // GetProcessById runs for every entry, so if one process exits between the
-                        // snapshot and this call, the exception aborts the whole listing.
-                        processes.Add(new ProcessEx(  pe32, Process.GetProcessById((int)pe32.PID)));
+                        // GetProcessById runs for every entry; a process that exits between the
+                        // snapshot and this call is left out of the listing.
+                        try { processes.Add(new ProcessEx(  pe32, Process.GetProcessById((int)pe32.PID))); }
+                        catch (ArgumentException) { }
                         type = PROCESSENTRY32.Process32Next(hSnapshot, b);
                     }
                 }
@@ -133,6 +134,10 @@ namespace NorleRio
                     break;
                 }
             }
+            // Every other process object, and the calling process's, is released.
+            foreach (ProcessEx p in l)
+                if (p != result) p.Dispose();
+            current.Dispose();
 
             return result;
         }
