@@ -149,8 +149,8 @@ namespace NorleRio
             }
             else
                 MessageBox.Show(msg, "Invalid Entry");
-            // Always returns true, even when validation fails and a message is shown.
-            return true;
+            // False when validation fails and a message is shown.
+            return flag;
         }
 
 		public void SendJustReturnsToServer(int StopId)
