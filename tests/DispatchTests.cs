@@ -198,6 +198,8 @@ namespace SolneLor.Tests
             byte[] b;
             int offset;
             fu = FileUtil.NewFileUtil();
+            Assert.False(fu.LookupCmd((byte)'M'));      // no mail queued: the records looked through stay
+            fu.Seek(0, SeekOrigin.Begin);
             Assert.True(fu.NextRecord(out b, out offset));
             fu.Delete(offset);                  // as Client.ProcessData does on the ack
             Assert.False(fu.Truncate());

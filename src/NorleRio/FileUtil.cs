@@ -367,7 +367,8 @@ namespace NorleRio
             bool del;
             byte[] inb;
             int offset;
-            while (this.ReadRec(out inb, out del, out offset))
+            // No auto-truncate: the live records skipped before the end of the file must stay.
+            while (this.ReadRecTrunc(out inb, out del, out offset, false))
             {
                 if (!del && inb[0] == cmd)
                 {
@@ -387,7 +388,7 @@ namespace NorleRio
             // read all the old records into a temporary list
             Seek(oldOffset, SeekOrigin.Begin);
             ReadRec(out inb, out del, out offset);
-            while (ReadRec(out inb, out del, out offset))
+            while (ReadRecTrunc(out inb, out del, out offset, false))
             {
                 if (!del)
                     al.Add(inb);
