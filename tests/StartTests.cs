@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using NorleRio;
 using Xunit;
@@ -101,7 +103,10 @@ namespace SolneLor.Tests
             sh.Add("stop_type", "D");
             sh.Add("latitude", 43.5);
             sh.Add("complete", true);
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("th-TH");     // a device with the Thai calendar
             sh.Add("sched_arr", when);
+            Thread.CurrentThread.CurrentCulture = culture;
             DbFunc.DoSQL(sh.BuildCmd("stops", true));
 
             SqlStmt s = new SqlStmt();

@@ -167,8 +167,8 @@ namespace NorleRio
 		public int Add(string colName, DateTime dt) 
 		{
             // Stored quoted and trimmed: year, month and day with no separators, a space, then
-            // 24-hour time.
-            return (Add(colName, dt.ToString("yyyyMMdd HH:mm:ss", null)));
+            // 24-hour time, in the fixed culture whatever the device's calendar and separators.
+            return (Add(colName, dt.ToString("yyyyMMdd HH:mm:ss", MyCultureInfo)));
 		}
 		/// <summary>
 		/// Builds a SQL statement for Insertion or Update.
