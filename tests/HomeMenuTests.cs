@@ -12,7 +12,7 @@ namespace SolneLor.Tests
         [Fact]
         public void SettingsBehindThePasswordSaveTheRingTonePickedInFileOpen()
         {
-            string tone = @"\program files\solnelor\ring.wav";
+            string tone = @"\program files\solnelor\R&B ring.wav";
             File.WriteAllText(tone, "RIFF");
             ProvisionSettings.Default.RingTone = @"\program files\solnelor\old.wav";
             string config = Path.GetDirectoryName(typeof(ProvisionSettings).Assembly.Location) + @"\provision.config";
@@ -26,7 +26,7 @@ namespace SolneLor.Tests
                 Ui.Step("frmFileOpen", f =>
                 {
                     ListBox files = (ListBox)Ui.Field(f, "lstFiles");
-                    files.SelectedIndex = files.Items.IndexOf("ring.wav");
+                    files.SelectedIndex = files.Items.IndexOf("R&B ring.wav");
                     Ui.Invoke(f, "btnOpen_Click");
                 }),
                 Ui.Step("frmOptions", f => Ui.Invoke(f, "btnOk_Click")),

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Security;
 using System.Xml;
 using System.Text;
 
@@ -274,7 +275,7 @@ namespace NorleRio
                 IDictionaryEnumerator enu = _list.GetEnumerator();
                 while (enu.MoveNext())
                 {
-                    writer.WriteLine("\t\t<add key=\"{0}\" value=\"{1}\" />", enu.Key.ToString(), enu.Value);
+                    writer.WriteLine("\t\t<add key=\"{0}\" value=\"{1}\" />", SecurityElement.Escape(enu.Key.ToString()), SecurityElement.Escape(Convert.ToString(enu.Value)));
                 }
                 writer.WriteLine("\t</appSettings>");
                 writer.WriteLine("</configuration>");
