@@ -40,26 +40,28 @@ namespace NorleRio
 				if ( fdw == 8 )
 					fdw = 1;
 				logName = logPath + flogName + fdw + ".log";
-				// The registry remembers the last day written, so a restart on the same day
-				// appends instead of deleting.
+				// The registry remembers, per log, the last date written, so a restart on the same
+				// day appends instead of deleting.
 				RegistryKey rk = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\NorleRio\SolneLor");
-				int dateVal = (int) rk.GetValue(logKey, -1);
-				if ( dateVal != dw )
+				int day = (int) (DateTime.Now.Ticks / TimeSpan.TicksPerDay);
+				int dateVal = (int) rk.GetValue(logKey + flogName, -1);
+				if ( dateVal != day )
 				{
-					rk.SetValue(logKey, dw);
-					// The file for this weekday is a week old, so it is removed before the first
-					// write of the day.
+					rk.SetValue(logKey + flogName, day);
+					// The file for this weekday is a week old or more, so it is removed before the
+					// first write of the day.
 					System.IO.File.Delete(logName);
 				}
+				rk.Close();
 			}
 		}
 
 		public void Add(string mess)
 		{
-			CheckDayChange();
 			// Logging errors are swallowed so that a logging failure never stops the app.
 			try
 			{
+				CheckDayChange();
 				using (StreamWriter sw = File.AppendText(logName))
 				{
 					// Timestamps are in UTC, while the choice of log file uses local time.
