@@ -27,7 +27,7 @@ namespace NorleRio
 	    internal const int SPI_GETOEMINFO = 258;
 
         [DllImport("coredll.dll")]
-        internal static extern int SystemParametersInfo(int uiAction, int uiParam, string pvParam, int fWinIni);
+        internal static extern int SystemParametersInfo(int uiAction, int uiParam, StringBuilder pvParam, int fWinIni);
 
         #endregion
 
@@ -56,15 +56,15 @@ namespace NorleRio
         public static Platform GetPlatform()
 		{
 
-			string buffer = " ";
+			StringBuilder buffer = new StringBuilder(256);
 			string platform = string.Empty;
 			OperatingSystem osInfo = System.Environment.OSVersion;
 
 			// platform type
-			int result = SystemParametersInfo(DbFunc.SPI_GETPLATFORMTYPE, buffer.Length, buffer, 0);
+			int result = SystemParametersInfo(DbFunc.SPI_GETPLATFORMTYPE, buffer.Capacity, buffer, 0);
 			if (result != 0)
 			{
-				platform = buffer.Substring(0, buffer.IndexOf('\0'));
+				platform = buffer.ToString();
 			}
 
  			if (osInfo.Version.Major == 3)
@@ -97,14 +97,14 @@ namespace NorleRio
 
         public static string GetOEMInfo()
 		{
-			string buffer = " ";
+			StringBuilder buffer = new StringBuilder(256);
 			string oemInfo = string.Empty;
 
 			// OEM info
-			int result = SystemParametersInfo(DbFunc.SPI_GETOEMINFO, (int)buffer.Length, buffer, 0);
+			int result = SystemParametersInfo(DbFunc.SPI_GETOEMINFO, buffer.Capacity, buffer, 0);
 			if (result != 0)
 			{
-				oemInfo = buffer.Substring(0, buffer.IndexOf('\0'));
+				oemInfo = buffer.ToString();
 			}
 			return oemInfo; 
 		}
@@ -312,7 +312,7 @@ namespace NorleRio
                         }
 					}
 				}
-				finally { cmd.Dispose(); }
+				finally { if (cmd != null) cmd.Dispose(); }
 				File.Delete(srcFileName);
 			}
 		}
@@ -335,7 +335,11 @@ namespace NorleRio
 				rdr.Close();
 				cmd.Dispose();
 			}
-			catch {}
+			catch (Exception x)
+			{
+				Global.log.Add(sqlString);
+				Global.log.Add(x.Message);
+			}
 		}
 		public static bool TableExists(string tableName)
 		{
@@ -571,7 +575,7 @@ namespace NorleRio
             }
             catch (Exception x)
             {
-                if (x.Message != "InvalidCastException")
+                if (!(x is InvalidCastException))
                 {
                     Global.log.Add(cmdStr);
                     Global.log.Add(x.Message);
