@@ -96,6 +96,7 @@ namespace NorleRio
                         retVal = Convert.ToDouble(buildval.Substring(0, firstPeriod + secondPeriod + 1));
                     }
                 }
+                regKey.Close();
             }
 
             return retVal;
@@ -600,6 +601,7 @@ namespace NorleRio
                         ListViewItem item = new ListViewItem(dt.ToString(Const.DateFormat));
                         StreamReader sr = new StreamReader(inboxPath + fi.Name);
                         String lines = sr.ReadToEnd();
+                        sr.Close();
                         String[] msgParam = lines.Split('\t');
                         string src;
                         // Message files take the source from the fourth tab field when present,
@@ -625,7 +627,6 @@ namespace NorleRio
                         {
                             item.SubItems.Add(msgParam[2]);
                         }
-                        sr.Close();
                         item.Tag = fi.Name;
                         rvList.Add(item);
                     }
@@ -966,6 +967,7 @@ namespace NorleRio
             stmt.Execute(String.Format("SELECT id FROM stops WHERE stop_id = {0}", stopid));
             stmt.Read();
             int id = stmt.fetchInt("id");
+            stmt.Close();
             DeleteStopUsingId(id);
         }
 
@@ -982,6 +984,7 @@ namespace NorleRio
                 ss2.ExecuteNonQuery(String.Format("DELETE FROM items WHERE order_id = {0}", ndx));
                 ss2.ExecuteNonQuery(String.Format("DELETE FROM billitems WHERE order_id = {0}", ndx));
                 ss2.ExecuteNonQuery(String.Format("DELETE FROM cube WHERE order_id = {0}", ndx));
+                ss2.ExecuteNonQuery(String.Format("DELETE FROM details WHERE order_id = {0}", ndx));
             }
 
             ss.ExecuteNonQuery(String.Format("DELETE FROM returns WHERE stop_id = {0}", id));
@@ -1018,7 +1021,7 @@ namespace NorleRio
             ss2.Close();
 
             // Each orphan is removed through DeleteStopUsingId, which also clears its items, bill
-            // items, cube rows, returns and images.
+            // items, cube rows, details, returns and images.
             foreach (int stopId in deleteList)
             {
                 DeleteStopUsingId(stopId);
