@@ -48,7 +48,10 @@ namespace TAPI
             // 1.4 and 2.0 fails here.
             ret = Tapi.lineNegotiateAPIVersion(hLineApp, 0, dwAPILowVersion, dwAPIHighVersion, out dwAPIVersion, out lineExtensionID);			
             if (ret != 0)
+            {
+                Tapi.lineShutdown(hLineApp);
                 throw new ApplicationException(string.Format("lineNegotiateAPIVersion failed!\n\nError Code: {0}", ret.ToString()));
+            }
 
             hLine = IntPtr.Zero;
             // Monitor privilege opens the line only to read information, so no call is placed or
@@ -64,7 +67,10 @@ namespace TAPI
                 4,												// media mode
                 IntPtr.Zero);	
             if (ret != 0)
+            {
+                Tapi.lineShutdown(hLineApp);
                 throw new ApplicationException(string.Format("lineOpen failed!\n\nError Code: {0}", ret.ToString()));
+            }
 
 
 
@@ -83,9 +89,10 @@ namespace TAPI
             ret = Tapi.lineGetGeneralInfo(hLine, data);
 
             // create new buffer
-            int size = System.BitConverter.ToInt32(data, 4);
+            int size = ret == 0 ? System.BitConverter.ToInt32(data, 4) : linSize;
             // The second int in the header (offset 4) is dwNeededSize, as filled in by the first
-            // call; the buffer is resized to it so the strings fit.
+            // call; the buffer is resized to it so the strings fit. A failed first call fills in
+            // nothing, so the buffer keeps the struct's size and a second failure gives "Unknown".
             data = new byte[size];
             convert = System.BitConverter.GetBytes(size);
             
@@ -161,7 +168,7 @@ namespace TAPI
             }
 
 
-            // Shutdown runs on both paths, but an earlier exception skips it.
+            // Shutdown runs on both paths; the failures above shut down before they throw.
             Tapi.lineShutdown(hLineApp);
         }
     }
