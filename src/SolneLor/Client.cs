@@ -444,7 +444,10 @@ namespace SolneLor
                     _parent.Invoke(_processCommand);
                 }
             }
-            catch { }
+            catch (Exception e)
+            {
+                Global.log.Add("Notify Excp: " + e.Message);
+            }
         }
 
         public void DisconnectConnMgr() 
@@ -711,12 +714,13 @@ namespace SolneLor
         private void ProcessSMS(byte[] bytedata)
         {
             int msgId = 0;
+            System.IO.StreamWriter file = null;
             try 
             {
                 string dir = FileUtil.ApplicationPath() + "messages\\";
                 System.IO.Directory.CreateDirectory(dir);
                 string filename = "msg" + DateTime.UtcNow.ToString("yyMMdd_HHmmss") + ".txt";
-                System.IO.StreamWriter file = new System.IO.StreamWriter(dir + filename);
+                file = new System.IO.StreamWriter(dir + filename);
                 msgId = BitConverter.ToInt32(bytedata, 1);
                 string msg = System.Text.Encoding.ASCII.GetString(bytedata, 5, bytedata.Length - 5);
                 msg = msg.Replace("|", "\r\n");
@@ -726,6 +730,8 @@ namespace SolneLor
             }
             catch (Exception e)
             {
+                if (file != null)
+                    file.Close();
                 Global.log.Add("SMS Excp: " + e.Message);
             }
             byte[] buf = new byte[7];
@@ -791,10 +797,9 @@ namespace SolneLor
             return msg;
         }
 
-        private string SaveStop(byte[] bytedata, bool adHoc)
+        private string SaveStop(byte[] bytedata, bool adHoc, SqlStmt tStmt)
         {
             int ordCount = 0, itCount = 0, detCount = 0;
-            SqlStmt tStmt = new SqlStmt();
             SqlHelper tSql = new SqlHelper();
             string d = System.Text.Encoding.ASCII.GetString(bytedata, 1, bytedata.Length - 1);
             string[] lines = d.Split('\n');
@@ -1027,6 +1032,7 @@ namespace SolneLor
                     if (ProvisionSettings.Default.DeleteOnNewRoute)
                     {
                         DbFunc.DoSQL("DELETE FROM items");
+                        DbFunc.DoSQL("DELETE FROM details");
                         DbFunc.DoSQL("DELETE FROM orders");
                         DbFunc.DoSQL("DELETE FROM stops");
                     }
@@ -1035,7 +1041,7 @@ namespace SolneLor
                 SqlStmt stmt = new SqlStmt();
                 try
                 {
-                    string stopList = SaveStop(bytedata, false);
+                    string stopList = SaveStop(bytedata, false, stmt);
                     byte[] buf = new byte[3 + stopList.Length];
                     Global.HandHeldToBytes(buf, 0);
                     FileUtil.StringToBytes(buf, 3, stopList.Length, stopList);
@@ -1052,7 +1058,7 @@ namespace SolneLor
             SqlStmt stmt = new SqlStmt();
             try
             {
-                string stopList = SaveStop(bytedata, true);
+                string stopList = SaveStop(bytedata, true, stmt);
                 byte[] buf = new byte[3 + stopList.Length];
                 Global.HandHeldToBytes(buf, 0);
                 FileUtil.StringToBytes(buf, 3, stopList.Length, stopList);
