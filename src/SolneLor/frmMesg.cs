@@ -193,6 +193,7 @@ namespace SolneLor
                 if (f1 != null)
                 {
                     string sData = f1.ReadToEnd();
+                    f1.Close();
                     string[] arData = sData.Split('\t');
                     // Driver-sent files carry the truck number in field 0, so recipient, subject,
                     // body and driver sit one position later than in incoming files.
@@ -229,7 +230,7 @@ namespace SolneLor
                         }
 
                         //Check for a wave file to replace the default wave
-                        if (arData.Length > 4 && arData[4].Length > 0)
+                        if (arData.Length > 4 && arData[4].Length > 0 && GetWaveFileName(arData[4]).Length > 0)
                         {
                             this.WaveFileName = GetWaveFileName(arData[4]);
                         }
@@ -238,7 +239,6 @@ namespace SolneLor
                     // The stamp is parsed as Unspecified kind, so ToLocalTime treats it as UTC and
                     // shifts it to device time, matching the UtcNow used when saving.
                     this.lblDate.Text = iFileDate.ToLocalTime().ToString(this.DateFormat);
-                    f1.Close();
                 }
                 this.txtFrom.Focus();
             }
@@ -312,6 +312,8 @@ namespace SolneLor
             newFrm.FileName = null;
             newFrm.cboTo.Text = this.txtDriver.Text;
             newFrm.txtSubject.Text = "Re: " + this.txtSubject.Text;
+            // The reply form is not reused, so it closes when Send or Close hides it.
+            newFrm.VisibleChanged += delegate { if (!newFrm.Visible) newFrm.Close(); };
 
             newFrm.Show();
             // Closing this form after showing the reply stops its alarm and tells listeners.
