@@ -187,6 +187,23 @@ namespace SolneLor.Tests
                 Encoding.ASCII.GetString(r, 36, r.Length - 36 - bits.Length));
         }
 
+        [Fact]
+        public void SignatureCompletesTheStopItsRecordNames()
+        {
+            int id = Stop("D", 1001, false, "ORD5001");
+            using (frmSignature frm = new frmSignature())
+            {
+                frm.stopid = 1001;
+                frm.stopnum = id + 1;       // the stop's sequence number, not its row id
+                frm.comment = frm.damage = "";
+                frm.Show();
+                Ui.Field<TextBox>(frm, "txtClarify").Text = "MARY";
+                Ui.Field<SignatureControl>(frm, "_signature").Lines.Add(new[] { new Point(10, 10), new Point(40, 30) });
+                Ui.Invoke(frm, "btnDone_Click");
+            }
+            Assert.Equal(1, TestEnv.Stops("stop_id = 1001 AND complete = 1 AND clarify = 'MARY'"));
+        }
+
         /// <summary>A stop of route R1 as Client saves it, with its orders; returns the row id.</summary>
         static int Stop(string type, int stopId, bool reqSignature, params string[] orders)
         {

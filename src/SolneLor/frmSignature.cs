@@ -108,12 +108,12 @@ namespace SolneLor
                 // literal value; it is bound below.
                 sqlhelper.Add("sig", "@sig", false);
 
-                cmd.CommandText = sqlhelper.BuildUpdate("UPDATE stops", "WHERE id = @stop");
+                cmd.CommandText = sqlhelper.BuildUpdate("UPDATE stops", "WHERE stop_id = @stop");
                 cmd.Parameters.Add(new SqlCeParameter("@sig", SqlDbType.Binary));
                 cmd.Parameters.Add(new SqlCeParameter("@stop", SqlDbType.Int));
                 cmd.Parameters["@sig"].Value = _signature.SignatureBits;
-                // The row is matched on stopnum, while the upload packet below carries stopid.
-                cmd.Parameters["@stop"].Value = stopnum;
+                // The row is matched on stopid, the stop the upload packet below carries.
+                cmd.Parameters["@stop"].Value = stopid;
                 cmd.ExecuteNonQuery();
                 StringBuilder str1 = new StringBuilder();
                 str1.Append(txtClarify.Text);
