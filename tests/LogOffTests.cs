@@ -106,6 +106,41 @@ namespace SolneLor.Tests
         }
 
         [Fact]
+        public void CancelledPostTripInspectionKeepsTheDriverLoggedIn()
+        {
+            ProvisionSettings.Default.PostTripInspection = "posttrip.txt";
+            UserAppSettings.Default.LoggedIn = true;
+            UserAppSettings.Default.RouteLoggedIn = true;
+            using (FrmMain main = Ui.NewMain())
+            {
+                Ui.Set(main, "AllStopsComplete", true);
+                using (new Ui.Driver(Ui.Step("frmTripInspection", f => f.DialogResult = DialogResult.Cancel)))
+                    main.LogOutOfSystem(true);
+                Assert.True(((Timer)Ui.Field(main, "tmrMain")).Enabled);
+            }
+            Assert.True(UserAppSettings.Default.LoggedIn);
+            Assert.True(UserAppSettings.Default.RouteLoggedIn);
+            Assert.Empty(Ui.Records(true));
+        }
+
+        [Fact]
+        public void SummaryCommentTypedAndDeletedLeavesAcceptOn()
+        {
+            using (frmSummary f = new frmSummary())
+            {
+                TextBox txt = Ui.Field<TextBox>(f, "txtComment");
+                foreach (char c in "A\b")
+                {
+                    Ui.Call(f, "txtComment_KeyPress", txt, new KeyPressEventArgs(c));
+                    txt.Text = c == '\b' ? "" : txt.Text + c;
+                    Ui.Call(f, "txtComment_KeyUp", txt, new KeyEventArgs(Keys.None));
+                }
+                Assert.True(Ui.Field<Button>(f, "btnAccept").Enabled);
+                Assert.False(Ui.Field<Button>(f, "btnAcceptComments").Enabled);
+            }
+        }
+
+        [Fact]
         public void ReasonIsAskedOnlyAtSettingTwoWithOpenStopsAndCancelKeepsTheDriverIn()
         {
             ProvisionSettings.Default["AllowIncompleteLogOut"] = "2";

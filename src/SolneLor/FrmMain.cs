@@ -375,6 +375,7 @@ namespace SolneLor
                 break;
               }
             }
+            stmt.Close();
             if (recId > -1 && !stopsFinished)
             {
               using (frmDelivery frm = new frmDelivery())
@@ -402,6 +403,7 @@ namespace SolneLor
           }
           else
           {
+            stmt.Close();
             MessageBox.Show(String.Format("Order Number '{0}' not found", orderNum), "No Stop to display");
           }
         }
@@ -722,7 +724,7 @@ namespace SolneLor
       }
 
 			// The flags are saved before the post-trip inspection. If that inspection is
-			// cancelled, the method returns with the driver already marked logged out, but with no
+			// cancelled, the driver is marked logged in again and the method returns with no
 			// log-off message queued and no login shown.
 			NorleRio.UserAppSettings.Default.DriverLoggedIn = false;
 			NorleRio.UserAppSettings.Default.LoggedIn = false;
@@ -742,7 +744,12 @@ namespace SolneLor
             dlgRet = TI.ShowDialog();
           }
           if (dlgRet == DialogResult.Cancel)
-						{ tmrMain.Enabled = true; return; }
+						{
+							NorleRio.UserAppSettings.Default.LoggedIn = NorleRio.UserAppSettings.Default.RouteLoggedIn = true;
+							NorleRio.UserAppSettings.Default.Save();
+							tmrMain.Enabled = true;
+							return;
+						}
         }
 
         // The log-off message is queued before PostLogout.cmd runs, so the script runs after the
@@ -1669,6 +1676,8 @@ namespace SolneLor
           }
         }
       }
+      stmt.Close();
+      stmt2.Close();
       this.lstStopsAll.Refresh();
       this.lstStopsCons.Refresh();
     }

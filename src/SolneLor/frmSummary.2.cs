@@ -299,8 +299,10 @@ namespace SolneLor
 
         private void txtComment_KeyUp(object sender, KeyEventArgs e)
         {
-            // Accept with Comments is enabled only while there is comment text.
+            // Accept with Comments is enabled only while there is comment text, Accept only while
+            // there is none. KeyUp comes after the key has changed the text.
             btnAcceptComments.Enabled = (txtComment.Text.Length > 0);
+            btnAccept.Enabled = (txtComment.Text.Length == 0);
         }
 
         private void btnAcceptComments_Click(object sender, EventArgs e)
@@ -313,9 +315,6 @@ namespace SolneLor
 
         private void txtComment_KeyPress(object sender, KeyPressEventArgs e)
         {
-            // KeyPress fires before the new character is added, so this checks the text as it was
-            // before the key.
-            btnAccept.Enabled = (txtComment.Text.Length == 0);
             Global.AutoUpper(e);
         }
     }
