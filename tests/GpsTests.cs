@@ -139,6 +139,21 @@ namespace SolneLor.Tests
         }
 
         [Fact]
+        public void TrackerRecordWithABadHeaderEndsTheFixesSent()
+        {
+            DateTime t = DateTime.UtcNow;
+            byte[] bad = Record(t.AddSeconds(50), 43.7f, -79.7f, 1237f, 180, 0);
+            bad[1] = (byte)'X';
+            TcpListener tracker = Tracker(Record(t.AddSeconds(20), 43.5f, -79.5f, 1234.5f, 90, 40), bad);
+            Devices("00:A0:96:12:AB:01\tT30 tracker\t127.0.0.1:" + ((IPEndPoint)tracker.LocalEndpoint).Port);
+
+            Ui.Call(client, "ProcessLogin", Encoding.ASCII.GetBytes("LY" + t.ToString("yyyyMMddHHmmss") + "0x00A09612AB01"));
+            Assert.True(TestEnv.Until(() => handler.newData, 15));
+            handler.Close(false);
+            Assert.Equal(4 + 7 + 23, Ui.Records(false).Find(r => r[2] == 'G').Length);     // the first fix only
+        }
+
+        [Fact]
         public void GpsSetupDiscoversTrackersAndSendsTheChosenOneForTheTruck()
         {
             Devices("00:A0:96:12:AB:01\tT30 tracker\t127.0.0.1:9\n00:A0:96:12:AB:02\tT31 tracker\t127.0.0.1:9");

@@ -654,10 +654,12 @@ namespace SolneLor {
    						stream.Flush();
 
 						bool stop = false;
-						// read until the stream times out
+						// read until the stream times out or the tracker hangs up
 						while (!stop) {
 							try {
 								int i = stream.Read(m_buffer, 0, m_buffer.Length);
+								if (i == 0)
+									throw new EndOfStreamException();
 								byte[] b = new byte[i];
 								Array.Copy(m_buffer,b,i);
 								size += i;
@@ -791,7 +793,7 @@ namespace SolneLor {
 
 			while (pos + RECLEN <= gpsData.Length) {
 			
-				if (gpsData[pos] != 'R' && gpsData[pos+1] == 'T') {
+				if (gpsData[pos] != 'R' || gpsData[pos+1] != 'T') {
 					AddError("BT: Corrupt data from device");
 					break;
 				}
