@@ -119,6 +119,24 @@ namespace SolneLor.Tests
         }
 
         [Fact]
+        public void PhotoTooLargeToSaveIsKept()
+        {
+            ProvisionSettings.Default["JPEGQuality"] = "100";
+            string photo = Path.Combine(Path.GetTempPath(), "IMG_large.jpg");
+            Random rnd = new Random(1);
+            using (Bitmap b = new Bitmap(640, 480))
+            {
+                for (int x = 0; x < b.Width; x++)
+                    for (int y = 0; y < b.Height; y++)
+                        b.SetPixel(x, y, Color.FromArgb(rnd.Next(256), rnd.Next(256), rnd.Next(256)));
+                b.Save(photo, System.Drawing.Imaging.ImageFormat.Jpeg);
+            }
+            Assert.Equal("Invalid Picture Size", Ui.Shown(() => Assert.False(MyImages.SaveFile(new OrderInfo(), photo, 100))));
+            Assert.True(File.Exists(photo));
+            File.Delete(photo);
+        }
+
+        [Fact]
         public void NewPickupSendsItsOSDPhotoInZ()
         {
             using (frmPickupAdv frm = new frmPickupAdv())

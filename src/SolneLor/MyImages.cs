@@ -216,6 +216,7 @@ namespace SolneLor
 				Path.GetFileName(fileName).Substring(4);
 			bmpOut.Save(Path.GetFullPath(newPath), System.Drawing.Imaging.ImageFormat.Jpeg);
 			
+			graph.Dispose();
 			bmpIn.Dispose();
 			bmpOut.Dispose();
 			GC.Collect();
@@ -264,8 +265,9 @@ namespace SolneLor
                     success = false;
                 }
             }
-            // Delete original.
-            File.Delete(fileName);
+            // Delete the original once it is saved; a photo that could not be saved is kept.
+            if (success)
+                File.Delete(fileName);
             return success;
         }
 
