@@ -97,8 +97,8 @@ namespace SolneLor
         {
             Graphics drawContext = Graphics.FromImage(this.OffScreen);
 
-            drawContext.FillRectangle(new SolidBrush(this.BackColor), 0, 0, OffScreen.Width,
-                OffScreen.Height);
+            using (SolidBrush back = new SolidBrush(this.BackColor))
+                drawContext.FillRectangle(back, 0, 0, OffScreen.Width, OffScreen.Height);
             int start = 0;
             // Paints DrawCount rows from the scroll position. Rows past the last item get only
             // their separator line.
@@ -246,8 +246,9 @@ namespace SolneLor
         /// </summary>
         protected override void OnPaintBackground(PaintEventArgs e)
         {
-            e.Graphics.DrawRectangle(new Pen(Color.Black), 0, 0, this.ClientSize.Width - 1,
-               this.ClientSize.Height - 1);
+            using (Pen border = new Pen(Color.Black))
+                e.Graphics.DrawRectangle(border, 0, 0, this.ClientSize.Width - 1,
+                   this.ClientSize.Height - 1);
         }
     }
 

@@ -165,8 +165,8 @@ namespace SolneLor
                 return;
             }
 
-			// Stays disabled until the finally block, so a second tap cannot open another dialog
-			// while one is running.
+			// Stays disabled until the finally block, or without a built-in camera until tmrView's
+			// tick, so a second tap cannot open another dialog while one is running.
 			btnCapture.Enabled = false;
 
             if (Microsoft.WindowsMobile.Status.SystemState.CameraPresent)
@@ -208,6 +208,8 @@ namespace SolneLor
                     btnCapture.Enabled = true; 
                 }
             }
+            else
+                tmrView.Enabled = true;
         } 
 
 		private void btnView_Click(object sender, System.EventArgs e) 

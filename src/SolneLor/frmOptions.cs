@@ -251,9 +251,9 @@ namespace SolneLor
         {
             System.Text.StringBuilder	sb = new System.Text.StringBuilder();
 
-            // The result of GetDeviceID is not kept, and sb stays empty, so lblUID always shows an
-            // empty string.
-            NorleRio.DbFunc.GetDeviceID("MyAppString");
+            // lblUID shows the device id in hex, two digits a byte.
+            foreach (byte b in NorleRio.DbFunc.GetDeviceID("MyAppString"))
+                sb.Append(b.ToString("X2"));
             lblUID.Text = sb.ToString();
             
             txtPrimary.Text = NorleRio.ProvisionSettings.Default.PrimaryDataServer;
