@@ -37,6 +37,29 @@ namespace SolneLor.Tests
         }
 
         [Fact]
+        public void SettingsAndLoginOptionsTakeTheProvisionedPasswords()
+        {
+            ProvisionSettings.Default["SetupPassword"] = "fleet";
+            ProvisionSettings.Default["OptionsPassword"] = "depot";
+            using (Ui.Answer options = new Ui.Answer(f => f is frmOptions, DialogResult.Cancel))
+            using (new Ui.Answer(DialogResult.OK))
+            {
+                using (frmMenu menu = new frmMenu())
+                using (new Ui.Driver(
+                    Ui.Step("frmMenu", f => Ui.Invoke(f, "btnSettings_Click")),
+                    Ui.Step("frmPass", f => { ((frmPass)f).txtPass.Text = "FLEET"; f.DialogResult = DialogResult.OK; }),
+                    Ui.Step("frmMenu", f => f.DialogResult = DialogResult.OK)))
+                    menu.ShowDialog();
+                using (frmLogin login = new frmLogin())
+                {
+                    Ui.Field<TextBox>(login, "txtPassword").Text = "Depot";
+                    Ui.Invoke(login, "menuOptions_Click");
+                }
+                Assert.Equal(2, options.Shown);
+            }
+        }
+
+        [Fact]
         public void ViewLogShowsTodaysLog()
         {
             string mark = "view log test " + Guid.NewGuid();

@@ -690,6 +690,16 @@ namespace NorleRio
             get { return GetKeyDefault("NOTI_LastStopType", String.Empty); }
         }
 
+        public string OptionsPassword
+        {
+            get { return GetKeyDefault("OptionsPassword", "options-password-placeholder"); }
+        }
+
+        public string SetupPassword
+        {
+            get { return GetKeyDefault("SetupPassword", "secret"); }
+        }
+
         private static ProvisionSettings defaultInstance =
             new ProvisionSettings(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"\provision.config");
     }

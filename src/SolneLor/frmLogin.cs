@@ -1018,8 +1018,16 @@ namespace SolneLor
                         case 3:
                             EnableText("Invalid password, please re-enter", true, true);
                             Global.log.Add("Invalid Password on Login");
-                            txtPassword.Text = String.Empty;
-                            txtPassword.Focus();
+                            if (pnlFirst.Visible)
+                            {
+                                txtPassword1.Text = String.Empty;
+                                txtPassword1.Focus();
+                            }
+                            else
+                            {
+                                txtPassword.Text = String.Empty;
+                                txtPassword.Focus();
+                            }
                             break;
                         case 4:
                             EnableText("Invalid driver, please re-enter", true, true);
@@ -1181,8 +1189,8 @@ namespace SolneLor
                 pass = txtPassword.Text;
                 txtPassword.Text = String.Empty;
             }
-            // The comparison is case-insensitive because the entry is lower-cased.
-            if (pass.ToLower() == "options-password-placeholder")
+            // The comparison is case-insensitive because both sides are lower-cased.
+            if (pass.ToLower() == ProvisionSettings.Default.OptionsPassword.ToLower())
             {
                 frmoptions.ShowDialog();
             }

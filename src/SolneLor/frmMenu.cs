@@ -73,10 +73,10 @@ namespace SolneLor
             {
                 if (f.ShowDialog() == DialogResult.OK)
                 {
-                    // The password check is case-insensitive because the typed text is lowercased
+                    // The password check is case-insensitive because both sides are lowercased
                     // before comparing. It only happens after the password dialog returns OK, so
                     // cancelling skips it.
-                    if (f.txtPass.Text.ToLower()=="secret")
+                    if (f.txtPass.Text.ToLower()==NorleRio.ProvisionSettings.Default.SetupPassword.ToLower())
                     {
                         using(frmGPSSetup f1 = new frmGPSSetup())
                         {
@@ -159,7 +159,7 @@ namespace SolneLor
             {
                 if (f.ShowDialog() == DialogResult.OK)
                 {
-                    if (f.txtPass.Text.ToLower() == "secret")
+                    if (f.txtPass.Text.ToLower() == NorleRio.ProvisionSettings.Default.SetupPassword.ToLower())
                     {
                         using (frmOptions f1 = new frmOptions())
                         {
