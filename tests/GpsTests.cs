@@ -155,6 +155,11 @@ namespace SolneLor.Tests
                 Ui.Invoke(f, "btnDiscover_Click");
                 ListBox list = (ListBox)Ui.Field(f, "deviceList");
                 Assert.True(TestEnv.Until(() => list.Items.Count == 2));
+                // discovering again clears the list and the choice with it
+                list.SelectedIndex = 0;
+                Ui.Invoke(f, "btnDiscover_Click");
+                Assert.True(TestEnv.Until(() => Ui.Field<Button>(f, "btnDiscover").Enabled));
+                Assert.False(Ui.Field<Button>(f, "btnSend").Enabled);
 
                 list.SelectedIndex = 1;
                 System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer();

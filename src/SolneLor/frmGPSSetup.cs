@@ -67,6 +67,8 @@ namespace SolneLor
         {
             this.handler.GPSStatus = GPSHandler.StatusFlags.Idle;
             this.deviceList.Items.Clear();
+            // The device chosen before is gone with the list, so there is nothing to send.
+            this.btnSend.Enabled = false;
             foreach (Device device in devices)
             {
                 this.deviceList.Items.Add(new TrackerDevice(device));
