@@ -174,6 +174,85 @@ namespace SolneLor.Tests
         }
 
         [Fact]
+        public void DeletingTheTotalRowOfTheCubeListKeepsTheLines()
+        {
+            OrderInfo o = new OrderInfo();
+            o.OrderNo = "PU1";
+            o.Cubes = new ArrayList { new CubeInfo { Qty = 1, Cube = 10 } };
+            using (frmCube f = new frmCube())
+            {
+                f.orders.Add(o);
+                f.txtOrderNo.Text = "PU1";
+                f.Show();
+                Ui.Field<ListView>(f, "lstCube").Items[1].Selected = true;     // the Total row
+                Ui.Invoke(f, "menuDelete_Click");
+                Assert.Single(o.Cubes);
+            }
+        }
+
+        static void Mouse(object list, string what, MouseButtons button, int x, int y)
+        {
+            Ui.Call(list, "OnMouse" + what, new MouseEventArgs(button, 1, x, y, 0));
+        }
+
+        /// <summary>Presses on the list's row at y, drags sideways and lets go at x.</summary>
+        static void Drag(object list, int y, int x)
+        {
+            Mouse(list, "Down", MouseButtons.Left, 10, y);
+            Mouse(list, "Move", MouseButtons.Left, 30, y);
+            Mouse(list, "Up", MouseButtons.Left, x, y);
+        }
+
+        [Fact]
+        public void DraggingAColumnMovesTheOnePressedEvenAfterThePointerPassedOverTheList()
+        {
+            ListViewColumn.Save("DragView", new[] {
+                new ListViewColumn { Text = "A" }, new ListViewColumn { Text = "B", ColumnId = 1 },
+                new ListViewColumn { Text = "C", ColumnId = 2, Selected = true } });
+            TestEnv.AtEnd(() => File.Delete(FileUtil.ApplicationPath() + "DragView.xml"));
+            using (frmColumns f = new frmColumns())
+            {
+                f.ListViewName = "DragView";
+                f.Show();
+                TestEnv.Until(() => false, 1);     // shown and painted
+                ListBoxDD available = Ui.Field<ListBoxDD>(f, "listBoxDD1"), used = Ui.Field<ListBoxDD>(f, "listBoxDD2");
+                // a tap on A, the pointer passing sideways with no button held, then B dragged onto Used
+                Mouse(available, "Down", MouseButtons.Left, 10, 5);
+                Mouse(available, "Up", MouseButtons.Left, 10, 5);
+                Mouse(available, "Move", MouseButtons.None, 30, 5);
+                Drag(available, 23, 200);
+                Assert.Equal("C B", string.Join(" ", used.Items));
+                // and back: a tap on C, a pass, then B dragged out to the left onto Available
+                Mouse(used, "Down", MouseButtons.Left, 10, 5);
+                Mouse(used, "Up", MouseButtons.Left, 10, 5);
+                Mouse(used, "Move", MouseButtons.None, 30, 5);
+                Drag(used, 23, -100);
+                Assert.Equal("A B", string.Join(" ", available.Items));
+            }
+        }
+
+        [Fact]
+        public void MoreLeavesNoRowOfTheLastPageToChooseUntilTheNextComes()
+        {
+            GetPickups g = new GetPickups();
+            using (frmSearchList f = new frmSearchList())
+            {
+                f.getp = g;
+                f.client = client;
+                f.ctrlList.Add(new TextBox { Text = "Milton", Tag = "CICity" });
+                f.Show();
+                g.Save(Encoding.ASCII.GetBytes("K\tYARD01\tDesk\tNorth Yard\t10 Depot Rd\t\tMilton\tON\tL9T 1A1\t905-555-0100\t"));
+                Ui.Invoke(f, "tmrComm_Tick");
+                ListView list = Ui.Field<ListView>(f, "listView");
+                Assert.True(list.Enabled);
+                Ui.Invoke(f, "btnMore_Click");
+                Assert.False(list.Enabled);
+                Assert.False(Ui.Field<Button>(f, "btnOk").Enabled);
+                Ui.Field<System.Windows.Forms.Timer>(f, "tmrComm").Enabled = false;    // no next page comes here
+            }
+        }
+
+        [Fact]
         public void PickupRecordLaysOutStopOrdersWithTheirListsReturnsAndSignature()
         {
             int id = Stop(1002, "PU6001", "PU7002");

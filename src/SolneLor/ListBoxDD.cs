@@ -106,8 +106,8 @@ namespace SolneLor
 
             DisplayScrollBar();
 
-            newGraph.FillRectangle(new SolidBrush(this.BackColor), 0, 0, OffScreen.Width,
-                OffScreen.Height);
+            using (SolidBrush back = new SolidBrush(this.BackColor))
+                newGraph.FillRectangle(back, 0, 0, OffScreen.Width, OffScreen.Height);
 
             int yPos = 0;
             Color c;
@@ -120,19 +120,19 @@ namespace SolneLor
                     {
                         // The fill starts one pixel down, which leaves a one-pixel gap between
                         // rows.
-                        newGraph.FillRectangle(new SolidBrush(SystemColors.Highlight),
-	                    0, yPos + 1, OffScreen.Width, ItemHeight - 1);
+                        using (SolidBrush b = new SolidBrush(SystemColors.Highlight))
+                            newGraph.FillRectangle(b, 0, yPos + 1, OffScreen.Width, ItemHeight - 1);
                         c = Color.White;
                     }
                     else
                     {
-                        newGraph.FillRectangle(new SolidBrush(SystemColors.Window),
-                        0, yPos + 1, OffScreen.Width, ItemHeight - 1);
+                        using (SolidBrush b = new SolidBrush(SystemColors.Window))
+                            newGraph.FillRectangle(b, 0, yPos + 1, OffScreen.Width, ItemHeight - 1);
                         c = this.ForeColor;
                     }
                     Font fnt = new Font(this.Font.Name, 10, FontStyle.Regular);
-                    newGraph.DrawString(Items[i].ToString(), fnt, new SolidBrush(c), 2,
-            yPos);
+                    using (SolidBrush b = new SolidBrush(c))
+                        newGraph.DrawString(Items[i].ToString(), fnt, b, 2, yPos);
                     fnt.Dispose();
                 }
                 yPos += ItemHeight;
@@ -153,10 +153,8 @@ namespace SolneLor
         /// </summary>
         protected override void OnPaintBackground(PaintEventArgs e)
         {
-            e.Graphics.DrawRectangle(
-            new Pen(Color.Black), 0, 0,
-            ClientSize.Width - 1,
-            ClientSize.Height - 1);
+            using (Pen border = new Pen(Color.Black))
+                e.Graphics.DrawRectangle(border, 0, 0, ClientSize.Width - 1, ClientSize.Height - 1);
         }
 
         // OnSelectedIndexChanged
@@ -248,6 +246,7 @@ namespace SolneLor
             {
                 // A click below the last item clears the selection.
                 SelectedIndex = -1;
+                Invalidate();
             }
         }
 

@@ -49,6 +49,9 @@ namespace SolneLor
         {
             this.x = e.X;
             this.y = e.Y;
+            // A pointer passing over the list with no button held may have started a drag of the
+            // item selected then; a press starts afresh.
+            this.draggingFrom = false;
         }
 
         private void listBoxDD1_MouseMove(object sender, MouseEventArgs e)
@@ -109,6 +112,7 @@ namespace SolneLor
         {
             this.x = e.X;
             this.y = e.Y;
+            this.draggingTo = false;
         }
 
         private void listBoxDD2_MouseUp(object sender, MouseEventArgs e)

@@ -90,8 +90,8 @@ namespace SolneLor
 				ListViewItem itm	= new ListViewItem();
 				itm.Text			= string.Empty;
 				itm.SubItems.Add(string.Empty);
-				// The word "Total" goes in the second sub-item, which menuDelete_Click checks to
-				// skip this row.
+				// The word "Total" goes in sub-item 2, which menuDelete_Click checks to skip this
+				// row.
 				itm.SubItems.Add("Total");
 				itm.SubItems.Add(string.Empty);
 				itm.SubItems.Add(NorleRio.Global.IntToString(pcs,"####0"));
@@ -328,7 +328,7 @@ namespace SolneLor
 			foreach(int ndx in lstCube.SelectedIndices)
 			{
 				ListViewItem itm = lstCube.Items[ndx];
-				if (itm.SubItems[1].Text != "Total") 
+				if (itm.SubItems[2].Text != "Total") 
 					orders[OrderNdx].Cubes[ndx]	= null;
 			}
 	    

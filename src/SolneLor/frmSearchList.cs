@@ -92,6 +92,10 @@ namespace SolneLor
             // the reply to this request.
             getp.Clear();
             getp.NewInfo = false;
+            // The rows shown are of the results just cleared, so none can be chosen until
+            // RefreshList shows the reply.
+            listView.Enabled = false;
+            btnOk.Enabled = false;
             // The first four bytes carry the handheld header, with byte 3 set to 1; the string
             // follows from offset 4, one byte per character.
             byte[] data = new byte[4 + str.Length];
