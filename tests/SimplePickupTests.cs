@@ -157,6 +157,25 @@ namespace SolneLor.Tests
         }
 
         [Fact]
+        public void AFieldTheFormGainedAfterItsFileWasWrittenIsAddedToTheFile()
+        {
+            string file = FileUtil.ApplicationPath() + "PickupDetails.xml";
+            RequiredField.Save("PickupDetails", new[] { new RequiredField { ControlName = "txtOrderNo", DisplayName = "Pro Bill #" } });
+            try
+            {
+                using (frmDetailsSimple d = new frmDetailsSimple())
+                {
+                    d.order = new OrderInfo();
+                    d.order.Cubes = new System.Collections.ArrayList();
+                    d.newOrder = true;
+                    d.Show();
+                }
+                Assert.Contains("<ControlName>txtFootage</ControlName>", File.ReadAllText(file));
+            }
+            finally { File.Delete(file); }
+        }
+
+        [Fact]
         public void PickListShowsTheNearestCustomersAndStartsAPickupForOne()
         {
             ProvisionSettings.Default["ShowSimplePickup"] = "true";

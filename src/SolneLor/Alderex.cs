@@ -140,7 +140,10 @@ namespace SolneLor {
             this.Commodity = string.Empty;
             this.Mode = string.Empty;
             this.CommType = string.Empty;
+            this.Items = new ArrayList();
+            this.Cubes = new ArrayList();
             this.Bills = new ArrayList();
+            this.Details = new ArrayList();
             // Invalid means the driver has not answered the dangerous-goods question yet. It is
             // distinct from No.
             this.DangerGoods = DangerType.Invalid;

@@ -156,28 +156,19 @@ namespace SolneLor
                 int nFields = 0;
                 bool saveX = false;
 
-                // Only top-level controls are counted, and new fields are found by count, not by
-                // name. If the file holds 3 fields and the form has 5 tagged inputs, the 4th and
-                // 5th are appended and the file is rewritten.
-                foreach (Control ctl in form.Controls)
+                // The form's fields are gathered as the file's first writing gathered them, panels
+                // included, and new fields are found by count, not by name. If the file holds 3
+                // fields and the form has 5 tagged inputs, the 4th and 5th are appended and the
+                // file is rewritten.
+                List<RequiredField> formFields = new List<RequiredField>();
+                FetchRequiredFields(formFields, form.Controls);
+                foreach (RequiredField f in formFields)
                 {
-                    if ((ctl is TextBox) || (ctl is ComboBox))
+                    if (++nFields > loaded.Length)
                     {
-                        if (ctl.Tag != null)
-                        {
-                            if (++nFields > loaded.Length)
-                            {
-                                RequiredField f = new RequiredField();
+                        fieldList.Add(f);
 
-                                f.ControlName = ctl.Name;
-                                f.DisplayName = ((Label)ctl.Tag).Text;
-                                f.Required = false;
-
-                                fieldList.Add(f);
-
-                                saveX = true;
-                            }
-                        }
+                        saveX = true;
                     }
                 }
 
