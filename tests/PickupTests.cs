@@ -266,7 +266,8 @@ namespace SolneLor.Tests
                 Ui.Invoke(f, "btnMore_Click");
                 Assert.False(list.Enabled);
                 Assert.False(Ui.Field<Button>(f, "btnOk").Enabled);
-                Ui.Field<System.Windows.Forms.Timer>(f, "tmrComm").Enabled = false;    // no next page comes here
+                f.Close();          // Cancel before the next page comes: no timeout box follows
+                Assert.False(Ui.Field<System.Windows.Forms.Timer>(f, "tmrComm").Enabled);
             }
         }
 

@@ -208,6 +208,7 @@ namespace SolneLor
         private void frmSearchList_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             Global.SetColumnWidths(listView, "SearchList");
+            tmrComm.Enabled = false;        // no reply is awaited once the list is closed
             listView.Items.Clear();
             ctrlList.Clear();
         }
