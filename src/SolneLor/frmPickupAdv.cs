@@ -26,10 +26,10 @@ namespace SolneLor
         private const string PICKUPDETAILSVIEW = "PickupAdvDetailsView";
 
         private bool btApplyToAll = false;
-        private MenuItem menu1;
-        private MenuItem menu2;
-        private MenuItem menu3;
-        private MenuItem menu4;
+        private MenuItem mnuShipmentOrderDetail;
+        private MenuItem mnuSummaryOrderDetail;
+        private MenuItem mnuBillableItems;
+        private MenuItem mnuReturnsPerOrder;
 
         public OrderInfo pOrder = null;
         private NorleRio.SignatureControl _signature;
@@ -2780,28 +2780,28 @@ namespace SolneLor
             // same settings, so both places must test the same conditions.
             if (NorleRio.ProvisionSettings.Default.ShowOrderDetail != string.Empty)
             {
-                menu1 = new MenuItem();
-                menu1.Text = NorleRio.ProvisionSettings.Default.ShowOrderDetail;
-                menu1.Click += new EventHandler(menuOrderDetail_Click);
-                contextMenuShipment.MenuItems.Add(menu1);
-                menu2 = new MenuItem();
-                menu2.Text = NorleRio.ProvisionSettings.Default.ShowOrderDetail;
-                menu2.Click += new EventHandler(menuOrderDetail_Click);
-                contextMenuComment.MenuItems.Add(menu2);
+                mnuShipmentOrderDetail = new MenuItem();
+                mnuShipmentOrderDetail.Text = NorleRio.ProvisionSettings.Default.ShowOrderDetail;
+                mnuShipmentOrderDetail.Click += new EventHandler(menuOrderDetail_Click);
+                contextMenuShipment.MenuItems.Add(mnuShipmentOrderDetail);
+                mnuSummaryOrderDetail = new MenuItem();
+                mnuSummaryOrderDetail.Text = NorleRio.ProvisionSettings.Default.ShowOrderDetail;
+                mnuSummaryOrderDetail.Click += new EventHandler(menuOrderDetail_Click);
+                contextMenuComment.MenuItems.Add(mnuSummaryOrderDetail);
             }
             if (NorleRio.ProvisionSettings.Default.BillableItems)
             {
-                menu3 = new MenuItem();
-                menu3.Text = "Billable Items";
-                menu3.Click += new EventHandler(menuBillableItems_Click);
-                contextMenuShipment.MenuItems.Add(menu3);
+                mnuBillableItems = new MenuItem();
+                mnuBillableItems.Text = "Billable Items";
+                mnuBillableItems.Click += new EventHandler(menuBillableItems_Click);
+                contextMenuShipment.MenuItems.Add(mnuBillableItems);
             }
             if (NorleRio.ProvisionSettings.Default.ReturnsPerOrder)
             {
-                menu4 = new MenuItem();
-                menu4.Text = "Returns";
-                menu4.Click += new EventHandler(mnuReturnsPerOrder_Click);
-                contextMenuShipment.MenuItems.Add(menu4);
+                mnuReturnsPerOrder = new MenuItem();
+                mnuReturnsPerOrder.Text = "Returns";
+                mnuReturnsPerOrder.Click += new EventHandler(mnuReturnsPerOrder_Click);
+                contextMenuShipment.MenuItems.Add(mnuReturnsPerOrder);
             }
             // Space available offers 1 to 52.
             for (int i = 1; i <= 52; i++)
@@ -3147,20 +3147,20 @@ namespace SolneLor
             returns.Clear();
             if (NorleRio.ProvisionSettings.Default.ShowOrderDetail != string.Empty)
             {
-                menu1.Click -= new EventHandler(menuOrderDetail_Click);
-                contextMenuShipment.MenuItems.Remove(menu1);
-                menu2.Click -= new EventHandler(menuOrderDetail_Click);
-                contextMenuComment.MenuItems.Remove(menu2);
+                mnuShipmentOrderDetail.Click -= new EventHandler(menuOrderDetail_Click);
+                contextMenuShipment.MenuItems.Remove(mnuShipmentOrderDetail);
+                mnuSummaryOrderDetail.Click -= new EventHandler(menuOrderDetail_Click);
+                contextMenuComment.MenuItems.Remove(mnuSummaryOrderDetail);
             }
             if (NorleRio.ProvisionSettings.Default.BillableItems)
             {
-                menu3.Click -= new EventHandler(menuBillableItems_Click);
-                contextMenuShipment.MenuItems.Remove(menu3);
+                mnuBillableItems.Click -= new EventHandler(menuBillableItems_Click);
+                contextMenuShipment.MenuItems.Remove(mnuBillableItems);
             }
             if (NorleRio.ProvisionSettings.Default.ReturnsPerOrder)
             {
-                menu4.Click -= new EventHandler(mnuReturnsPerOrder_Click);
-                contextMenuShipment.MenuItems.Remove(menu4);
+                mnuReturnsPerOrder.Click -= new EventHandler(mnuReturnsPerOrder_Click);
+                contextMenuShipment.MenuItems.Remove(mnuReturnsPerOrder);
             }
             ctrlsST.Clear();
             ctrlsSF.Clear();
