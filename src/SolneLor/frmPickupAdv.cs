@@ -1903,8 +1903,7 @@ namespace SolneLor
             if (tabControl.TabPages[tabControl.SelectedIndex] != tabShipFrom &&
                tabControl.TabPages[tabControl.SelectedIndex] != tabOrders && tabControl.TabPages[tabControl.SelectedIndex] != tabShipTo)
             {
-                bool ret = Global.CheckArrived(StopId, complete);
-                if (ret == false)
+                if (Global.CheckArrived(StopId, complete) == false)
                 {
                     DialogResult = System.Windows.Forms.DialogResult.Cancel;
                     NorleRio.Global.OkToPopup = true;
@@ -2377,10 +2376,8 @@ namespace SolneLor
                         HideColumn(view, viewColumns, columnId, !addDamage);
                         break;
                     case 3:
-                        int n;
                         // This column counts item records, not pieces.
-                        n = o.Items.Count;
-                        retVal = n.ToString();
+                        retVal = o.Items.Count.ToString();
                         break;
                     case 4:
                         retVal = NorleRio.Global.IntToString(o.Pieces, "###0");
@@ -2704,8 +2701,7 @@ namespace SolneLor
                 pOrder.Address2 = txtSTAddress2.Text;
                 pOrder.City = txtSTCity.Text;
                 // The province is cut to 40 characters before it is stored.
-                string prov = NorleRio.Global.MaxLength(cboSTProv.Text, 40);
-                pOrder.Prov = prov;
+                pOrder.Prov = NorleRio.Global.MaxLength(cboSTProv.Text, 40);
                 pOrder.Postal = txtSTPostal.Text;
                 pOrder.Phone = txtSTPhone.Text;
             }
@@ -3201,7 +3197,6 @@ namespace SolneLor
             if (ret == true)
             {
                 SqlHelper sh = new SqlHelper();
-                string prov;
                 // In a consolidated save only the first stop takes the shipper address. The other
                 // stops keep their own.
                 if (saveAddress)
@@ -3212,8 +3207,7 @@ namespace SolneLor
                     sh.Add("address", txtSFAddress1.Text);
                     sh.Add("address2", txtSFAddress2.Text);
                     sh.Add("city", txtSFCity.Text);
-                    prov = NorleRio.Global.MaxLength(cboSFProv.Text, 40);
-                    sh.Add("prov", prov);
+                    sh.Add("prov", NorleRio.Global.MaxLength(cboSFProv.Text, 40));
                     sh.Add("postal", txtSFPostal.Text);
                     sh.Add("phone", txtSFPhone.Text);
                 }
@@ -3399,8 +3393,7 @@ namespace SolneLor
         private void btnComplete_Click(object sender, System.EventArgs e)
         {
             ResCodes c;
-            bool ret = Global.CheckArrived(StopId, complete);
-            if (ret == false)
+            if (Global.CheckArrived(StopId, complete) == false)
             {
                 DialogResult = System.Windows.Forms.DialogResult.Cancel;
                 NorleRio.Global.OkToPopup = true;
