@@ -1101,7 +1101,7 @@ namespace SolneLor
             this.tabDetails.Name = "tabDetails";
             this.tabDetails.Size = new Size(240, 245);
             this.tabDetails.Text = "Shipment Details";
-            this.tabDetails.Click += new EventHandler(this.tabCube_Click);
+            this.tabDetails.Click += new EventHandler(this.tabDetails_Click);
             // 
             // myLine1
             // 
@@ -3742,7 +3742,7 @@ namespace SolneLor
             }
         }
 
-        private void tabCube_Click(object sender, System.EventArgs e)
+        private void tabDetails_Click(object sender, System.EventArgs e)
         {
         }
 
