@@ -3170,16 +3170,16 @@ namespace SolneLor
         string TabDelim(ArrayList l)
         {
             string ret = string.Empty;
-            bool first = false;
+            bool notFirst = false;
 
             foreach (string s in l)
             {
-                if (first)
+                if (notFirst)
                 {
                     ret += "\t";
                 }
                 ret += s;
-                first = true;
+                notFirst = true;
             }
             return ret;
         }
