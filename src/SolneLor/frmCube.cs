@@ -69,18 +69,18 @@ namespace SolneLor
 			orders[OrderNdx].Volume = 0;
 			double cubeTot = 0;
 			int pcs = 0;
-			foreach (CubeInfo ndx in orders[OrderNdx].Cubes)
+			foreach (CubeInfo cube in orders[OrderNdx].Cubes)
 			{
 				ListViewItem itm	= new ListViewItem();
 				itm.Text            = row.ToString() + ":";
-				itm.SubItems.Add(NorleRio.Global.DoubleToString(ndx.Length, "####0.0"));
-				itm.SubItems.Add(NorleRio.Global.DoubleToString(ndx.Width, "####0.0"));
-				itm.SubItems.Add(NorleRio.Global.DoubleToString(ndx.Height, "####0.0"));
-				itm.SubItems.Add(NorleRio.Global.IntToString(ndx.Qty, "###0"));
-				itm.SubItems.Add(NorleRio.Global.DoubleToString(ndx.Cube, "####0.0"));
+				itm.SubItems.Add(NorleRio.Global.DoubleToString(cube.Length, "####0.0"));
+				itm.SubItems.Add(NorleRio.Global.DoubleToString(cube.Width, "####0.0"));
+				itm.SubItems.Add(NorleRio.Global.DoubleToString(cube.Height, "####0.0"));
+				itm.SubItems.Add(NorleRio.Global.IntToString(cube.Qty, "###0"));
+				itm.SubItems.Add(NorleRio.Global.DoubleToString(cube.Cube, "####0.0"));
 				lstCube.Items.Add(itm);
-				cubeTot += ndx.Cube;
-				pcs += ndx.Qty;
+				cubeTot += cube.Cube;
+				pcs += cube.Qty;
 				row++;
 			}
 			// row starts at 1, so row > 1 means at least one entry was listed. The Total row then
@@ -305,9 +305,9 @@ namespace SolneLor
 		private void frmCube_Load(object sender, System.EventArgs e)
 		{
 			OrderNdx = 0;
-			foreach (OrderInfo ndxOrders in orders)
+			foreach (OrderInfo order in orders)
 			{
-				if (txtOrderNo.Text == ndxOrders.OrderNo)
+				if (txtOrderNo.Text == order.OrderNo)
 					break;
 				OrderNdx++;
 			}
