@@ -154,7 +154,7 @@ namespace SolneLor
                 }
 
                 int nFields = 0;
-                bool saveX = false;
+                bool saveFlag = false;
 
                 // The form's fields are gathered as the file's first writing gathered them, panels
                 // included, and new fields are found by count, not by name. If the file holds 3
@@ -168,7 +168,7 @@ namespace SolneLor
                     {
                         fieldList.Add(f);
 
-                        saveX = true;
+                        saveFlag = true;
                     }
                 }
 
@@ -176,7 +176,7 @@ namespace SolneLor
 
                 fields = fieldList.ToArray();
 
-                if (saveX)
+                if (saveFlag)
                     Save(formName, fields);
 
                 fieldList.Clear();
