@@ -81,7 +81,7 @@ namespace SolneLor
                     // Add in to list and save new columns
                     for (int i = columns.Length; i < view.Columns.Count; i++)
                     {
-                        ColumnHeader ch = view.Columns[i] as ColumnHeader;
+                        ColumnHeader ch = view.Columns[i];
                         ListViewColumn c = new ListViewColumn();
                         c.Selected = true;
                         c.Text = ch.Text;
