@@ -217,8 +217,7 @@ namespace SolneLor
                 v.Selected = true;
                 tmp.Add(v);
             }
-            ListViewColumn[] cols = tmp.ToArray();
-            ListViewColumn.Save(ListViewName, cols);
+            ListViewColumn.Save(ListViewName, tmp.ToArray());
             tmp.Clear();
         }
     }

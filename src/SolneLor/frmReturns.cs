@@ -71,10 +71,9 @@ namespace SolneLor
                 {
                     stops.Add(lvic.StopId.ToString());
                 }
-                string[] parms = stops.ToArray();
                 // For grouped stops the ids are joined into an IN list and ordered by stop, then
                 // by ndx, so Back and Next walk stop by stop.
-                ss.Execute("SELECT order_num, stop_id, reqreturn FROM orders WHERE stop_id IN ({0}) ORDER BY stop_id, ndx", string.Join(",", parms));
+                ss.Execute("SELECT order_num, stop_id, reqreturn FROM orders WHERE stop_id IN ({0}) ORDER BY stop_id, ndx", string.Join(",", stops.ToArray()));
             }
             else
             {

@@ -38,7 +38,7 @@ namespace SolneLor
         private void BarcodeRead(object sender, Intermec.DataCollection.BarcodeReadEventArgs bre)
         {
             // Scanned data is uppercased and then added exactly as if the user had pressed Add.
-            txtPro.Text = bre.strDataBuffer.ToUpper(); ;
+            txtPro.Text = bre.strDataBuffer.ToUpper();
             btnAdd_Click(null,null);
         }
 		/// <summary>
@@ -59,8 +59,7 @@ namespace SolneLor
            lstPros.Items.Clear();
            // Stickys must be set before the form loads; a null value throws here. Empty segments
            // from ",," or an empty string are skipped.
-           string[] p = Stickys.Split(new char[] { ',' });
-           foreach (string s in p)
+           foreach (string s in Stickys.Split(new char[] { ',' }))
            {
                if (s.Length > 0)
                {
