@@ -26,10 +26,10 @@ namespace SolneLor
         private const string PICKUPDETAILSVIEW = "PickupAdvDetailsView";
 
         private bool btApplyToAll = false;
-        private MenuItem menu1;
-        private MenuItem menu2;
-        private MenuItem menu3;
-        private MenuItem menu4;
+        private MenuItem mnuShipmentOrderDetail;
+        private MenuItem mnuSummaryOrderDetail;
+        private MenuItem mnuBillableItems;
+        private MenuItem mnuReturnsPerOrder;
 
         public OrderInfo pOrder = null;
         private NorleRio.SignatureControl _signature;
@@ -1101,7 +1101,7 @@ namespace SolneLor
             this.tabDetails.Name = "tabDetails";
             this.tabDetails.Size = new Size(240, 245);
             this.tabDetails.Text = "Shipment Details";
-            this.tabDetails.Click += new EventHandler(this.tabCube_Click);
+            this.tabDetails.Click += new EventHandler(this.tabDetails_Click);
             // 
             // myLine1
             // 
@@ -1903,8 +1903,7 @@ namespace SolneLor
             if (tabControl.TabPages[tabControl.SelectedIndex] != tabShipFrom &&
                tabControl.TabPages[tabControl.SelectedIndex] != tabOrders && tabControl.TabPages[tabControl.SelectedIndex] != tabShipTo)
             {
-                bool ret = Global.CheckArrived(StopId, complete);
-                if (ret == false)
+                if (Global.CheckArrived(StopId, complete) == false)
                 {
                     DialogResult = System.Windows.Forms.DialogResult.Cancel;
                     NorleRio.Global.OkToPopup = true;
@@ -2377,10 +2376,8 @@ namespace SolneLor
                         HideColumn(view, viewColumns, columnId, !addDamage);
                         break;
                     case 3:
-                        int n;
                         // This column counts item records, not pieces.
-                        n = o.Items.Count;
-                        retVal = n.ToString();
+                        retVal = o.Items.Count.ToString();
                         break;
                     case 4:
                         retVal = NorleRio.Global.IntToString(o.Pieces, "###0");
@@ -2704,8 +2701,7 @@ namespace SolneLor
                 pOrder.Address2 = txtSTAddress2.Text;
                 pOrder.City = txtSTCity.Text;
                 // The province is cut to 40 characters before it is stored.
-                string prov = NorleRio.Global.MaxLength(cboSTProv.Text, 40);
-                pOrder.Prov = prov;
+                pOrder.Prov = NorleRio.Global.MaxLength(cboSTProv.Text, 40);
                 pOrder.Postal = txtSTPostal.Text;
                 pOrder.Phone = txtSTPhone.Text;
             }
@@ -2780,28 +2776,28 @@ namespace SolneLor
             // same settings, so both places must test the same conditions.
             if (NorleRio.ProvisionSettings.Default.ShowOrderDetail != string.Empty)
             {
-                menu1 = new MenuItem();
-                menu1.Text = NorleRio.ProvisionSettings.Default.ShowOrderDetail;
-                menu1.Click += new EventHandler(menuOrderDetail_Click);
-                contextMenuShipment.MenuItems.Add(menu1);
-                menu2 = new MenuItem();
-                menu2.Text = NorleRio.ProvisionSettings.Default.ShowOrderDetail;
-                menu2.Click += new EventHandler(menuOrderDetail_Click);
-                contextMenuComment.MenuItems.Add(menu2);
+                mnuShipmentOrderDetail = new MenuItem();
+                mnuShipmentOrderDetail.Text = NorleRio.ProvisionSettings.Default.ShowOrderDetail;
+                mnuShipmentOrderDetail.Click += new EventHandler(menuOrderDetail_Click);
+                contextMenuShipment.MenuItems.Add(mnuShipmentOrderDetail);
+                mnuSummaryOrderDetail = new MenuItem();
+                mnuSummaryOrderDetail.Text = NorleRio.ProvisionSettings.Default.ShowOrderDetail;
+                mnuSummaryOrderDetail.Click += new EventHandler(menuOrderDetail_Click);
+                contextMenuComment.MenuItems.Add(mnuSummaryOrderDetail);
             }
             if (NorleRio.ProvisionSettings.Default.BillableItems)
             {
-                menu3 = new MenuItem();
-                menu3.Text = "Billable Items";
-                menu3.Click += new EventHandler(menuBillableItems_Click);
-                contextMenuShipment.MenuItems.Add(menu3);
+                mnuBillableItems = new MenuItem();
+                mnuBillableItems.Text = "Billable Items";
+                mnuBillableItems.Click += new EventHandler(menuBillableItems_Click);
+                contextMenuShipment.MenuItems.Add(mnuBillableItems);
             }
             if (NorleRio.ProvisionSettings.Default.ReturnsPerOrder)
             {
-                menu4 = new MenuItem();
-                menu4.Text = "Returns";
-                menu4.Click += new EventHandler(mnuReturnsPerOrder_Click);
-                contextMenuShipment.MenuItems.Add(menu4);
+                mnuReturnsPerOrder = new MenuItem();
+                mnuReturnsPerOrder.Text = "Returns";
+                mnuReturnsPerOrder.Click += new EventHandler(mnuReturnsPerOrder_Click);
+                contextMenuShipment.MenuItems.Add(mnuReturnsPerOrder);
             }
             // Space available offers 1 to 52.
             for (int i = 1; i <= 52; i++)
@@ -3147,20 +3143,20 @@ namespace SolneLor
             returns.Clear();
             if (NorleRio.ProvisionSettings.Default.ShowOrderDetail != string.Empty)
             {
-                menu1.Click -= new EventHandler(menuOrderDetail_Click);
-                contextMenuShipment.MenuItems.Remove(menu1);
-                menu2.Click -= new EventHandler(menuOrderDetail_Click);
-                contextMenuComment.MenuItems.Remove(menu2);
+                mnuShipmentOrderDetail.Click -= new EventHandler(menuOrderDetail_Click);
+                contextMenuShipment.MenuItems.Remove(mnuShipmentOrderDetail);
+                mnuSummaryOrderDetail.Click -= new EventHandler(menuOrderDetail_Click);
+                contextMenuComment.MenuItems.Remove(mnuSummaryOrderDetail);
             }
             if (NorleRio.ProvisionSettings.Default.BillableItems)
             {
-                menu3.Click -= new EventHandler(menuBillableItems_Click);
-                contextMenuShipment.MenuItems.Remove(menu3);
+                mnuBillableItems.Click -= new EventHandler(menuBillableItems_Click);
+                contextMenuShipment.MenuItems.Remove(mnuBillableItems);
             }
             if (NorleRio.ProvisionSettings.Default.ReturnsPerOrder)
             {
-                menu4.Click -= new EventHandler(mnuReturnsPerOrder_Click);
-                contextMenuShipment.MenuItems.Remove(menu4);
+                mnuReturnsPerOrder.Click -= new EventHandler(mnuReturnsPerOrder_Click);
+                contextMenuShipment.MenuItems.Remove(mnuReturnsPerOrder);
             }
             ctrlsST.Clear();
             ctrlsSF.Clear();
@@ -3174,16 +3170,16 @@ namespace SolneLor
         string TabDelim(ArrayList l)
         {
             string ret = string.Empty;
-            bool first = false;
+            bool notFirst = false;
 
             foreach (string s in l)
             {
-                if (first)
+                if (notFirst)
                 {
                     ret += "\t";
                 }
                 ret += s;
-                first = true;
+                notFirst = true;
             }
             return ret;
         }
@@ -3201,7 +3197,6 @@ namespace SolneLor
             if (ret == true)
             {
                 SqlHelper sh = new SqlHelper();
-                string prov;
                 // In a consolidated save only the first stop takes the shipper address. The other
                 // stops keep their own.
                 if (saveAddress)
@@ -3212,8 +3207,7 @@ namespace SolneLor
                     sh.Add("address", txtSFAddress1.Text);
                     sh.Add("address2", txtSFAddress2.Text);
                     sh.Add("city", txtSFCity.Text);
-                    prov = NorleRio.Global.MaxLength(cboSFProv.Text, 40);
-                    sh.Add("prov", prov);
+                    sh.Add("prov", NorleRio.Global.MaxLength(cboSFProv.Text, 40));
                     sh.Add("postal", txtSFPostal.Text);
                     sh.Add("phone", txtSFPhone.Text);
                 }
@@ -3399,8 +3393,7 @@ namespace SolneLor
         private void btnComplete_Click(object sender, System.EventArgs e)
         {
             ResCodes c;
-            bool ret = Global.CheckArrived(StopId, complete);
-            if (ret == false)
+            if (Global.CheckArrived(StopId, complete) == false)
             {
                 DialogResult = System.Windows.Forms.DialogResult.Cancel;
                 NorleRio.Global.OkToPopup = true;
@@ -3749,7 +3742,7 @@ namespace SolneLor
             }
         }
 
-        private void tabCube_Click(object sender, System.EventArgs e)
+        private void tabDetails_Click(object sender, System.EventArgs e)
         {
         }
 
