@@ -565,9 +565,9 @@ namespace SolneLor
         if (!ProvisionSettings.Default.EnableConsolidateTab)
           this.tabMain.Controls.Remove(this.tabConsolidate);
 
-        string defCarrier, carrierDriver, simIMSI, imei, phone;
+        string manufacturer, model, revision, imei, subscriberId;
         // Of the phone details, only the IMEI is used here, as the "UA" label on each tab.
-        TAPI.PhoneInfo.Get(out defCarrier, out carrierDriver, out simIMSI, out imei, out phone);
+        TAPI.PhoneInfo.Get(out manufacturer, out model, out revision, out imei, out subscriberId);
 
         lblIMEI.Visible = true;
         lblIMEI2.Visible = true;

@@ -584,15 +584,15 @@ namespace SolneLor
         private void Commission()
         {
             StringBuilder msg = new StringBuilder();
-            string operator1;
-            string last4Msisdn;
-            string localMilitaryTime;
-            string msisdn;
-            string networkId;
-            PhoneInfo.Get(out operator1, out last4Msisdn, out localMilitaryTime, out msisdn, out networkId);
+            string manufacturer;
+            string model;
+            string revision;
+            string serialNumber;
+            string subscriberId;
+            PhoneInfo.Get(out manufacturer, out model, out revision, out serialNumber, out subscriberId);
             // Fields are tab-separated in a fixed order: UTC time as yyyyMMddHHmmss, standard zone
-            // name, daylight zone name, daylight offset in minutes, then phone number. For
-            // example: 20240105143000, zone name, daylight name, 60, number.
+            // name, daylight zone name, daylight offset in minutes, then the serial number. For
+            // example: 20240105143000, zone name, daylight name, 60, serial number.
             msg.Append(DateTime.UtcNow.ToString("yyyyMMddHHmmss"));
             msg.Append("\t");
             TimeZone tzi = System.TimeZone.CurrentTimeZone;
@@ -609,7 +609,7 @@ namespace SolneLor
             UserAppSettings.Default.DaylightMinutes = dt.Delta.TotalMinutes;
             UserAppSettings.Default.Save();
             msg.Append("\t");
-            msg.Append(msisdn);
+            msg.Append(serialNumber);
             string ss = msg.ToString();
             byte[] data = new byte[ss.Length + 1];
             FileUtil.StringToBytes(data, 1, ss.Length, ss);

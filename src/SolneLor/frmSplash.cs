@@ -147,15 +147,15 @@ namespace SolneLor
 
 			Text = "Initializing...  v" + Assembly.GetExecutingAssembly().GetName().Version.ToString();
 
-			string bt_address;
-			string addr;
-			string btport;
-			string btpin;
-			string IMEI;
+			string manufacturer;
+			string model;
+			string revision;
+			string imei;
+			string subscriberId;
 
-			TAPI.PhoneInfo.Get(out bt_address, out addr, out btport, out btpin, out IMEI);
+			TAPI.PhoneInfo.Get(out manufacturer, out model, out revision, out imei, out subscriberId);
 
-			lblIMEINum.Text = btpin;
+			lblIMEINum.Text = imei;
 
 			// The first tick fires after the 250 ms interval, when the form has had a chance to
 			// paint.
