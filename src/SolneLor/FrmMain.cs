@@ -212,9 +212,9 @@ namespace SolneLor
 			SizeF sf = this.CurrentAutoScaleDimensions;
 			// The 640-pixel-high screen is treated as the high-resolution layout. Its rectangles
 			// are exactly twice the small ones: 470 x 302 against 235 x 151.
-			bool whiteSpace = Screen.PrimaryScreen.Bounds.Height == 640;
+			bool vga = Screen.PrimaryScreen.Bounds.Height == 640;
 			Rectangle rect;
-			if (whiteSpace)
+			if (vga)
 				rect = new Rectangle(6, 40, 470, 302);
 			else
 				rect = new Rectangle(3, 24, 235, 151);
@@ -222,21 +222,21 @@ namespace SolneLor
 			// All three stop lists share one context menu and one double-click handler. The
 			// handlers find the right list through GetListView, which uses the selected tab, so
 			// the three must stay tied to tabDelivery, tabPickup and tabBoth.
-			this.listViewDel = new ListViewSP(whiteSpace);
+			this.listViewDel = new ListViewSP(vga);
 			this.listViewDel.Bounds = rect;
 			this.listViewDel.DoubleClick += new System.EventHandler(this.listView_DoubleClick);
 			this.listViewDel.ContextMenu = this.contextMenu;
 			this.listViewDel.Initialize();
 			this.tabDelivery.Controls.Add(this.listViewDel);
 
-			this.listViewPick = new ListViewSP(whiteSpace);
+			this.listViewPick = new ListViewSP(vga);
 			this.listViewPick.Bounds = rect;
 			this.listViewPick.DoubleClick += new System.EventHandler(this.listView_DoubleClick);
 			this.listViewPick.ContextMenu = this.contextMenu;
 			this.listViewPick.Initialize();
 			this.tabPickup.Controls.Add(this.listViewPick);
 
-			this.listViewBoth = new ListViewSP(whiteSpace);
+			this.listViewBoth = new ListViewSP(vga);
 			this.listViewBoth.Bounds = rect;
 			this.listViewBoth.DoubleClick += new System.EventHandler(this.listView_DoubleClick);
 			this.listViewBoth.ContextMenu = this.contextMenu;
