@@ -1621,12 +1621,12 @@ namespace SolneLor
     {
       SqlStmt stmt = new SqlStmt();
       SqlStmt stmt2 = new SqlStmt();
-      bool goingTo = moveStopId == -2;
+      bool keepGroup = moveStopId == -2;
       string sql = string.Format("SELECT id, name, stop_type, stop_num, enroute_flag FROM stops WHERE route_num = '{0}' AND complete = 0 ORDER BY stop_num", SqlQuote(UserAppSettings.Default.RouteNumber));
       stmt.Execute(sql);
       List<string> orderNums = new List<string>();
       this.lstStopsAll.Items.Clear();
-      if (!goingTo)
+      if (!keepGroup)
       {
         this.lstStopsCons.Items.Clear();
       }
@@ -1651,7 +1651,7 @@ namespace SolneLor
           if (orderNums.Count > 0)
           {
             ListViewItemCust item = new ListViewItemCust(stopId, stopSeq, custName, vst, enrouteFlag, Global._unplan.ArrivedStops.IndexOf(stopId) != -1, orderNums.ToArray());
-            if (goingTo)
+            if (keepGroup)
             {
               bool dontMove = true;
               foreach (ListViewItemCust curItem in this.lstStopsCons.Items)
