@@ -687,7 +687,7 @@ namespace SolneLor
 			else
 				msg[3] = (byte)'N';
 			NorleRio.FileUtil.StringToBytes(msg, 4, reasonCode.Length, reasonCode);
-			fu.Add('l', (byte)11, msg);
+			fu.Add('l', 11, msg);
 			fu.Close();
 			Global.log.Add("Log off");
 		}
@@ -1048,7 +1048,7 @@ namespace SolneLor
 				else
 					color = this.BackColor;
 
-				TrailerType listType = (TrailerType)(stmt.fetch("trailer").Length > 0 ? (int)TrailerType.YesTrl : (int)TrailerType.NoTrl);
+				TrailerType listType = stmt.fetch("trailer").Length > 0 ? TrailerType.YesTrl : TrailerType.NoTrl;
 				// A lowercase 'p' or 'd' marks a trailer pick or drop and takes priority over the
 				// trailer column.
 				if (stopType == "p")
@@ -2143,7 +2143,7 @@ namespace SolneLor
       NorleRio.FileUtil.Int32ToBytes(msg, 9, NorleRio.UserAppSettings.Default.RouteId);
       NorleRio.FileUtil.StringToBytes(msg, 13, panicText.Length, panicText);
       NorleRio.FileUtil fu = NorleRio.FileUtil.NewFileUtil(true);
-			fu.Add('M', (byte)5, msg);
+			fu.Add('M', 5, msg);
       fu.Close();
       MessageBox.Show("Panic Alert Sent!");
       this.txtPanicMessage.Text = string.Empty;
