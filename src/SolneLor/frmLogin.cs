@@ -381,12 +381,10 @@ namespace SolneLor
             // 
             this.statusBar.BackColor = System.Drawing.SystemColors.Control;
             this.statusBar.Dock = DockStyle.Bottom;
-            System.Drawing.Point p = new System.Drawing.Point(0, 248);
-            this.statusBar.Location = p;
+            this.statusBar.Location = new System.Drawing.Point(0, 248);
             this.statusBar.Name = "statusBar";
             this.statusBar.ShowPanels = true;
-            System.Drawing.Size sz = new System.Drawing.Size(240, 20);
-            this.statusBar.Size = sz;
+            this.statusBar.Size = new System.Drawing.Size(240, 20);
             this.statusBar.TabIndex = 5;
             // 
             // frmLogin
@@ -1088,9 +1086,7 @@ namespace SolneLor
         ///////////////////////////////////////////////////////////////////
         private void frmLogin_Load(object sender, System.EventArgs e)
         {
-            string image1 = "alderex_logo.png";
-            
-            pictureBox.Image = Global.LoadImage(image1);
+            pictureBox.Image = Global.LoadImage("alderex_logo.png");
             //
             // Set window heading to version number
             //
