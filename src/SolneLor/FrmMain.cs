@@ -642,7 +642,6 @@ namespace SolneLor
 				ArrayList ipFiles = NorleRio.Global.GetItemList(outboxPath, fileNameIP, true, 0);
 				if (ipFiles.Count > 0)
 				{
-					int NumFiles = ipFiles.Count;
 					NorleRio.FileUtil fu_ip = NorleRio.FileUtil.NewFileUtil();
 					DateTime dt = DateTime.MaxValue;
 					int length;
@@ -2324,7 +2323,6 @@ namespace SolneLor
 		/// </summary>
 		private void cboView_SelectedIndexChanged_1(object sender, System.EventArgs e)
 		{
-			ComboBox cbo = (ComboBox)sender;
 			if (this.tabMain.TabPages[this.tabMain.SelectedIndex] != this.tabBoth)
 				this.cboViewB.SelectedIndex = this.cboView.SelectedIndex;
 			if (this.tabMain.TabPages[this.tabMain.SelectedIndex] != this.tabPickup)
