@@ -170,7 +170,7 @@ namespace SolneLor
       try
       {
         // Any failure to turn off gestures is swallowed so that form setup still goes on.
-        NorleRio.Global.DisableGestures(IntPtr.Zero, UInt64.MaxValue, 1);
+        NorleRio.Global.DisableGestures(IntPtr.Zero, NorleRio.Global.TGF_GID_ALL, NorleRio.Global.TGF_SCOPE_PROCESS);
       }
       catch
       {
