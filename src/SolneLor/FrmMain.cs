@@ -170,7 +170,7 @@ namespace SolneLor
       try
       {
         // Any failure to turn off gestures is swallowed so that form setup still goes on.
-        NorleRio.Global.DisableGestures(IntPtr.Zero, UInt64.MaxValue, 1);
+        NorleRio.Global.DisableGestures(IntPtr.Zero, NorleRio.Global.TGF_GID_ALL, NorleRio.Global.TGF_SCOPE_PROCESS);
       }
       catch
       {
@@ -212,9 +212,9 @@ namespace SolneLor
 			SizeF sf = this.CurrentAutoScaleDimensions;
 			// The 640-pixel-high screen is treated as the high-resolution layout. Its rectangles
 			// are exactly twice the small ones: 470 x 302 against 235 x 151.
-			bool whiteSpace = Screen.PrimaryScreen.Bounds.Height == 640;
+			bool vga = Screen.PrimaryScreen.Bounds.Height == 640;
 			Rectangle rect;
-			if (whiteSpace)
+			if (vga)
 				rect = new Rectangle(6, 40, 470, 302);
 			else
 				rect = new Rectangle(3, 24, 235, 151);
@@ -222,21 +222,21 @@ namespace SolneLor
 			// All three stop lists share one context menu and one double-click handler. The
 			// handlers find the right list through GetListView, which uses the selected tab, so
 			// the three must stay tied to tabDelivery, tabPickup and tabBoth.
-			this.listViewDel = new ListViewSP(whiteSpace);
+			this.listViewDel = new ListViewSP(vga);
 			this.listViewDel.Bounds = rect;
 			this.listViewDel.DoubleClick += new System.EventHandler(this.listView_DoubleClick);
 			this.listViewDel.ContextMenu = this.contextMenu;
 			this.listViewDel.Initialize();
 			this.tabDelivery.Controls.Add(this.listViewDel);
 
-			this.listViewPick = new ListViewSP(whiteSpace);
+			this.listViewPick = new ListViewSP(vga);
 			this.listViewPick.Bounds = rect;
 			this.listViewPick.DoubleClick += new System.EventHandler(this.listView_DoubleClick);
 			this.listViewPick.ContextMenu = this.contextMenu;
 			this.listViewPick.Initialize();
 			this.tabPickup.Controls.Add(this.listViewPick);
 
-			this.listViewBoth = new ListViewSP(whiteSpace);
+			this.listViewBoth = new ListViewSP(vga);
 			this.listViewBoth.Bounds = rect;
 			this.listViewBoth.DoubleClick += new System.EventHandler(this.listView_DoubleClick);
 			this.listViewBoth.ContextMenu = this.contextMenu;
@@ -565,9 +565,9 @@ namespace SolneLor
         if (!ProvisionSettings.Default.EnableConsolidateTab)
           this.tabMain.Controls.Remove(this.tabConsolidate);
 
-        string defCarrier, carrierDriver, simIMSI, imei, phone;
+        string manufacturer, model, revision, imei, subscriberId;
         // Of the phone details, only the IMEI is used here, as the "UA" label on each tab.
-        TAPI.PhoneInfo.Get(out defCarrier, out carrierDriver, out simIMSI, out imei, out phone);
+        TAPI.PhoneInfo.Get(out manufacturer, out model, out revision, out imei, out subscriberId);
 
         lblIMEI.Visible = true;
         lblIMEI2.Visible = true;
@@ -642,7 +642,6 @@ namespace SolneLor
 				ArrayList ipFiles = NorleRio.Global.GetItemList(outboxPath, fileNameIP, true, 0);
 				if (ipFiles.Count > 0)
 				{
-					int NumFiles = ipFiles.Count;
 					NorleRio.FileUtil fu_ip = NorleRio.FileUtil.NewFileUtil();
 					DateTime dt = DateTime.MaxValue;
 					int length;
@@ -687,7 +686,7 @@ namespace SolneLor
 			else
 				msg[3] = (byte)'N';
 			NorleRio.FileUtil.StringToBytes(msg, 4, reasonCode.Length, reasonCode);
-			fu.Add('l', (byte)11, msg);
+			fu.Add('l', 11, msg);
 			fu.Close();
 			Global.log.Add("Log off");
 		}
@@ -1048,7 +1047,7 @@ namespace SolneLor
 				else
 					color = this.BackColor;
 
-				TrailerType listType = (TrailerType)(stmt.fetch("trailer").Length > 0 ? (int)TrailerType.YesTrl : (int)TrailerType.NoTrl);
+				TrailerType listType = stmt.fetch("trailer").Length > 0 ? TrailerType.YesTrl : TrailerType.NoTrl;
 				// A lowercase 'p' or 'd' marks a trailer pick or drop and takes priority over the
 				// trailer column.
 				if (stopType == "p")
@@ -1621,12 +1620,12 @@ namespace SolneLor
     {
       SqlStmt stmt = new SqlStmt();
       SqlStmt stmt2 = new SqlStmt();
-      bool goingTo = moveStopId == -2;
+      bool keepGroup = moveStopId == -2;
       string sql = string.Format("SELECT id, name, stop_type, stop_num, enroute_flag FROM stops WHERE route_num = '{0}' AND complete = 0 ORDER BY stop_num", SqlQuote(UserAppSettings.Default.RouteNumber));
       stmt.Execute(sql);
       List<string> orderNums = new List<string>();
       this.lstStopsAll.Items.Clear();
-      if (!goingTo)
+      if (!keepGroup)
       {
         this.lstStopsCons.Items.Clear();
       }
@@ -1651,7 +1650,7 @@ namespace SolneLor
           if (orderNums.Count > 0)
           {
             ListViewItemCust item = new ListViewItemCust(stopId, stopSeq, custName, vst, enrouteFlag, Global._unplan.ArrivedStops.IndexOf(stopId) != -1, orderNums.ToArray());
-            if (goingTo)
+            if (keepGroup)
             {
               bool dontMove = true;
               foreach (ListViewItemCust curItem in this.lstStopsCons.Items)
@@ -2143,7 +2142,7 @@ namespace SolneLor
       NorleRio.FileUtil.Int32ToBytes(msg, 9, NorleRio.UserAppSettings.Default.RouteId);
       NorleRio.FileUtil.StringToBytes(msg, 13, panicText.Length, panicText);
       NorleRio.FileUtil fu = NorleRio.FileUtil.NewFileUtil(true);
-			fu.Add('M', (byte)5, msg);
+			fu.Add('M', 5, msg);
       fu.Close();
       MessageBox.Show("Panic Alert Sent!");
       this.txtPanicMessage.Text = string.Empty;
@@ -2324,7 +2323,6 @@ namespace SolneLor
 		/// </summary>
 		private void cboView_SelectedIndexChanged_1(object sender, System.EventArgs e)
 		{
-			ComboBox cbo = (ComboBox)sender;
 			if (this.tabMain.TabPages[this.tabMain.SelectedIndex] != this.tabBoth)
 				this.cboViewB.SelectedIndex = this.cboView.SelectedIndex;
 			if (this.tabMain.TabPages[this.tabMain.SelectedIndex] != this.tabPickup)

@@ -381,12 +381,10 @@ namespace SolneLor
             // 
             this.statusBar.BackColor = System.Drawing.SystemColors.Control;
             this.statusBar.Dock = DockStyle.Bottom;
-            System.Drawing.Point p = new System.Drawing.Point(0, 248);
-            this.statusBar.Location = p;
+            this.statusBar.Location = new System.Drawing.Point(0, 248);
             this.statusBar.Name = "statusBar";
             this.statusBar.ShowPanels = true;
-            System.Drawing.Size sz = new System.Drawing.Size(240, 20);
-            this.statusBar.Size = sz;
+            this.statusBar.Size = new System.Drawing.Size(240, 20);
             this.statusBar.TabIndex = 5;
             // 
             // frmLogin
@@ -584,15 +582,15 @@ namespace SolneLor
         private void Commission()
         {
             StringBuilder msg = new StringBuilder();
-            string operator1;
-            string last4Msisdn;
-            string localMilitaryTime;
-            string msisdn;
-            string networkId;
-            PhoneInfo.Get(out operator1, out last4Msisdn, out localMilitaryTime, out msisdn, out networkId);
+            string manufacturer;
+            string model;
+            string revision;
+            string serialNumber;
+            string subscriberId;
+            PhoneInfo.Get(out manufacturer, out model, out revision, out serialNumber, out subscriberId);
             // Fields are tab-separated in a fixed order: UTC time as yyyyMMddHHmmss, standard zone
-            // name, daylight zone name, daylight offset in minutes, then phone number. For
-            // example: 20240105143000, zone name, daylight name, 60, number.
+            // name, daylight zone name, daylight offset in minutes, then the serial number. For
+            // example: 20240105143000, zone name, daylight name, 60, serial number.
             msg.Append(DateTime.UtcNow.ToString("yyyyMMddHHmmss"));
             msg.Append("\t");
             TimeZone tzi = System.TimeZone.CurrentTimeZone;
@@ -609,7 +607,7 @@ namespace SolneLor
             UserAppSettings.Default.DaylightMinutes = dt.Delta.TotalMinutes;
             UserAppSettings.Default.Save();
             msg.Append("\t");
-            msg.Append(msisdn);
+            msg.Append(serialNumber);
             string ss = msg.ToString();
             byte[] data = new byte[ss.Length + 1];
             FileUtil.StringToBytes(data, 1, ss.Length, ss);
@@ -1088,9 +1086,7 @@ namespace SolneLor
         ///////////////////////////////////////////////////////////////////
         private void frmLogin_Load(object sender, System.EventArgs e)
         {
-            string image1 = "alderex_logo.png";
-            
-            pictureBox.Image = Global.LoadImage(image1);
+            pictureBox.Image = Global.LoadImage("alderex_logo.png");
             //
             // Set window heading to version number
             //
