@@ -25,7 +25,7 @@ namespace SolneLor
         private bool _notificationMsg;
         private OpenNETCF.Net.DestinationInfo MyWorkNetwork;
         private OpenNETCF.Net.ConnectionManager connMgr;
-        private const byte messageVersion = (byte)18;
+        private const byte messageVersion = 18;
         private const string YES = "Y";
         private int tick_it = 100;
         private char lastCmd = ' ';
@@ -98,7 +98,7 @@ namespace SolneLor
         public void RefreshGeoInfo()
         {
             SqlStmt stmt = new SqlStmt();
-            string sql = string.Format("SELECT stop_id, stop_num, cust_code, name, geofence FROM stops WHERE route_num = '{0}'", UserAppSettings.Default.RouteNumber.ToString().Replace("'", "''"));
+            string sql = string.Format("SELECT stop_id, stop_num, cust_code, name, geofence FROM stops WHERE route_num = '{0}'", UserAppSettings.Default.RouteNumber.Replace("'", "''"));
             _gpsHandler.ClearGeoInfo();
             stmt.Execute(sql);
             while (stmt.Read())
@@ -282,7 +282,7 @@ namespace SolneLor
             bool doSend = true;
             byte[] datarecv = (byte[])_notifyData;
             char c = (char)datarecv[0];
-            if (c == (char)65 || c == (char)90)
+            if (c == 'A' || c == 'Z')
             {
                 sending = false;
                 msg = "Ack Received";
@@ -321,7 +321,7 @@ namespace SolneLor
                     _pFlag = false;
                     _pbuf = null;
                 }
-                if (c == (char)90)
+                if (c == 'Z')
                     ProcessPickAck(datarecv);
             }
             else
@@ -600,7 +600,7 @@ namespace SolneLor
                         byte[] buf = new byte[3];
 
                         Global.HandHeldToBytes(buf, 0);
-                        PriorityMessage((char)'H', buf);
+                        PriorityMessage('H', buf);
                         Global.pollSpan = TimeSpan.FromTicks(DateTime.UtcNow.Ticks);
                     }
                     double howmuch = xtime.Subtract(lastReception).TotalMinutes;
@@ -698,7 +698,7 @@ namespace SolneLor
                     UserAppSettings.Default.RouteLoggedIn = true;
                     byte[] buf = new byte[3];
                     Global.HandHeldToBytes(buf, 0);
-                    PriorityMessage((char)'H', buf);
+                    PriorityMessage('H', buf);
                 }
                 else
                     UserAppSettings.Default.DriverLoggedIn = true;
@@ -738,7 +738,7 @@ namespace SolneLor
             Global.HandHeldToBytes(buf, 0);
             NorleRio.FileUtil.Int32ToBytes(buf, 3, msgId);
             sending = false;
-            PriorityMessage((char)'m', buf);
+            PriorityMessage('m', buf);
         }
 
         private void ProcessCancel(byte[] bytedata)
@@ -768,7 +768,7 @@ namespace SolneLor
             Global.HandHeldToBytes(buf, 0);
             FileUtil.StringToBytes(buf, 3, payload.Length, payload);
             sending = false;
-            PriorityMessage((char)'q', buf);
+            PriorityMessage('q', buf);
             if (ProvisionSettings.Default.RouteChangeNotification)
                 ((FrmMain)_frmMain).RouteNotification = 1;
         }
@@ -1046,7 +1046,7 @@ namespace SolneLor
                     Global.HandHeldToBytes(buf, 0);
                     FileUtil.StringToBytes(buf, 3, stopList.Length, stopList);
                     sending = false;
-                    PriorityMessage((char)'r', buf);
+                    PriorityMessage('r', buf);
                     InvokeRefreshList();
                 }
                 finally { stmt.Close(); }
@@ -1063,7 +1063,7 @@ namespace SolneLor
                 Global.HandHeldToBytes(buf, 0);
                 FileUtil.StringToBytes(buf, 3, stopList.Length, stopList);
                 sending = false;
-                PriorityMessage((char)'e', buf);
+                PriorityMessage('e', buf);
             }
             finally { stmt.Close(); }
         }
