@@ -205,7 +205,7 @@ namespace SolneLor
             // Reads the stop id from bytes 1 to 4 and the accept letter from byte 5 of the
             // dispatch answer.
             int id = BitConverter.ToInt32(resp, 1);
-            bool accepted = (resp[5] == (byte)'Y');
+            bool accepted = (resp[5] == 'Y');
 
             SqlStmt stmt = new SqlStmt();
             if (accepted)

@@ -484,7 +484,7 @@ namespace SolneLor {
 			pos += 4;
 			FileUtil.FloatToBytes(gpsbuffer, pos, (float)position.Latitude);
 			pos += 4;
-			FileUtil.FloatToBytes(gpsbuffer, pos, (float)position.Heading);
+			FileUtil.FloatToBytes(gpsbuffer, pos, position.Heading);
 			pos += 4;
 			int speed = (int)(position.Speed * 1.15077945);
 			gpsbuffer[pos++] = (byte)speed;
@@ -738,7 +738,7 @@ namespace SolneLor {
 		}
 
 		private DateTime GetDateFromBuf(byte[] buf, int pos, out bool ok) {
-			int yr = (int)buf[pos]+ 2000;
+			int yr = buf[pos]+ 2000;
 			ok = false;
 			
 			if (yr != 2000 && buf[pos+1] > 0 && buf[pos+2] > 0)
@@ -841,7 +841,7 @@ namespace SolneLor {
 									lastTime = date;
 									if (llLimit-- <= 0) {
 										llLimit = 3;
-										NorleRio.LatLong latLong = new LatLong((double)lastLat, (double)lastLong, date );
+										NorleRio.LatLong latLong = new LatLong(lastLat, lastLong, date );
 										_LatNLong.Add(latLong);
 									}
 								} catch {}

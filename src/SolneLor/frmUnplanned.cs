@@ -275,7 +275,7 @@ namespace SolneLor
 					string memo = string.Format("Driver {0}, Unplanned stop: {1}, start {2}, end {3}", UserAppSettings.Default.DriverName, obj.Description,
 						TimeZone.CurrentTimeZone.ToLocalTime(this.stopDate).ToString("HH:mm"),
 						DateTime.Now.ToString("HH:mm"));
-					Client.SendNotification(-1, (byte)4, memo);
+					Client.SendNotification(-1, 4, memo);
 				}
 			}
 
@@ -298,7 +298,7 @@ namespace SolneLor
 				FileUtil.DateTimeToBytes(data, 22, this.stopDate);
 				FileUtil.DateTimeToBytes(data, 28, System.DateTime.UtcNow);
 				FileUtil.StringToBytes(data, 34, txtComments.Text.Length, txtComments.Text);
-				reason.Add('U', (byte)4, data);
+				reason.Add('U', 4, data);
 			}
 			else
 			{
@@ -309,7 +309,7 @@ namespace SolneLor
 				data[3] = (byte)cboReason.SelectedIndex; 
 				FileUtil.DateTimeToBytes(data, 4, this.stopDate);
 				FileUtil.StringToBytes(data, 10, txtComments.Text.Length, txtComments.Text);
-				reason.Add('u', (byte)4, data);
+				reason.Add('u', 4, data);
 			}
 			// The record is closed before the timers stop and before listeners are told, so a
 			// Notify handler sees it already queued.
