@@ -68,7 +68,7 @@ namespace SolneLor
                 {
                     if (this.WaveFileName != string.Empty)
                     {
-                        Global.PlaySound(this.WaveFileName, System.IntPtr.Zero, 131073);
+                        Global.PlaySound(this.WaveFileName, System.IntPtr.Zero, Global.SND_FILENAME | Global.SND_ASYNC);
                     }
                 }
                 catch

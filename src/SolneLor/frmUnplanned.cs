@@ -408,7 +408,7 @@ namespace SolneLor
 		{
 			// Bit 2 of SetNotificationBits marks unread messages; the check is skipped until
 			// frmMain is set.
-			if ((this.frmMain != null) && ((this.frmMain.SetNotificationBits & 2) != 0))
+			if ((this.frmMain != null) && ((this.frmMain.SetNotificationBits & FrmMain.NtMesg) != 0))
 				if (this.btnDispMessage.Visible == false)
 				{
 					btnDispMessage.Visible = true;
@@ -420,7 +420,7 @@ namespace SolneLor
 		private void btnDispMessage_Click(object sender, System.EventArgs e)
 		{
 			Form frm = null;
-			if ((this.frmMain.SetNotificationBits & 2) != 0)
+			if ((this.frmMain.SetNotificationBits & FrmMain.NtMesg) != 0)
 				frm = this.frmMain.frmmesg;
 			if (frm != null)
 			{
