@@ -289,8 +289,7 @@ namespace SolneLor {
 					} else {
 						gi.SampleCount = 0;
 						if (ProvisionSettings.Default.NoArrivalTimeout > 0) {
-							DateTime n = DateTime.Now;
-							TimeSpan now = TimeSpan.FromTicks(n.Ticks);
+							TimeSpan now = TimeSpan.FromTicks(DateTime.Now.Ticks);
 							if (now.Subtract(gi.arrivedSpan).TotalMinutes > ProvisionSettings.Default.NoArrivalTimeout) {
 								if (!gi.TimedOut) {
 									gi.TimedOut = true;
@@ -686,15 +685,13 @@ namespace SolneLor {
 					} catch (Exception ex2) {
 						if (_client.GPSFix)
 							AddError("BT: Write err: " + ex2.Message);
-						DateTime n = DateTime.Now;
-						TimeSpan now = TimeSpan.FromTicks(n.Ticks);
+						TimeSpan now = TimeSpan.FromTicks(DateTime.Now.Ticks);
 						TimeSpan recovery = now.Subtract(lastRead);
 						if (recovery.TotalMinutes > ProvisionSettings.Default.BTRecoveryMin) {
 							// clean up and do discovery, in case BT turn off and turned back on...
 							if (ProvisionSettings.Default.BTDiscoveryMin > 0) {
-								DateTime d = DateTime.Now;
-								TimeSpan diff = TimeSpan.FromTicks(d.Ticks);
-								if (diff.Subtract(lastDiscovery).TotalMinutes > ProvisionSettings.Default.BTDiscoveryMin)
+								TimeSpan current = TimeSpan.FromTicks(DateTime.Now.Ticks);
+								if (current.Subtract(lastDiscovery).TotalMinutes > ProvisionSettings.Default.BTDiscoveryMin)
 									GPSStatus = GPSHandler.StatusFlags.Discovery;
 							}
 						} 
@@ -778,8 +775,7 @@ namespace SolneLor {
 			
 			bool b;
 			byte[] packet = new byte[slen];
-			DateTime n = DateTime.Now;
-			TimeSpan now = TimeSpan.FromTicks(n.Ticks);
+			TimeSpan now = TimeSpan.FromTicks(DateTime.Now.Ticks);
 			int i = 0;
 			Global.HandHeldToBytes(packet, 0);
 			FileUtil.Int32ToBytes(packet,3, UserAppSettings.Default.RouteId);

@@ -255,8 +255,7 @@ namespace SolneLor
 			{
 				if (btnCancel.Enabled)
 				{
-					DateTime Now = DateTime.UtcNow;
-					TimeSpan ts = TimeSpan.FromTicks(Now.Ticks);
+					TimeSpan ts = TimeSpan.FromTicks(DateTime.UtcNow.Ticks);
 					// Minutes elapsed since atStop, truncated toward zero: a stop from 10:00:00 to
 					// 10:14:59 adds 14 to BreakTime.
 					min = (int)ts.Subtract(atStop).TotalMinutes;
@@ -377,8 +376,7 @@ namespace SolneLor
 		// Handles the Tick event of the timer control.
 		private void timer_Tick(object sender, System.EventArgs e)
 		{
-			DateTime Now = DateTime.UtcNow;
-			TimeSpan ts1 = TimeSpan.FromTicks(Now.Ticks);
+			TimeSpan ts1 = TimeSpan.FromTicks(DateTime.UtcNow.Ticks);
 			TimeSpan ts = ts1.Subtract(atStop);
 			// Hours drop whole days, so a stop longer than 24 hours wraps around on the display.
 			lblTimeAtStop.Text = ts.Hours.ToString("#0") + ":" 
