@@ -135,7 +135,7 @@ namespace SolneLor
             this.btnSilence.Enabled = this.AlarmFlag;
             // A modeless form shows Reply only when someone listens to Notify, since Reply closes
             // this form through btnClose_Click.
-            this.btnReply.Visible = (!this.ModalLess || (ah != null));
+            this.btnReply.Visible = (!this.ModalLess || (notify != null));
             this.WaveFileName = ProvisionSettings.Default.RingTone;
             if (this.FileName == null)
             {
@@ -282,8 +282,8 @@ namespace SolneLor
                 // holds it.
                 System.IO.File.Delete(this.PathName + this.FileName);
                 this.DialogResult = DialogResult.Yes;
-                if (ah != null)
-                    ah(null, new EventArgs());
+                if (notify != null)
+                    notify(null, new EventArgs());
                 this.tmrPlay.Enabled = false;
                 if (ModalLess)
                 {
@@ -294,8 +294,8 @@ namespace SolneLor
         private void btnClose_Click(object sender, System.EventArgs e)
         {
             this.DialogResult = DialogResult.Cancel;
-            if (ah != null)
-                ah(null, new EventArgs());
+            if (notify != null)
+                notify(null, new EventArgs());
             if (ModalLess)
             {
                 Hide();
@@ -405,13 +405,13 @@ namespace SolneLor
         /// </summary>
         private void frmMesg_Activated(object sender, EventArgs e)
         {
-            if (ah != null)
+            if (notify != null)
                 this.frmMesg_Load(sender, e); //redo the form
         }
 
         #region Events
 
-        private EventHandler ah;
+        private EventHandler notify;
         public event EventHandler Notify
         {
             // Synchronized accessors lock the instance, so adding and removing handlers from
@@ -419,12 +419,12 @@ namespace SolneLor
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                ah = (EventHandler)System.Delegate.Combine(ah, value);
+                notify = (EventHandler)System.Delegate.Combine(notify, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                ah = (EventHandler)System.Delegate.Remove(ah, value);
+                notify = (EventHandler)System.Delegate.Remove(notify, value);
             }
         }
 

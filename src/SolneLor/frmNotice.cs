@@ -24,26 +24,26 @@ namespace SolneLor
 
 		private void btnOk_Click(object sender, System.EventArgs e)
 		{
-			if (ah != null)
-				ah(null, new EventArgs());
+			if (notify != null)
+				notify(null, new EventArgs());
 			// Hidden, not closed, so the same instance can be shown again.
 			Hide();
 		}
 
 		#region Events
 
-		private EventHandler ah;
+		private EventHandler notify;
 		public event EventHandler Notify
 		{
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				ah = (EventHandler)System.Delegate.Combine(ah, value);
+				notify = (EventHandler)System.Delegate.Combine(notify, value);
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				ah = (EventHandler)System.Delegate.Remove(ah, value);
+				notify = (EventHandler)System.Delegate.Remove(notify, value);
 			}
 		}
 
