@@ -464,7 +464,7 @@ namespace SolneLor
 
         private bool EstablishGPRS(string host, int port)
         {
-            bool error = false;
+            bool ok = false;
 
             if (!ProvisionSettings.Default.DeviceCradled)
             { 
@@ -481,26 +481,26 @@ namespace SolneLor
                     }
                 }
             }
-            error = true;
+            ok = true;
             if (!connected || !_client.Connected)
             {
                 statusMessage = "Connecting to " + host;
                 string errmsg = _client.Connect(host, port);
-                error = errmsg.Length == 0;
-                if (!error)
+                ok = errmsg.Length == 0;
+                if (!ok)
                     statusMessage = errmsg;
             }
             else SendNextMesg();
-            return error;
+            return ok;
         }
         private bool ConnectToServer()
         {
-            bool error = false;
+            bool ok = false;
             if ( ProvisionSettings.Default.PrimaryPortNumber <= 0)
                 statusMessage = "No Port Number set";
             else
-                error = EstablishGPRS(ProvisionSettings.Default.PrimaryDataServer, ProvisionSettings.Default.PrimaryPortNumber);
-            return error;
+                ok = EstablishGPRS(ProvisionSettings.Default.PrimaryDataServer, ProvisionSettings.Default.PrimaryPortNumber);
+            return ok;
         }        
         private void DisconnectFromServer()
         {
