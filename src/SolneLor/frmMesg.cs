@@ -95,27 +95,27 @@ namespace SolneLor
         {
             string oldAddr = cboTo.Text;
 
-            SqlStmt s3 = new SqlStmt();
-            s3.Execute("SELECT * FROM toaddr ORDER BY ndx");
+            SqlStmt stmt = new SqlStmt();
+            stmt.Execute("SELECT * FROM toaddr ORDER BY ndx");
             bool firstRec = true;
             allowUserEntry = false;
             itemList.Clear();
-            while (s3.Read())
+            while (stmt.Read())
             {
-                string tmpVar = s3.fetch("addr");
+                string addr = stmt.fetch("addr");
                 // An empty address in the first row by ndx switches on free typing of recipients
                 // instead of adding a blank choice.
-                if ((firstRec && (tmpVar == string.Empty)))
+                if ((firstRec && (addr == string.Empty)))
                 {
                     allowUserEntry = true;
                 }
                 else
                 {
-                    itemList.Add(tmpVar);
+                    itemList.Add(addr);
                 }
                 firstRec = false;
             }
-            s3.Close();
+            stmt.Close();
 
             // Keeps a recipient preset before load, such as the one Reply puts into the new form.
             if (oldAddr != string.Empty)
