@@ -106,10 +106,10 @@ namespace SolneLor
             // Layout: 3 handheld bytes from Global.HandHeldToBytes, then the address text followed
             // at once by the truck number; one byte per character, so the size is 3 plus the
             // string length.
-            byte[] ObjData = new byte[3 + str.Length];
-            Global.HandHeldToBytes(ObjData, 0);
-            FileUtil.StringToBytes(ObjData, 3, str.Length, str);
-            client.PriorityMessage('X', ObjData);
+            byte[] data = new byte[3 + str.Length];
+            Global.HandHeldToBytes(data, 0);
+            FileUtil.StringToBytes(data, 3, str.Length, str);
+            client.PriorityMessage('X', data);
             MessageBox.Show("GPS Device " + this.txtSelected.Text + " has been set for vehicle " + UserAppSettings.Default.TruckNumber);
             this.btnSend.Enabled = false;
         }
