@@ -580,22 +580,22 @@ namespace SolneLor {
 
 		
 		public void SetAddress(string s) {
-			string dot = "(";
-			string s2 = String.Empty;
+			string bracketed = "(";
+			string dotted = String.Empty;
 			for (int i = 2; i < 14; i += 2) {
 				if (i != 2)
-					s2 += ".";
-				s2 += s.Substring(i, 2);
-				dot += s.Substring(i, 2);
+					dotted += ".";
+				dotted += s.Substring(i, 2);
+				bracketed += s.Substring(i, 2);
 				if (i < 12) {
-					dot += ":";
+					bracketed += ":";
 				} else {
-					dot += ")";
+					bracketed += ")";
 				}
 			}
 
-			addr = new Address(dot);
-			UserAppSettings.Default.BTAddress = s2;
+			addr = new Address(bracketed);
+			UserAppSettings.Default.BTAddress = dotted;
 
 			GPSStatus = GPSHandler.StatusFlags.Connect;
 			currentService = null;
