@@ -289,8 +289,7 @@ namespace SolneLor {
 					} else {
 						gi.SampleCount = 0;
 						if (ProvisionSettings.Default.NoArrivalTimeout > 0) {
-							DateTime n = DateTime.Now;
-							TimeSpan now = TimeSpan.FromTicks(n.Ticks);
+							TimeSpan now = TimeSpan.FromTicks(DateTime.Now.Ticks);
 							if (now.Subtract(gi.arrivedSpan).TotalMinutes > ProvisionSettings.Default.NoArrivalTimeout) {
 								if (!gi.TimedOut) {
 									gi.TimedOut = true;
@@ -484,7 +483,7 @@ namespace SolneLor {
 			pos += 4;
 			FileUtil.FloatToBytes(gpsbuffer, pos, (float)position.Latitude);
 			pos += 4;
-			FileUtil.FloatToBytes(gpsbuffer, pos, (float)position.Heading);
+			FileUtil.FloatToBytes(gpsbuffer, pos, position.Heading);
 			pos += 4;
 			int speed = (int)(position.Speed * 1.15077945);
 			gpsbuffer[pos++] = (byte)speed;
@@ -581,22 +580,22 @@ namespace SolneLor {
 
 		
 		public void SetAddress(string s) {
-			string dot = "(";
-			string s2 = String.Empty;
+			string bracketed = "(";
+			string dotted = String.Empty;
 			for (int i = 2; i < 14; i += 2) {
 				if (i != 2)
-					s2 += ".";
-				s2 += s.Substring(i, 2);
-				dot += s.Substring(i, 2);
+					dotted += ".";
+				dotted += s.Substring(i, 2);
+				bracketed += s.Substring(i, 2);
 				if (i < 12) {
-					dot += ":";
+					bracketed += ":";
 				} else {
-					dot += ")";
+					bracketed += ")";
 				}
 			}
 
-			addr = new Address(dot);
-			UserAppSettings.Default.BTAddress = s2;
+			addr = new Address(bracketed);
+			UserAppSettings.Default.BTAddress = dotted;
 
 			GPSStatus = GPSHandler.StatusFlags.Connect;
 			currentService = null;
@@ -686,15 +685,13 @@ namespace SolneLor {
 					} catch (Exception ex2) {
 						if (_client.GPSFix)
 							AddError("BT: Write err: " + ex2.Message);
-						DateTime n = DateTime.Now;
-						TimeSpan now = TimeSpan.FromTicks(n.Ticks);
+						TimeSpan now = TimeSpan.FromTicks(DateTime.Now.Ticks);
 						TimeSpan recovery = now.Subtract(lastRead);
 						if (recovery.TotalMinutes > ProvisionSettings.Default.BTRecoveryMin) {
 							// clean up and do discovery, in case BT turn off and turned back on...
 							if (ProvisionSettings.Default.BTDiscoveryMin > 0) {
-								DateTime d = DateTime.Now;
-								TimeSpan diff = TimeSpan.FromTicks(d.Ticks);
-								if (diff.Subtract(lastDiscovery).TotalMinutes > ProvisionSettings.Default.BTDiscoveryMin)
+								TimeSpan current = TimeSpan.FromTicks(DateTime.Now.Ticks);
+								if (current.Subtract(lastDiscovery).TotalMinutes > ProvisionSettings.Default.BTDiscoveryMin)
 									GPSStatus = GPSHandler.StatusFlags.Discovery;
 							}
 						} 
@@ -738,7 +735,7 @@ namespace SolneLor {
 		}
 
 		private DateTime GetDateFromBuf(byte[] buf, int pos, out bool ok) {
-			int yr = (int)buf[pos]+ 2000;
+			int yr = buf[pos]+ 2000;
 			ok = false;
 			
 			if (yr != 2000 && buf[pos+1] > 0 && buf[pos+2] > 0)
@@ -778,8 +775,7 @@ namespace SolneLor {
 			
 			bool b;
 			byte[] packet = new byte[slen];
-			DateTime n = DateTime.Now;
-			TimeSpan now = TimeSpan.FromTicks(n.Ticks);
+			TimeSpan now = TimeSpan.FromTicks(DateTime.Now.Ticks);
 			int i = 0;
 			Global.HandHeldToBytes(packet, 0);
 			FileUtil.Int32ToBytes(packet,3, UserAppSettings.Default.RouteId);
@@ -841,7 +837,7 @@ namespace SolneLor {
 									lastTime = date;
 									if (llLimit-- <= 0) {
 										llLimit = 3;
-										NorleRio.LatLong latLong = new LatLong((double)lastLat, (double)lastLong, date );
+										NorleRio.LatLong latLong = new LatLong(lastLat, lastLong, date );
 										_LatNLong.Add(latLong);
 									}
 								} catch {}

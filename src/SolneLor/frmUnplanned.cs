@@ -255,8 +255,7 @@ namespace SolneLor
 			{
 				if (btnCancel.Enabled)
 				{
-					DateTime Now = DateTime.UtcNow;
-					TimeSpan ts = TimeSpan.FromTicks(Now.Ticks);
+					TimeSpan ts = TimeSpan.FromTicks(DateTime.UtcNow.Ticks);
 					// Minutes elapsed since atStop, truncated toward zero: a stop from 10:00:00 to
 					// 10:14:59 adds 14 to BreakTime.
 					min = (int)ts.Subtract(atStop).TotalMinutes;
@@ -275,7 +274,7 @@ namespace SolneLor
 					string memo = string.Format("Driver {0}, Unplanned stop: {1}, start {2}, end {3}", UserAppSettings.Default.DriverName, obj.Description,
 						TimeZone.CurrentTimeZone.ToLocalTime(this.stopDate).ToString("HH:mm"),
 						DateTime.Now.ToString("HH:mm"));
-					Client.SendNotification(-1, (byte)4, memo);
+					Client.SendNotification(-1, 4, memo);
 				}
 			}
 
@@ -298,7 +297,7 @@ namespace SolneLor
 				FileUtil.DateTimeToBytes(data, 22, this.stopDate);
 				FileUtil.DateTimeToBytes(data, 28, System.DateTime.UtcNow);
 				FileUtil.StringToBytes(data, 34, txtComments.Text.Length, txtComments.Text);
-				reason.Add('U', (byte)4, data);
+				reason.Add('U', 4, data);
 			}
 			else
 			{
@@ -309,7 +308,7 @@ namespace SolneLor
 				data[3] = (byte)cboReason.SelectedIndex; 
 				FileUtil.DateTimeToBytes(data, 4, this.stopDate);
 				FileUtil.StringToBytes(data, 10, txtComments.Text.Length, txtComments.Text);
-				reason.Add('u', (byte)4, data);
+				reason.Add('u', 4, data);
 			}
 			// The record is closed before the timers stop and before listeners are told, so a
 			// Notify handler sees it already queued.
@@ -377,8 +376,7 @@ namespace SolneLor
 		// Handles the Tick event of the timer control.
 		private void timer_Tick(object sender, System.EventArgs e)
 		{
-			DateTime Now = DateTime.UtcNow;
-			TimeSpan ts1 = TimeSpan.FromTicks(Now.Ticks);
+			TimeSpan ts1 = TimeSpan.FromTicks(DateTime.UtcNow.Ticks);
 			TimeSpan ts = ts1.Subtract(atStop);
 			// Hours drop whole days, so a stop longer than 24 hours wraps around on the display.
 			lblTimeAtStop.Text = ts.Hours.ToString("#0") + ":" 
@@ -408,7 +406,7 @@ namespace SolneLor
 		{
 			// Bit 2 of SetNotificationBits marks unread messages; the check is skipped until
 			// frmMain is set.
-			if ((this.frmMain != null) && ((this.frmMain.SetNotificationBits & 2) != 0))
+			if ((this.frmMain != null) && ((this.frmMain.SetNotificationBits & FrmMain.NtMesg) != 0))
 				if (this.btnDispMessage.Visible == false)
 				{
 					btnDispMessage.Visible = true;
@@ -420,7 +418,7 @@ namespace SolneLor
 		private void btnDispMessage_Click(object sender, System.EventArgs e)
 		{
 			Form frm = null;
-			if ((this.frmMain.SetNotificationBits & 2) != 0)
+			if ((this.frmMain.SetNotificationBits & FrmMain.NtMesg) != 0)
 				frm = this.frmMain.frmmesg;
 			if (frm != null)
 			{
