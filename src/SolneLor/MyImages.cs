@@ -20,9 +20,9 @@ namespace SolneLor
         /// D3 pads the photo number, e.g. stop 12, order 3, photo 7 gives "\my documents\my
         /// pictures\Stop12_3_007.jpg". The padding keeps string sorting in numeric order up to 999.
         /// </summary>
-        const string FILE_FMT2 = @"{0}Stop{1}_{2}_{3:D3}.jpg";
-		const string FILE_FMT3 = "Stop{0}_*.jpg";
-		const string FILE_FMT4 = "Thum{0}_*.jpg";
+        const string PHOTO_PATH_FMT = @"{0}Stop{1}_{2}_{3:D3}.jpg";
+		const string STOP_FILE_FMT = "Stop{0}_*.jpg";
+		const string STOP_THUMB_FILE_FMT = "Thum{0}_*.jpg";
         [DllImport("JPegComp.dll")]
         public static extern void CompressBitMap(string bitmapFileName,
                        string jpegFileName, int quality);
@@ -33,9 +33,8 @@ namespace SolneLor
         const string THUMB_FILE_FMT = "Thum{0}_{1}_*.jpg";
         public static string[] GetFiles(int stopId, int orderId, bool thumb)
         {
-            string[] pics = Directory.GetFiles(IMG_DIR, string.Format(
+            return Directory.GetFiles(IMG_DIR, string.Format(
                 thumb ? THUMB_FILE_FMT : FILE_FMT, stopId, orderId));
-            return pics;
         }
         public static string[] GetFiles(OrderInfo order, bool thumb)
         {
@@ -48,13 +47,13 @@ namespace SolneLor
 		{
             List<string> list = new List<string>();
 			string[] pics = Directory.GetFiles(IMG_DIR,
-				String.Format(FILE_FMT3, stopId));
+				String.Format(STOP_FILE_FMT, stopId));
 			foreach(string p in pics)
 			{
 				list.Add(p);
 			}
 			string[] pics2 = Directory.GetFiles(IMG_DIR,
-				String.Format(FILE_FMT4, stopId));
+				String.Format(STOP_THUMB_FILE_FMT, stopId));
 			foreach(string p in pics2)
 			{
 				list.Add(p);
@@ -100,8 +99,7 @@ namespace SolneLor
         /// </summary>
         public static int Count(OrderInfo order)
         {
-            string[] pics = GetFiles(order, false);
-            return pics.Length;
+            return GetFiles(order, false).Length;
         }
         /// <summary>
         /// The next number is one past the highest existing one, so numbers freed by Remove are not
@@ -132,7 +130,7 @@ namespace SolneLor
                 }
             }
 
-            return String.Format(FILE_FMT2, IMG_DIR, order.StopId, order.OrdNdx, photoNo + 1);
+            return String.Format(PHOTO_PATH_FMT, IMG_DIR, order.StopId, order.OrdNdx, photoNo + 1);
         }
 		/// <summary>
 		/// Change the stop and order ids in the filenames.
@@ -142,28 +140,27 @@ namespace SolneLor
             string[] pics = GetFiles(order, false);
 			foreach(string p in pics)
 			{
-                string new1 = Path.GetDirectoryName(p) + "\\Stop" + stopId + "_";
+                string photoPrefix = Path.GetDirectoryName(p) + "\\Stop" + stopId + "_";
 
                 // Get everything after last underscore.
                 string rest = p.Substring(p.LastIndexOf('_'));
 
                 				// Rename pics.
-                string xxx = String.Format("{0}{1}{2}", new1, newNdx, rest);
-                File.Move(p, xxx);
+                File.Move(p, String.Format("{0}{1}{2}", photoPrefix, newNdx, rest));
 
                 // Change thumbnail name.
 				// Extract the original file name form the path.
-				string newPath = Path.GetDirectoryName(p) + "\\Thum" + 
+				string oldThumb = Path.GetDirectoryName(p) + "\\Thum" + 
 					Path.GetFileName(p).Substring(4);
 
 				                // Rename thumb
-                string v = Path.GetDirectoryName(p) + "\\Thum" + stopId + "_";
-                string newpath2 = String.Format("{0}{1}{2}", v, newNdx, rest);
-                Global.log.Add("Moving {0} to {1}", newPath, newpath2);
+                string thumbPrefix = Path.GetDirectoryName(p) + "\\Thum" + stopId + "_";
+                string newThumb = String.Format("{0}{1}{2}", thumbPrefix, newNdx, rest);
+                Global.log.Add("Moving {0} to {1}", oldThumb, newThumb);
 
                 // The photo has already moved by now. If this thumbnail move throws, the two names
                 // no longer match.
-                File.Move(newPath, newpath2);
+                File.Move(oldThumb, newThumb);
 			}
 		}
 		/// <summary>
@@ -204,7 +201,7 @@ namespace SolneLor
 		{
 			Bitmap bmpIn = new Bitmap(Path.GetFullPath(fileName));
 			Rectangle sr = new Rectangle(0, 0, bmpIn.Width, bmpIn.Height);
-			double scale = (double)(newY)/(double)(bmpIn.Height);
+			double scale = (double)newY / bmpIn.Height;
 			int newX = (int)(bmpIn.Width * scale);
 			Rectangle dr = new Rectangle(0, 0, newX, newY);
 			Bitmap bmpOut = new Bitmap(newX, newY);
