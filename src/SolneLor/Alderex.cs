@@ -179,10 +179,10 @@ namespace SolneLor {
         /// <summary>
         /// Writes this order as one row in orders, then its cube, bill, item and detail rows, all
         /// keyed to the new order id. The order row must go first because the child rows need its
-        /// identity value. The stop comes from the StopId argument; the StopId field is not read
+        /// identity value. The stop comes from the stopId argument; the StopId field is not read
         /// here. Pallets, FloorSpace, DetailSum and OrdNdx are not written.
         /// </summary>
-        public void Save(NorleRio.SqlStmt stmt, int StopId, ref bool anyDanger) {
+        public void Save(NorleRio.SqlStmt stmt, int stopId, ref bool anyDanger) {
             NorleRio.SqlHelper helper = new NorleRio.SqlHelper();
             helper.Clear();
             helper.Add("order_num", this.OrderNo);
@@ -204,7 +204,7 @@ namespace SolneLor {
             helper.Add("st_postal", this.Postal);
             helper.Add("st_phone", this.Phone);
             helper.Add("commentx", this.CommentX);
-            helper.Add("stop_id", StopId);
+            helper.Add("stop_id", stopId);
             helper.Add("osdprodcode", this.OSDProdCode);
             helper.Add("osdpieces", this.OSDPieces);
             helper.Add("osdcomment", this.OSDComment);
@@ -215,7 +215,7 @@ namespace SolneLor {
             helper.Add("commtype", this.CommType);
             // anyDanger is only ever set to true, never reset. A caller can pass the same flag
             // through several orders and learn whether any of them carried dangerous goods.
-            if ((this.DangerGoods == DangerType.Yes)) {
+            if (this.DangerGoods == DangerType.Yes) {
                 anyDanger = true;
             }
             // The three-state DangerType is stored as a bit. Only Yes becomes true, so Invalid
@@ -238,10 +238,10 @@ namespace SolneLor {
             stmt.Read();
             // The identity comes back as a decimal and is narrowed to int here. The children below
             // use it as order_id.
-            int id = ((int)(stmt.fetchDecimal("orderndx")));
+            int id = (int)stmt.fetchDecimal("orderndx");
             // Photos are renamed as soon as the new order id is known, before the child rows are
             // inserted.
-            MyImages.RenameOrder(this, StopId, id);
+            MyImages.RenameOrder(this, stopId, id);
             foreach (CubeInfo c in this.Cubes) {
                 // The helper is reused for every row, so it must be cleared first. Otherwise
                 // columns from the previous insert would carry into this one.
