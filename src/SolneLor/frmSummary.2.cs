@@ -69,17 +69,17 @@ namespace SolneLor
         }
 
         /// <summary>
-        /// The parameter is in kilometres despite its name; 100 gives 62.
+        /// The parameter is in kilometres; 100 gives 62.
         /// </summary>
-        private int KmsToMiles(int miles)
+        private int KmsToMiles(int kms)
         {
-            double kms = miles * .621371192;
-            return (int)kms;
+            double miles = kms * .621371192;
+            return (int)miles;
         }
 
-        private float KmsToMiles(float miles)
+        private float KmsToMiles(float kms)
         {
-            return miles * .6213712F;
+            return kms * .6213712F;
         }
 
         private static string SqlQuote(object value)
@@ -275,7 +275,7 @@ namespace SolneLor
                 // length.
                 msg[42 + txtComment.Text.Length] = 9;
                 FileUtil outFile = FileUtil.NewFileUtil();
-                outFile.Add('D', (byte)9, msg, _signature.SignatureBits);
+                outFile.Add('D', 9, msg, _signature.SignatureBits);
                 outFile.Close();
                 // Only set once the record has been handed to FileUtil, so a missing signature
                 // leaves the driver logged in.
