@@ -148,7 +148,7 @@ namespace SolneLor
 			_signature.Clear();
 			if (complete)
 			{
-				byte[] sig = new byte[5000];
+				byte[] sig = new byte[Global.Const.MaxSiglen];
 				stmt.fetchBinary("sig", sig, 0, sig.Length);
 				_signature.DrawSignature(sig);
 			}

@@ -149,7 +149,7 @@ namespace SolneLor
                 // A completed stop shows its stored signature and opens read only.
                 if (complete)
                 {
-                    byte[] sigBits = new byte[5000];
+                    byte[] sigBits = new byte[Global.Const.MaxSiglen];
                     hStmt.fetchBinary("sig", sigBits, 0, sigBits.Length);
                     _signature.Clear();
                     _signature.DrawSignature(sigBits);

@@ -128,7 +128,7 @@ namespace SolneLor
             // Only a completed stop shows its saved signature, read into a fixed 5000-byte buffer.
             if (complete)
             {
-                byte[] sig = new byte[5000];
+                byte[] sig = new byte[Global.Const.MaxSiglen];
 
                 sql.fetchBinary("sig", sig, 0, sig.Length);
                  

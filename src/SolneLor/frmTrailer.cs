@@ -293,7 +293,7 @@ namespace SolneLor
             {
                 // Only the first 5000 bytes of the stored signature are read; anything longer is
                 // cut off before it is drawn.
-                byte[] buff = new byte[5000];
+                byte[] buff = new byte[Global.Const.MaxSiglen];
                 stmt.fetchBinary("sig", buff, 0, buff.Length);
                 this._signature.DrawSignature(buff);
             }
