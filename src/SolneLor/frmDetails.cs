@@ -245,13 +245,13 @@ namespace SolneLor
           string[] lines = s.Split('|');
           if (lines.Length > 0)
           {
-            string[] chars = SplitCSV(lines[0]);
-            cols = chars.Length;
+            string[] col_names = SplitCSV(lines[0]);
+            cols = col_names.Length;
             float[] col_widths = new float[cols];
             for (int i = 0; i < col_widths.Length; i++)
               col_widths[i] = 10; // minimum width
             // The header row stays hidden unless at least one header text is non-empty.
-            foreach (string col_name in chars)
+            foreach (string col_name in col_names)
             {
               if (col_name.Length > 0)
               {
@@ -274,7 +274,7 @@ namespace SolneLor
                   if (i >= line_vals.Length)
                     break;
                   SizeF text_width = gfx.MeasureString(line_vals[i], lstDetails.Font);
-                  if ((float)text_width.Width > (float)col_widths[i])
+                  if (text_width.Width > col_widths[i])
                     col_widths[i] = text_width.Width;
                 }
               }
@@ -282,7 +282,7 @@ namespace SolneLor
             string[] hdrs = SplitCSV(lines[0]);
             for (int i = 0; i < cols; i++)
             {
-              lstDetails.Columns.Add(hdrs[i], (int) ((float)col_widths[i] + 15), HorizontalAlignment.Left);
+              lstDetails.Columns.Add(hdrs[i], (int) (col_widths[i] + 15), HorizontalAlignment.Left);
             }
             int line_no = 1;
             while (line_no < lines.Length)
