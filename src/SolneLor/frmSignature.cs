@@ -122,19 +122,19 @@ namespace SolneLor
                 str1.Append("\t");
                 str1.Append(comment);
                 str1.Append("\t");
-                string s2 = str1.ToString();
+                string text = str1.ToString();
 
                 // The packet has a 27-byte fixed header, then the text. With "Ann\tnone\tok\t" (12
                 // chars) it is 39 bytes.
-                byte[] dataarray = new byte[s2.Length + 27];
+                byte[] dataarray = new byte[text.Length + 27];
                 // A one-byte block counter that is incremented after each packet; being a byte, it
                 // wraps after 255.
                 dataarray[0] = Global.blkCountIP++;
                 FileUtil.Int32ToBytes(dataarray, 1, stopid);
                 // HandheldName is cast to Int16, so values outside the 16-bit range do not survive
                 // the cast.
-                Int16 name = (Int16)UserAppSettings.Default.HandheldName;
-                FileUtil.Int16ToBytes(dataarray, 5, name);
+                Int16 handheldId = (Int16)UserAppSettings.Default.HandheldName;
+                FileUtil.Int16ToBytes(dataarray, 5, handheldId);
                 FileUtil.FloatToBytes(dataarray, 7, Global.LastLatitude);
                 FileUtil.FloatToBytes(dataarray, 11, Global.LastLongitude);
                 // Both timestamp slots get the current UTC time, each taking 6 bytes (15 and 21).
@@ -142,7 +142,7 @@ namespace SolneLor
                 FileUtil.DateTimeToBytes(dataarray, 21, DateTime.UtcNow);
                 // The text length is counted in characters, so the buffer fits it only if each
                 // character is written as one byte.
-                FileUtil.StringToBytes(dataarray, 27,                s2.Length ,s2);
+                FileUtil.StringToBytes(dataarray, 27,                text.Length ,text);
 
                 FileUtil fileutil = FileUtil.NewFileUtil();
                 // The packet is queued as type 'S' together with the raw signature bytes; Close
