@@ -34,7 +34,7 @@ namespace SolneLor
         /// </summary>
         public void Initialize()
         {
-            Graphics devContext = this.CreateGraphics(); ;
+            Graphics devContext = this.CreateGraphics();
             Font f = new Font(this.Font.Name, 10, FontStyle.Bold);
             ItemHeight = 40;
             Column1Left = 2;

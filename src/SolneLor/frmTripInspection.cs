@@ -163,7 +163,7 @@ namespace SolneLor
                     f.AddDelim(severity.ToString());
 
                     // Send the check boxes enabled state
-                    if (((CheckButton)c).Enabled)
+                    if (c.Enabled)
                         f.AddDelim("Y");
                     else
                         f.AddDelim("N");
