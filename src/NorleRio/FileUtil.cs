@@ -476,7 +476,7 @@ namespace NorleRio
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
 			foreach( char c in s)
 			{
-				if( c >= (char)( 32) && c < (char)( 127))
+				if( c >= 32 && c < 127)
 				{
 					sb.Append( c);
 				}

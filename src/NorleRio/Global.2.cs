@@ -184,7 +184,7 @@ namespace NorleRio
                         // Moving the start a day ahead makes the elapsed time negative, so the
                         // notice stays quiet until ArrivedFlag is set true again.
                         _ArrivedSpan = TimeSpan.FromTicks(DateTime.UtcNow.AddDays(1).Ticks); //Never send again if we've already sent
-                        SolneLor.Client.SendNotification(stopId, (byte)3, string.Format("Driver Name {0}, Wait >{1} minutes, Customer {2}, Stop Total Weight {3}, Duration(min) {4}", UserAppSettings.Default.DriverName, waitingTime, _ArrivedName, _ArrivedWeight, minutes));
+                        SolneLor.Client.SendNotification(stopId, 3, string.Format("Driver Name {0}, Wait >{1} minutes, Customer {2}, Stop Total Weight {3}, Duration(min) {4}", UserAppSettings.Default.DriverName, waitingTime, _ArrivedName, _ArrivedWeight, minutes));
                     }
                 }
             }
@@ -198,7 +198,7 @@ namespace NorleRio
                 //Notify if needed
                 if (minutes >= ProvisionSettings.Default.NotiLastStopMin)
                 {
-                    SolneLor.Client.SendNotification(_NotiLastStop, (byte)10, string.Format("Driver Name {0}, Last stop at customer '{1}'", UserAppSettings.Default.DriverName, _NotiStopName));
+                    SolneLor.Client.SendNotification(_NotiLastStop, 10, string.Format("Driver Name {0}, Last stop at customer '{1}'", UserAppSettings.Default.DriverName, _NotiStopName));
                     _NotiLastStop = -1;  //Never send again if we've already sent
                 }
             }

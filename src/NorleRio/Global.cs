@@ -156,7 +156,7 @@ namespace NorleRio
 
             // The shift state buffer gets the value 1, the same as the character count.
             ShiftStateBuffer[0] = cCharacter;
-            CharacterBuffer[0] = (uint)c;
+            CharacterBuffer[0] = c;
             IntPtr hwnd = IntPtr.Zero;
             PostKeybdMessage(
                 hwnd,
@@ -1089,7 +1089,7 @@ namespace NorleRio
             SqlStmt ss = new SqlStmt();
             bool retVal = true;
             string rs = String.Format("SELECT rescode FROM stops WHERE route_num = '{0}'",
-                Convert.ToString(UserAppSettings.Default.RouteNumber).Replace("'", "''"));
+                UserAppSettings.Default.RouteNumber.Replace("'", "''"));
 
             if (excludeEndStop)
             {
@@ -1103,7 +1103,7 @@ namespace NorleRio
                 if (ProvisionSettings.Default.SiteSearchString != string.Empty)
                 {
                     rs += String.Format(" AND name not like '%{0}%'",
-                        Convert.ToString(ProvisionSettings.Default.SiteSearchString).Replace("'", "''"));
+                        ProvisionSettings.Default.SiteSearchString.Replace("'", "''"));
                 }
             }
 

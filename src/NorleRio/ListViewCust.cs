@@ -90,7 +90,7 @@ namespace NorleRio
                 // Row 0 starts one ItemHeight down, below the header, so j tracks the top of the
                 // current row.
                 g.DrawLine(p, 1, j + ItemHeight, OffScreen.Width, j + ItemHeight);
-                ListViewItemCust item = (ListViewItemCust)this.Items[i];
+                ListViewItemCust item = this.Items[i];
                 // Selection highlight takes precedence over every status color.
                 if (i == SelectedIndex)
                 {
