@@ -312,8 +312,7 @@ namespace NorleRio
             UTF8Encoding utf = new UTF8Encoding();
             byte[] bValue = utf.GetBytes(value);
             // The UTF-8 bytes of the text, encoded as Base64.
-            string base64 = Convert.ToBase64String(bValue);
-            return base64;
+            return Convert.ToBase64String(bValue);
         }
         public string FromBase64(string base64)
         {

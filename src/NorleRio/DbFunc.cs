@@ -299,8 +299,7 @@ namespace NorleRio
 									}
 								}            
 
-								string strCommand = sh.BuildCmd(tableName, true);
-								cmd.CommandText = strCommand;
+								cmd.CommandText = sh.BuildCmd(tableName, true);
 								cmd.ExecuteNonQuery();
 							}
 						}

@@ -585,8 +585,7 @@ namespace NorleRio
 		}
 		public static DateTime GetDateTime( byte[] b, int pos)
 		{
-			DateTime dt = new DateTime( b[pos] + 2000, b[pos+1], b[pos+2], b[pos+3], b[pos+4], b[pos+5]);
-			return( dt);
+			return( new DateTime( b[pos] + 2000, b[pos+1], b[pos+2], b[pos+3], b[pos+4], b[pos+5]));
 		}
     }
 }

@@ -173,8 +173,7 @@ namespace NorleRio
 
                 if (waitingTime > 0)
                 {
-                    DateTime end = DateTime.UtcNow;
-                    TimeSpan eTime = TimeSpan.FromTicks(end.Ticks);
+                    TimeSpan eTime = TimeSpan.FromTicks(DateTime.UtcNow.Ticks);
                     TimeSpan elapsed = eTime.Subtract(_ArrivedSpan);
                     double minutes = elapsed.TotalMinutes;
 
@@ -274,10 +273,8 @@ namespace NorleRio
                 }
                 else
                 {
-                    DateTime end = l2.date;
-                    DateTime start = lastPositionDate;
-                    TimeSpan eTime = TimeSpan.FromTicks(end.Ticks);
-                    TimeSpan sTime = TimeSpan.FromTicks(start.Ticks);
+                    TimeSpan eTime = TimeSpan.FromTicks(l2.date.Ticks);
+                    TimeSpan sTime = TimeSpan.FromTicks(lastPositionDate.Ticks);
 
                     double minutes = eTime.Subtract(sTime).TotalMinutes;
                     // lastPositionDate is set only by Reset, so this is the time since anchoring.

@@ -288,14 +288,12 @@ namespace NorleRio
             // Writes one counter byte and then the two-byte handheld name, so the caller must
             // leave three bytes from pos.
             b[pos] = blkCountIP++;
-            Int16 cHandhldNm = (Int16)UserAppSettings.Default.HandheldName;
-            FileUtil.Int16ToBytes(b, pos + 1, cHandhldNm);
+            FileUtil.Int16ToBytes(b, pos + 1, (Int16)UserAppSettings.Default.HandheldName);
         }
 
         public static void HandHeldExToBytes(byte[] b, int pos)
         {
-            Int16 cHandhldNm = (Int16)UserAppSettings.Default.HandheldName;
-            FileUtil.Int16ToBytes(b, pos, cHandhldNm);
+            FileUtil.Int16ToBytes(b, pos, (Int16)UserAppSettings.Default.HandheldName);
         }
 
         #endregion
@@ -331,8 +329,7 @@ namespace NorleRio
 
         public static string SendFileName(string fn)
         {
-            string codeBase = Assembly.GetExecutingAssembly().Location;
-            return Path.GetDirectoryName(codeBase) + "\\" + fn;
+            return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + fn;
         }
 
         #endregion
@@ -471,8 +468,7 @@ namespace NorleRio
         private static Regex _isNumber = new Regex("(^-?\\d+$)|(^-?\\d\\.\\d$)");
         public static bool IsNumeric(string theValue)
         {
-            Match m = _isNumber.Match(theValue);
-            return m.Success;
+            return _isNumber.Match(theValue).Success;
         }
 
         public static void LoadCombo(string tableName, ComboBox cbo)
@@ -664,8 +660,7 @@ namespace NorleRio
             if (pStopId == -1)
                 pStopId = -ssWr.fetchInt("id");
             sendBytes.Add(pStopId);
-            Int16 cHandhldNm = (Int16)UserAppSettings.Default.HandheldName;
-            sendBytes.Add(cHandhldNm);
+            sendBytes.Add((Int16)UserAppSettings.Default.HandheldName);
             sendBytes.Add(UserAppSettings.Default.RouteId);
 
             // Add stop type (pickup or delivery) from the Stops database table
@@ -864,8 +859,7 @@ namespace NorleRio
             sendBytes.Add((byte)Commands.HHDELIVERY);
             sendBytes.Add(blkCountIP++);
             sendBytes.Add(ssWr.fetchInt("stop_id"));
-            Int16 cHandhldNm = (Int16)UserAppSettings.Default.HandheldName;
-            sendBytes.Add(cHandhldNm);
+            sendBytes.Add((Int16)UserAppSettings.Default.HandheldName);
             sendBytes.Add(UserAppSettings.Default.RouteId);
 
             // Add Stop Type

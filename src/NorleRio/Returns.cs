@@ -164,8 +164,7 @@ namespace NorleRio
 			fu.Add((Byte)'W');
 			fu.Add((Byte)4);
 			fu.Add(Global.blkCountIP++);		//blockCount
-			Int16 sh = (Int16) UserAppSettings.Default.HandheldName;
-			fu.Add( sh );			//DeviceId
+			fu.Add( (Int16)UserAppSettings.Default.HandheldName );			//DeviceId
 			int sn = ss.fetchInt("stop_id");
 			if ( sn == -1 )
 				sn = -ss.fetchInt("id");
