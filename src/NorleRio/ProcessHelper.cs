@@ -79,17 +79,17 @@ namespace NorleRio
                     // PROCESSENTRY32 before the next call.
                     byte[] b = pe32a.ToByteArray();
 
-                    int type = PROCESSENTRY32.Process32First(hSnapshot, b);
+                    int found = PROCESSENTRY32.Process32First(hSnapshot, b);
                     // The walk continues only while the native call returns exactly 1; any other
                     // value ends the list.
-                    while (type == 1)
+                    while (found == 1)
                     {
                         pe32 = new PROCESSENTRY32(b);                        
                         // GetProcessById runs for every entry; a process that exits between the
                         // snapshot and this call is left out of the listing.
                         try { processes.Add(new ProcessEx(  pe32, Process.GetProcessById((int)pe32.PID))); }
                         catch (ArgumentException) { }
-                        type = PROCESSENTRY32.Process32Next(hSnapshot, b);
+                        found = PROCESSENTRY32.Process32Next(hSnapshot, b);
                     }
                 }
                 catch (Exception ex)
