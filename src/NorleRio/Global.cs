@@ -1211,9 +1211,4 @@ namespace NorleRio
         public static extern uint IBT_Off();
         #endregion
     }
-
-    public static class SoundFlags
-    {
-        public const int SND_ASYNC = Global.SND_ASYNC, SND_FILENAME = Global.SND_FILENAME;
-    }
 }

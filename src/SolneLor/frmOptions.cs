@@ -304,7 +304,7 @@ namespace SolneLor
             // SND_ASYNC makes the call return as soon as playback starts, so the button is enabled
             // again right away and a second press can restart the sound. SND_FILENAME treats the
             // text box contents as a file path.
-            NorleRio.Global.PlaySound(txtRingTone.Text, IntPtr.Zero, NorleRio.SoundFlags.SND_ASYNC | NorleRio.SoundFlags.SND_FILENAME);
+            NorleRio.Global.PlaySound(txtRingTone.Text, IntPtr.Zero, NorleRio.Global.SND_ASYNC | NorleRio.Global.SND_FILENAME);
             btnPlay.Enabled = true;
         }
 
