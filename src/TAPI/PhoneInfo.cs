@@ -17,8 +17,8 @@ namespace TAPI
         /// <param name="model">The model.</param>
         /// <param name="revision">The revision.</param>
         /// <param name="serialNumber">The serial number.</param>
-        /// <param name="subsciberId">The subsciber id.</param>
-        public static void Get(out string manufacturer, out string model, out string revision, out string serialNumber, out string subsciberId)
+        /// <param name="subscriberId">The subscriber id.</param>
+        public static void Get(out string manufacturer, out string model, out string revision, out string serialNumber, out string subscriberId)
         {
             IntPtr hLineApp;
             int dwNumDevs;
@@ -111,7 +111,7 @@ namespace TAPI
                 model = "Unknown";
                 revision = "Unknown";
                 serialNumber = "Unknown";
-                subsciberId = "Unknown";
+                subscriberId = "Unknown";
             }
             else
             {
@@ -157,10 +157,10 @@ namespace TAPI
 
                 textLen = System.BitConverter.ToInt32(data, 44);
                 textOffset = System.BitConverter.ToInt32(data, 48);
-                subsciberId = UnicodeEncoding.Unicode.GetString(data, textOffset, textLen);
+                subscriberId = UnicodeEncoding.Unicode.GetString(data, textOffset, textLen);
                 try
                 {
-                    subsciberId = subsciberId.Substring(0, subsciberId.IndexOf('\0'));
+                    subscriberId = subscriberId.Substring(0, subscriberId.IndexOf('\0'));
                 }
                 catch { }
                 // The line is closed only on the success path.
