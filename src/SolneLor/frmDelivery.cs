@@ -316,7 +316,7 @@ namespace SolneLor
 			}
 		}
 
-		private void allow_Nmber(object sender, KeyPressEventArgs e)
+		private void allow_Number(object sender, KeyPressEventArgs e)
 		{
 			Global.NumOnly(e);
 		}
@@ -659,7 +659,7 @@ namespace SolneLor
 			this.txtReturnQty.Name = "txtReturnQty";
 			this.txtReturnQty.Size = new System.Drawing.Size(40, 21);
 			this.txtReturnQty.TabIndex = 12;
-			this.txtReturnQty.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.allow_Nmber);
+			this.txtReturnQty.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.allow_Number);
 			// 
 			// btnAddReturn
 			// 

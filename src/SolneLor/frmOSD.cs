@@ -383,7 +383,7 @@ namespace SolneLor
             }
 		}
 		
-		private void allow_Nmber(object sender, System.Windows.Forms.KeyPressEventArgs e) 
+		private void allow_Number(object sender, System.Windows.Forms.KeyPressEventArgs e) 
 		{ 
 		    NorleRio.Global.NumOnly(e); 
 		} 
@@ -530,7 +530,7 @@ namespace SolneLor
             this.txtPieces.Size = new System.Drawing.Size(168, 21);
             this.txtPieces.TabIndex = 3;
             this.txtPieces.TextChanged += new System.EventHandler(this.text_Changed);
-            this.txtPieces.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.allow_Nmber);
+            this.txtPieces.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.allow_Number);
             // 
             // lblPieces
             // 

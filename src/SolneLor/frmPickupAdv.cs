@@ -1332,7 +1332,7 @@ namespace SolneLor
             this.txtPiece.Name = "txtPiece";
             this.txtPiece.Size = new Size(60, 21);
             this.txtPiece.TabIndex = 130;
-            this.txtPiece.KeyPress += new KeyPressEventHandler(this.allow_Nmber);
+            this.txtPiece.KeyPress += new KeyPressEventHandler(this.allow_Number);
             // 
             // lblPiece
             // 
@@ -1374,7 +1374,7 @@ namespace SolneLor
             this.txtPallet.Name = "txtPallet";
             this.txtPallet.Size = new Size(60, 21);
             this.txtPallet.TabIndex = 122;
-            this.txtPallet.KeyPress += new KeyPressEventHandler(this.allow_Nmber);
+            this.txtPallet.KeyPress += new KeyPressEventHandler(this.allow_Number);
             // 
             // lblDangerous
             // 
@@ -2863,7 +2863,7 @@ namespace SolneLor
                 // and clear controls are locked. Up to 5000 bytes of signature are read.
                 if (complete)
                 {
-                    byte[] sigBits = new byte[5000];
+                    byte[] sigBits = new byte[Global.Const.MaxSiglen];
                     hStmt.fetchBinary("sig", sigBits, 0, sigBits.Length);
                     _signature.Clear();
                     _signature.DrawSignature(sigBits);
@@ -3526,7 +3526,7 @@ namespace SolneLor
             Global.FloatOnly(e);
         }
 
-        private void allow_Nmber(object sender, KeyPressEventArgs e)
+        private void allow_Number(object sender, KeyPressEventArgs e)
         {
             Global.NumOnly(e);
         }

@@ -79,7 +79,7 @@ partial class frmReturns
         this.txtReturnQty.Name = "txtReturnQty";
         this.txtReturnQty.Size = new System.Drawing.Size(40, 21);
         this.txtReturnQty.TabIndex = 113;
-        this.txtReturnQty.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.allow_Nmber);
+        this.txtReturnQty.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.allow_Number);
         // 
         // btnReturnsNext
         // 

@@ -26,7 +26,7 @@ namespace SolneLor
 
         }
 
-        private void allow_Nmber(object sender, KeyPressEventArgs e)
+        private void allow_Number(object sender, KeyPressEventArgs e)
         {
             // \b == 8 (backspace)
             if ((e.KeyChar < '0' | e.KeyChar > '9') & e.KeyChar != 8)
