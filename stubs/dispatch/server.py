@@ -375,7 +375,7 @@ def decode(cmd, ver, p):
     if cmd == 'T':
         return 'arrived stop=%d lat=%s lon=%s at %s' % (r.i32(), r.f32(), r.f32(), r.dt())
     if cmd == 'n':
-        sid, typ = r.i32(), r.u8()      # 3, 4, 10: literal types in Global.2.cs / frmUnplanned.cs
+        sid, typ = r.i32(), r.u8()      # 3, 4, 10: literal types in unplan.cs / frmUnplanned.cs
         name = {3: ' (waited too long)', 4: ' (unplanned delay)', 10: ' (last stop)'}.get(typ, '')
         return 'notification stop=%d type=%d%s at %s text=%r' % (sid, typ, name, r.dt(), r.rest())
     if cmd == 'U':
